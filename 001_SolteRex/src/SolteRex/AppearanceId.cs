@@ -1,0 +1,69 @@
+using System;
+#if UNITY_5_3_OR_NEWER
+using UnityEngine;
+#endif
+
+namespace SolteRex {
+    public sealed class AppearanceId
+        : ICloneable, IComparable<AppearanceId>, IEquatable<AppearanceId> {
+
+        public AppearanceId(string x) {
+            Value = x;
+        }
+
+        public string Value { get; private set; }
+
+        #region ICloneable
+
+        public object Clone() {
+            return new AppearanceId(Value);
+        }
+
+        #endregion
+
+        #region Object
+
+        public override string ToString() {
+            return Value.ToString();
+        }
+
+        #endregion
+
+        #region IComparable<<AppearanceId>>
+        public int CompareTo(AppearanceId  o) {
+            if (object.ReferenceEquals(o, null)) {
+                return 1;
+            }
+            return Value.CompareTo(o.Value);
+        }
+        #endregion
+
+        #region IEquatable<AppearanceId>
+
+        public override int GetHashCode() {
+            return Value.GetHashCode();
+        }
+
+        public override bool Equals(object o) {
+            return (o is AppearanceId) && Equals((AppearanceId)o);
+        }
+
+        public bool Equals(AppearanceId o) {
+            return !object.ReferenceEquals(o, null) && Value.Equals(o.Value);
+        }
+
+        #endregion
+
+        #region Comparable
+
+        public static bool operator==(AppearanceId x, AppearanceId y) {
+            return object.ReferenceEquals(x, y) || (!object.ReferenceEquals(x, null) && !object.ReferenceEquals(y, null) && x.Value == y.Value);
+        }
+
+        public static bool operator!=(AppearanceId x, AppearanceId y) {
+            return !(x == y);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+
+namespace SolteRex {
+	public sealed class EnchantID :
+		ICloneable,
+		IComparable<EnchantID>,
+		IEquatable<EnchantID> {
+		public string Value { get; private set; }
+
+		public EnchantID() {
+			Value = null;
+		}
+
+		public EnchantID(string x) {
+			Value = x;
+		}
+
+		public object Clone() {
+			return new EnchantID(Value);
+		}
+
+		public override string ToString() {
+			return Value.ToString();
+		}
+
+		public int CompareTo(EnchantID o) {
+			if (object.ReferenceEquals(o, null))
+				return 1;
+			return Value.CompareTo(o.Value);
+		}
+
+		public override int GetHashCode() {
+			return Value.GetHashCode();
+		}
+
+		public override bool Equals(object o) {
+			return o is EnchantID ? Equals((EnchantID)o) : false;
+		}
+
+		public bool Equals(EnchantID o) {
+			if (object.ReferenceEquals(o, null))
+				return false;
+			return Value.Equals(o.Value);
+		}
+	}
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace SolteRex {
+	public struct GokuiId :
+		ICloneable,
+		IComparable<GokuiId>,
+		IEquatable<GokuiId> {
+		public string Value { get; private set; }
+
+		public GokuiId(string x) : this() {
+			Value = x;
+		}
+
+		public object Clone() {
+			return new GokuiId(Value);
+		}
+
+		public override string ToString() {
+			return Value.ToString();
+		}
+
+		public int CompareTo(GokuiId o) {
+			if (object.ReferenceEquals(o, null))
+				return 1;
+			return Value.CompareTo(o.Value);
+		}
+
+		public override int GetHashCode() {
+			return Value.GetHashCode();
+		}
+
+		public override bool Equals(object o) {
+			return o is GokuiId ? Equals((GokuiId)o) : false;
+		}
+
+		public bool Equals(GokuiId o) {
+			if (object.ReferenceEquals(o, null))
+				return false;
+			return Value.Equals(o.Value);
+		}
+
+		[SpecialName]
+		public static bool op_Equality(GokuiId x, GokuiId y) {
+			return object.ReferenceEquals(x, y) ||
+				!object.ReferenceEquals(x, null) &&
+				!object.ReferenceEquals(y, null) &&
+				x.Value == y.Value;
+		}
+	}
+}

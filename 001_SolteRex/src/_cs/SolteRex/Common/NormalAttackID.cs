@@ -1,0 +1,46 @@
+using System;
+
+namespace SolteRex {
+	public sealed class NormalAttackID :
+		ICloneable,
+		IComparable<NormalAttackID>,
+		IEquatable<NormalAttackID> {
+		public string Value { get; private set; }
+
+		public NormalAttackID() {
+			Value = null;
+		}
+
+		public NormalAttackID(string x) {
+			Value = x;
+		}
+
+		public object Clone() {
+			return new NormalAttackID(Value);
+		}
+
+		public override string ToString() {
+			return Value.ToString();
+		}
+
+		public int CompareTo(NormalAttackID o) {
+			if (object.ReferenceEquals(o, null))
+				return 1;
+			return Value.CompareTo(o.Value);
+		}
+
+		public override int GetHashCode() {
+			return Value.GetHashCode();
+		}
+
+		public override bool Equals(object o) {
+			return o is NormalAttackID ? Equals((NormalAttackID)o) : false;
+		}
+
+		public bool Equals(NormalAttackID o) {
+			if (object.ReferenceEquals(o, null))
+				return false;
+			return Value.Equals(o.Value);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+
+namespace SolteRex {
+	public sealed class SkillID :
+		ICloneable,
+		IComparable<SkillID>,
+		IEquatable<SkillID> {
+		public string Value { get; private set; }
+
+		public SkillID() {
+			Value = null;
+		}
+
+		public SkillID(string x) {
+			Value = x;
+		}
+
+		public object Clone() {
+			return new SkillID(Value);
+		}
+
+		public override string ToString() {
+			return Value.ToString();
+		}
+
+		public int CompareTo(SkillID o) {
+			if (object.ReferenceEquals(o, null))
+				return 1;
+			return Value.CompareTo(o.Value);
+		}
+
+		public override int GetHashCode() {
+			return Value.GetHashCode();
+		}
+
+		public override bool Equals(object o) {
+			return o is SkillID ? Equals((SkillID)o) : false;
+		}
+
+		public bool Equals(SkillID o) {
+			if (object.ReferenceEquals(o, null))
+				return false;
+			return Value.Equals(o.Value);
+		}
+
+		public static bool operator ==(SkillID x, SkillID y) {
+			return object.ReferenceEquals(x, y) ||
+				!object.ReferenceEquals(x, null) &&
+				!object.ReferenceEquals(y, null) &&
+				x.Value == y.Value;
+		}
+
+		public static bool operator !=(SkillID x, SkillID y) {
+			return !(x == y);
+		}
+	}
+}

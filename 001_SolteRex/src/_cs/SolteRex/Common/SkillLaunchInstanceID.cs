@@ -1,0 +1,46 @@
+using System;
+
+namespace SolteRex {
+	public sealed class SkillLaunchInstanceID :
+		ICloneable,
+		IComparable<SkillLaunchInstanceID>,
+		IEquatable<SkillLaunchInstanceID> {
+		public string Value { get; private set; }
+
+		public SkillLaunchInstanceID() {
+			Value = null;
+		}
+
+		public SkillLaunchInstanceID(string x) {
+			Value = x;
+		}
+
+		public object Clone() {
+			return new SkillLaunchInstanceID(Value);
+		}
+
+		public override string ToString() {
+			return Value.ToString();
+		}
+
+		public int CompareTo(SkillLaunchInstanceID o) {
+			if (object.ReferenceEquals(o, null))
+				return 1;
+			return Value.CompareTo(o.Value);
+		}
+
+		public override int GetHashCode() {
+			return Value.GetHashCode();
+		}
+
+		public override bool Equals(object o) {
+			return o is SkillLaunchInstanceID ? Equals((SkillLaunchInstanceID)o) : false;
+		}
+
+		public bool Equals(SkillLaunchInstanceID o) {
+			if (object.ReferenceEquals(o, null))
+				return false;
+			return Value.Equals(o.Value);
+		}
+	}
+}

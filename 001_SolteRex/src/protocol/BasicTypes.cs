@@ -1,0 +1,13 @@
+namespace SolteRex
+{
+	#region Enumerations
+
+	public enum StraightMovingContactBehaviour
+	{
+		Normal,
+		Penetrating,
+		Staying,
+	}
+
+	#endregion
+}

@@ -1,0 +1,11 @@
+namespace QuateMex.Impl
+{
+    public class LinkDeepLinkDummyBridge : LinkDeepLinkBridge
+    {
+        public LinkDeepLinkDummyBridge() { }
+
+        public override void AcceptDeepLink() { }
+
+        public override void AcceptDeepLink(AcceptDeepLinkCallback callback) { }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Galvezo.UI.Deck
+{
+	class DeckCharacterListLyout : RecycleLayoutGroup<CharacterListParameter, DeckCharacterListItem>
+	{
+	}
+}

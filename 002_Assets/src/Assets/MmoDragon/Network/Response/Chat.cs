@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using MsgPack;
+
+namespace Galvezo.Network.Rpc {
+    public class Chat {
+        [Galvezo.Network.MsgPack.SerializeInfo("UserName")]
+        public string UserName { get; set; }
+        [Galvezo.Network.MsgPack.SerializeInfo("ServiceName")]
+        public string ServiceName { get; set; }
+        [Galvezo.Network.MsgPack.SerializeInfo("Password")]
+        public string Password { get; set; }
+        [Galvezo.Network.MsgPack.SerializeInfo("Address")]
+        public string Address { get; set; }
+
+        public bool EqualsValue(Chat chat) {
+            if (this.UserName != chat.UserName) {
+                return false;
+            }
+            if (this.ServiceName != chat.ServiceName) {
+                return false;
+            }
+            if (this.Password != chat.Password) {
+                return false;
+            }
+            if (this.Address != chat.Address) {
+                return false;
+            }
+            return true;
+        }
+        
+        public class ChatEqualityComparer : EqualityComparer<Chat>
+        {
+            public ChatEqualityComparer()
+            {
+            }    
+            
+            public override bool Equals(Chat v1, Chat v2)
+            {
+                return v1.EqualsValue(v2);
+            }
+            
+            public override int GetHashCode(Chat chat)
+            {
+                return chat.GetHashCode();
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Galvezo.Network.MsgPack;
+using System;
+
+namespace Galvezo.Network.Rpc
+{
+	public class GetKickedOutChatGroupRequest : WebAPIRequest<GetKickedOutChatGroupResponse>
+	{
+		public override string Uri { get { return "/get_kicked_out_chat_groups"; } }
+		public override HTTPMethod Method { get { return HTTPMethod.Get; } }
+		public override byte[] Serialized { get { return new byte[] { 0xC0 }; } }
+	}
+}

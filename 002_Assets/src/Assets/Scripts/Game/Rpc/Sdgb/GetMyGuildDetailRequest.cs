@@ -1,0 +1,12 @@
+using Galvezo.Network.MsgPack;
+using System;
+
+namespace Galvezo.Network.Rpc
+{
+	public class GetMyGuildDetailRequest : WebAPIRequest<GetMyGuildDetailResponse>
+	{
+		public override string Uri { get { return "/get_my_guild_detail"; } }
+		public override HTTPMethod Method { get { return HTTPMethod.Get; } }
+		public override byte[] Serialized { get { return new byte[] { 0xC0 }; } }
+	}
+}

@@ -1,0 +1,10 @@
+using Galvezo.Network.MsgPack;
+
+namespace Galvezo.Network.Rpc
+{
+	public class GetPlayerIdsOnStageResponse
+	{
+		[SerializeInfo("response", false)]
+		public GetPlayerIdsOnStageResponseData response { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using Galvezo.Network.MsgPack;
+using System.Collections.Generic;
+
+namespace Galvezo.Network.Rpc
+{
+	public class GetPlayerIdsOnStageResponseData
+	{
+		[SerializeInfo("PlayerIds", false)]
+		public List<int> PlayerIds { get; set; }
+	}
+}

@@ -1,0 +1,12 @@
+using Galvezo.Network.MsgPack;
+using System;
+
+namespace Galvezo.Network.Rpc
+{
+	public class GetPlayerInfoRequest : WebAPIRequest<GetPlayerInfoResponse>
+	{
+		public override string Uri { get { return "/get_player_info"; } }
+		public override HTTPMethod Method { get { return HTTPMethod.Get; } }
+		public override byte[] Serialized { get { return new byte[] { 0xC0 }; } }
+	}
+}

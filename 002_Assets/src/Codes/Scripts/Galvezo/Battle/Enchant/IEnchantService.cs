@@ -1,0 +1,7 @@
+namespace Galvezo.Battle.Enchant
+{
+    public interface IEnchantService
+    {
+        void Cancel();
+    }
+}

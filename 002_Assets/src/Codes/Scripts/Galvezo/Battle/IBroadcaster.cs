@@ -1,0 +1,7 @@
+namespace Galvezo.Battle
+{
+    public interface IBroadcaster
+    {
+        System.Action OnDisused { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Galvezo.Models.Tutorial
+{
+    public enum TutorialStartTiming
+    {
+        ShowBattleResult,
+        ShowQuestList,
+        ShowLobbyAfterSkitQuest,
+        AfterCastTutorialGasha,
+        AfterTeamTutorial
+    }
+}

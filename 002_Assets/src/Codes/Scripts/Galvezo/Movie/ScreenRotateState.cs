@@ -1,0 +1,10 @@
+namespace Galvezo.Movie
+{
+    public enum ScreenRotateState
+    {
+        Partrait,
+        Left,
+        Right,
+        Unknown
+    }
+}

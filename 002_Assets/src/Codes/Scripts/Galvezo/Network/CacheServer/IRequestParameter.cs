@@ -1,0 +1,7 @@
+namespace Galvezo.Network.CacheServer
+{
+    public interface IRequestParameter
+    {
+        string Path { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Galvezo.Purchase
+{
+    public struct PurchaseAgeAvailableResult
+    {
+        public bool IsChild;
+        public bool Unregistered;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galvezo.Scene
+{
+    public interface IOverheadComponent
+    {
+        void SetEnabledForRendering(bool enabled);
+    }
+}

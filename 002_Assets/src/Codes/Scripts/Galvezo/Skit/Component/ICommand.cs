@@ -1,0 +1,7 @@
+namespace Galvezo.Skit.Component
+{
+    internal interface ICommand
+    {
+        void Execute();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Galvezo.StageEditor.MapObject.Controller
+{
+    public enum HitPointType
+    {
+        hitPoint,
+        count
+    }
+}

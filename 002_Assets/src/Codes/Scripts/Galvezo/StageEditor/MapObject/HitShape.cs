@@ -1,0 +1,9 @@
+namespace Galvezo.StageEditor.MapObject
+{
+    public enum HitShape
+    {
+        box,
+        capsule,
+        none
+    }
+}

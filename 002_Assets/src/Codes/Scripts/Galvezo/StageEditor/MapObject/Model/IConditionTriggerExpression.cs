@@ -1,0 +1,7 @@
+namespace Galvezo.StageEditor.MapObject.Model
+{
+    public interface IConditionTriggerExpression
+    {
+        object Boxing();
+    }
+}

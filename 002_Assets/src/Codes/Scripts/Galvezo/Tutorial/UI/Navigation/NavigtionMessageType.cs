@@ -1,0 +1,9 @@
+namespace Galvezo.Tutorial.UI.Navigation
+{
+    public enum NavigtionMessageType
+    {
+        Tap,
+        Move,
+        None
+    }
+}

@@ -1,0 +1,11 @@
+namespace Galvezo.UI.Deck
+{
+    internal enum EquippedError
+    {
+        None,
+        EquippedMyself,
+        EquippedOther,
+        EquippedLimit,
+        Duplicate
+    }
+}

@@ -1,0 +1,10 @@
+namespace Galvezo.UI.Gasha
+{
+    public enum GashaButtonType
+    {
+        Unknown,
+        DailyOnceOnly,
+        UsualButtonFirst,
+        UsualButtonSecond
+    }
+}

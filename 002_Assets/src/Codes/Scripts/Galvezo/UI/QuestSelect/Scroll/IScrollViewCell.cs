@@ -1,0 +1,7 @@
+namespace Galvezo.UI.QuestSelect.Scroll
+{
+    internal interface IScrollViewCell
+    {
+        int DataIndex { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Galvezo
+{
+	public class CharacterGrowthCoefSetting
+	{
+		public int levelCount;
+		public float growthCoef;
+	}
+}

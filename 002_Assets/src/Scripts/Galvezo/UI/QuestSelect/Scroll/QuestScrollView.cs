@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Galvezo.UI.QuestSelect.Scroll {
+    /// <summary>
+    /// クエスト一覧のScrollView
+    /// </summary>
+    class QuestScrollView : AbstractScrollView<QuestSelectModel.QuestItem> {
+
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Galvezo.Utility
+{
+    public class AssetBundleFormatException : Exception
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Galvezo.Skit.Component
+{
+    public class ClearLog : AbstractCommand
+    {
+        public ClearLog()
+        {
+        }
+    }
+}

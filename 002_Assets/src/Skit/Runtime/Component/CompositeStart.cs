@@ -1,0 +1,9 @@
+namespace Galvezo.Skit.Component
+{
+    public class CompositeStart : AbstractCommand
+    {
+        public CompositeStart()
+        {
+        }
+    }
+}

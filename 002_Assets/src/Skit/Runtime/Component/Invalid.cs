@@ -1,0 +1,9 @@
+namespace Galvezo.Skit.Component
+{
+    public class Invalid : AbstractCommand
+    {
+        public Invalid()
+        {
+        }
+    }
+}
