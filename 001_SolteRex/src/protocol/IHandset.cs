@@ -15,13 +15,13 @@ namespace SolteRex.Action
 		int SendMyCharacter(MyCharacter param);
 		int SendMoving(Moving param);
 		int SendDebugCommand(DebugCommand param);
-		int SendLoadCompleteNotification(LoadCompleteNotification param);
-		int SendCompleteAutoCharacterChanging(CompleteAutoCharacterChanging param);
+		int SendLoadCompleteNotification(LoadCompleteNotification param = null);
+		int SendCompleteAutoCharacterChanging(CompleteAutoCharacterChanging param = null);
 		int SendChangePlayerCharacter(ChangePlayerCharacter param);
 		int SendLoginRequest(LoginRequest param);
-		int SendLogoutRequest(LogoutRequest param);
+		int SendLogoutRequest(LogoutRequest param = null);
 		int SendPlayerAttack(PlayerAttack param);
-		int SendCompleteClientPlayerWarp(CompleteClientPlayerWarp param);
+		int SendCompleteClientPlayerWarp(CompleteClientPlayerWarp param = null);
 		int SendPlayerWaza(PlayerWaza param);
 		int SendBlowStartedByClient(BlowStartedByClient param);
 		int SendBlowFinishedByClient(BlowFinishedByClient param);

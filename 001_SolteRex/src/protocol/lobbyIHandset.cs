@@ -4,6 +4,11 @@ namespace SolteRex.Lobby
 {
 	#region Interfaces
 
+	public interface IHandset
+	{
+		IReceiver Receiver {get;}
+	}
+
 	public interface ISender
 	{
 		int SendMyCharacter(MyCharacter param);

@@ -285,5 +285,11 @@ namespace SolteRex {
         public static object Box_Degree(Degree x) {
             return Box(x.Value);
         }
+
+        public static void Unbox_Degree(out Degree x, IDecoded o) {
+            float v;
+            Unbox_float(out v, o);
+            x = new Degree(v);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SolteRex.LobbyGrpcSchema;
 
 namespace SolteRex.Lobby {
 	public class LobbyServerSessionReceiver : IReceiver {

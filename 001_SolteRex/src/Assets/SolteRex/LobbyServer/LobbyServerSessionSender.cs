@@ -1,4 +1,3 @@
-using SolteRex.LobbyGrpcSchema;
 
 namespace SolteRex.Lobby {
 	public class LobbyServerSessionSender : ISender {

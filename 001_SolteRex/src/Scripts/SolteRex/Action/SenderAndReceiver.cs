@@ -32,14 +32,14 @@ namespace SolteRex.Action
 			return 0;
 		}
 
-		public int SendLoadCompleteNotification(LoadCompleteNotification param)
+		public int SendLoadCompleteNotification(LoadCompleteNotification param = null)
 		{
 			byte[] body = MsgPackEncoder.Encode(Boxers.Box_LoadCompleteNotification(param));
 			this.session.SendRaw(1437815757, body);
 			return 0;
 		}
 
-		public int SendCompleteAutoCharacterChanging(CompleteAutoCharacterChanging param)
+		public int SendCompleteAutoCharacterChanging(CompleteAutoCharacterChanging param = null)
 		{
 			byte[] body = MsgPackEncoder.Encode(Boxers.Box_CompleteAutoCharacterChanging(param));
 			this.session.SendRaw(1386624256, body);
@@ -60,7 +60,7 @@ namespace SolteRex.Action
 			return 0;
 		}
 
-		public int SendLogoutRequest(LogoutRequest param)
+		public int SendLogoutRequest(LogoutRequest param = null)
 		{
 			byte[] body = MsgPackEncoder.Encode(Boxers.Box_LogoutRequest(param));
 			this.session.SendRaw(-1672165663, body);
@@ -74,7 +74,7 @@ namespace SolteRex.Action
 			return 0;
 		}
 
-		public int SendCompleteClientPlayerWarp(CompleteClientPlayerWarp param)
+		public int SendCompleteClientPlayerWarp(CompleteClientPlayerWarp param = null)
 		{
 			byte[] body = MsgPackEncoder.Encode(Boxers.Box_CompleteClientPlayerWarp(param));
 			this.session.SendRaw(1264681320, body);

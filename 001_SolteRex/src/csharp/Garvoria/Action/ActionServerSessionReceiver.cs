@@ -1,9 +1,7 @@
 namespace SolteRex.Action
 {
-using Garvoria;
 using System;
 using System.Collections.Generic;
-using Garvoria.MessagePack;
 
     public class ActionServerSessionReceiver : IReceiver {
 
