@@ -114,7 +114,7 @@ namespace Galvezo.Status
 			return (long)Math.Ceiling(totalPower);
 		}
 
-		public static UniRx.IObservable<long> CalculateTeamTotalCombatPowerAsync(Network.ResponseTeam team)
+		public static System.IObservable<long> CalculateTeamTotalCombatPowerAsync(Network.ResponseTeam team)
 		{
 			var cards = team.Slots.SelectMany(x => x.SkillCards).Select(x => x.MasterSkillCardId);
 

@@ -66,7 +66,7 @@ namespace Galvezo.Character {
     }
 
     public static class ModelService {
-        public static UniRx.IObservable<UniRx.Unit> LoadAsync(Transform baseModelParent, CharacterSource source, Action<IModel, Animation.Motion> onCompleted) {
+        public static System.IObservable<UniRx.Unit> LoadAsync(Transform baseModelParent, CharacterSource source, Action<IModel, Animation.Motion> onCompleted) {
             return GetLoadQuery(source.BaseModel, source.Motions)
                 .Select(data => {
                     var model = new Avatar.Model();
@@ -80,7 +80,7 @@ namespace Galvezo.Character {
                 });
         }
 
-        public static UniRx.IObservable<UniRx.Unit> LoadAsync(Transform baseModelParent, Dictionary<int, CharacterSource> sources, Action<int, IModel, Animation.Motion> onCompleted) {
+        public static System.IObservable<UniRx.Unit> LoadAsync(Transform baseModelParent, Dictionary<int, CharacterSource> sources, Action<int, IModel, Animation.Motion> onCompleted) {
             var sourceQueries = sources
                 .Select(x => {
                     return GetLoadQuery(x.Value.BaseModel, x.Value.Motions)
@@ -92,7 +92,7 @@ namespace Galvezo.Character {
             return Observable.WhenAll(sourceQueries);
         }
 
-        private static UniRx.IObservable<ApplyingModel> GetLoadQuery(string baseModelName, Dictionary<string, string> motions) {
+        private static System.IObservable<ApplyingModel> GetLoadQuery(string baseModelName, Dictionary<string, string> motions) {
             return Avatar.EquipmentTailor
                 .GanerateBaseModelAsync(baseModelName)
                 .SelectMany(baseModel => {

@@ -70,11 +70,11 @@ namespace Galvezo.UI
         [SerializeField]
         private Toggle pieceButton = null;
 
-        private Dictionary<FooterButtonGroup, Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>>> buttonGroups = new Dictionary<FooterButtonGroup, Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>>>()
+        private Dictionary<FooterButtonGroup, Dictionary<Graphic, System.Tuple<Vector2, Vector2>>> buttonGroups = new Dictionary<FooterButtonGroup, Dictionary<Graphic, System.Tuple<Vector2, Vector2>>>()
         {
-            {FooterButtonGroup.Base, new Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>>() },
-            {FooterButtonGroup.Character, new Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>>() },
-            {FooterButtonGroup.PvP, new Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>>() },
+            {FooterButtonGroup.Base, new Dictionary<Graphic, System.Tuple<Vector2, Vector2>>() },
+            {FooterButtonGroup.Character, new Dictionary<Graphic, System.Tuple<Vector2, Vector2>>() },
+            {FooterButtonGroup.PvP, new Dictionary<Graphic, System.Tuple<Vector2, Vector2>>() },
         };
 
         private static readonly Dictionary<WindowType, string> uiMessageJsonName = new Dictionary<WindowType, string>()
@@ -100,17 +100,17 @@ namespace Galvezo.UI
 
             var charaPoss = homeButton.targetGraphic.rectTransform.anchoredPosition;
             var baseItems = buttonGroups[FooterButtonGroup.Base];
-            baseItems.Add(charaButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(charaButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
-            baseItems.Add(questButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(questButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
-            baseItems.Add(gasyaButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(gasyaButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
-            baseItems.Add(menuButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(menuButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
+            baseItems.Add(charaButton.targetGraphic, new System.Tuple<Vector2, Vector2>(charaButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
+            baseItems.Add(questButton.targetGraphic, new System.Tuple<Vector2, Vector2>(questButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
+            baseItems.Add(gasyaButton.targetGraphic, new System.Tuple<Vector2, Vector2>(gasyaButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
+            baseItems.Add(menuButton.targetGraphic, new System.Tuple<Vector2, Vector2>(menuButton.targetGraphic.rectTransform.anchoredPosition, charaPoss));
 
             var charaItems = buttonGroups[FooterButtonGroup.Character];
             var space = 122;
-            charaItems.Add(organizationButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130, charaPoss));
-            charaItems.Add(trainingButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space, charaPoss));
-            charaItems.Add(sceneButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space * 2, charaPoss));
-            charaItems.Add(pieceButton.targetGraphic, new UniRx.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space * 3, charaPoss));
+            charaItems.Add(organizationButton.targetGraphic, new System.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130, charaPoss));
+            charaItems.Add(trainingButton.targetGraphic, new System.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space, charaPoss));
+            charaItems.Add(sceneButton.targetGraphic, new System.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space * 2, charaPoss));
+            charaItems.Add(pieceButton.targetGraphic, new System.Tuple<Vector2, Vector2>(charaPoss + Vector2.right * 130 + Vector2.right * space * 3, charaPoss));
 
             homeButton.onValueChanged.AddListener((f) =>
             {
@@ -129,7 +129,7 @@ namespace Galvezo.UI
 
 
             homeButton.onValueChanged.Invoke(true);
-            NowHome.Zip(NowHome.Skip(1), (x, y) => new UniRx.Tuple<bool, bool>(x, y))
+            NowHome.Zip(NowHome.Skip(1), (x, y) => new System.Tuple<bool, bool>(x, y))
                .Subscribe(tuple => OnChangeState(tuple.Item1, tuple.Item2)).AddTo(gameObject);
 
             // ヘッダーメニューから次のシーン遷移に行こうとしているので、フッターメニューでも戻る処理をする
@@ -264,7 +264,7 @@ namespace Galvezo.UI
         /// <summary>
         /// ボタンの表示を更新
         /// </summary>
-        private void ShowItem(Dictionary<Graphic, UniRx.Tuple<Vector2, Vector2>> buttons, bool show)
+        private void ShowItem(Dictionary<Graphic, System.Tuple<Vector2, Vector2>> buttons, bool show)
         {
             homeButton.enabled = false;
             foreach (var button in buttons.Keys)

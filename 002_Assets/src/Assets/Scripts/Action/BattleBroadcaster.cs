@@ -14,7 +14,7 @@ namespace Galvezo.Scene.Action
 
     public class BattleBroadcaster : IDisposable
     {
-        public UniRx.IObservable<UniRx.Unit> Updatable { get; private set; }
+        public System.IObservable<UniRx.Unit> Updatable { get; private set; }
         public LaunchBroadcasterList SkillLaunchBroadcasterList { get; private set; }
         public Galvezo.Battle.Skill.BroadcasterList SkillBroadcasterList { get; private set; }
         public RelationList SkillRelationList { get; private set; }

@@ -59,7 +59,7 @@ namespace Galvezo.UI.Battle
 
       ChangeCharacter(0, this.player.CurrentNumber.Value);
       this.player.CurrentNumber
-        .Zip(this.player.CurrentNumber.Skip(1), (x, y) => new UniRx.Tuple<int, int>(x, y))
+        .Zip(this.player.CurrentNumber.Skip(1), (x, y) => new System.Tuple<int, int>(x, y))
         .Subscribe(t => {
           StartCoroutine(ChangeCoroutine(t.Item1, t.Item2));
         }).AddTo(this.player.Controller.gameObject);

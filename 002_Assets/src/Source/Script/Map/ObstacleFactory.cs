@@ -1,3 +1,4 @@
+using System;
 using Galvezo.Asset;
 using UniRx;
 using UnityEngine;

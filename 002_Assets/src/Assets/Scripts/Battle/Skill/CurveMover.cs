@@ -18,7 +18,7 @@ namespace Galvezo.Battle.Skill
 		protected SkillCurveMovingSetting Moving;
 		protected TimeSpan StartTime;
 		protected TimeSpan DurationTime;
-		protected UniRx.IObservable<TimeSpan> Updatable;
+		protected System.IObservable<TimeSpan> Updatable;
 		protected UpdatableEvents UpdatableEvents;
 		protected PlayerSkillType SkillType;
 
@@ -31,7 +31,7 @@ namespace Galvezo.Battle.Skill
 		protected float AngularVelocity;
 		protected float elapsedSeconds;
 
-		public CurveMover(Broadcaster skillInstance, SkillCharacter character, SkillCurveMovingSetting moving, UniRx.IObservable<TimeSpan> updatable, UpdatableEvents updatableEvents, float playSpeed, PlayerSkillType skillType)
+		public CurveMover(Broadcaster skillInstance, SkillCharacter character, SkillCurveMovingSetting moving, System.IObservable<TimeSpan> updatable, UpdatableEvents updatableEvents, float playSpeed, PlayerSkillType skillType)
 		{
 			this.SkillInstance = skillInstance;
 			this.SkillInstance.Subscribe(this);

@@ -26,7 +26,7 @@ namespace Galvezo.Battle.Skill
 		protected SkillEffectSetting Setting;
 		protected UnityEngine.Transform Parent;
 		protected Func<Transform> Offset;
-		protected UniRx.IObservable<TimeSpan> Updatable;
+		protected System.IObservable<TimeSpan> Updatable;
 		protected EffectController EffectRoot;
 
 		protected UniRx.CompositeDisposable disposable;
@@ -41,12 +41,12 @@ namespace Galvezo.Battle.Skill
 		/// </summary>
 		protected bool IsStandAloneSkill;
 
-		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, Func<Transform> offset, UniRx.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType, bool isStandAloneSkill = false)
+		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, Func<Transform> offset, System.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType, bool isStandAloneSkill = false)
 			: this(skillInstance, effect, Generator.FixedEffectRoot.gameObject, offset, updatable, events, playSpeed, skillType, isStandAloneSkill)
 		{
 		}
 
-		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, GameObject parent, UniRx.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType)
+		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, GameObject parent, System.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType)
 			: this(skillInstance, effect, parent,
 					() => new Transform { position = new Vector3(effect.OffsetX, effect.OffsetY, effect.OffsetZ), rotation = Quaternion.identity },
 					updatable, events, playSpeed, skillType
@@ -54,7 +54,7 @@ namespace Galvezo.Battle.Skill
 		{
 		}
 
-		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, GameObject parent, Func<Transform> offset, UniRx.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType, bool isStandAloneSkill = false)
+		public Effect(Broadcaster skillInstance, SkillEffectSetting effect, GameObject parent, Func<Transform> offset, System.IObservable<TimeSpan> updatable, UpdatableEvents events, float playSpeed, PlayerSkillType skillType, bool isStandAloneSkill = false)
 		{
 			if (parent == null || effect.DurationTime <= 0.0)
 			{

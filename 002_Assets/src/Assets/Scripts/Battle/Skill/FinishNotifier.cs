@@ -10,12 +10,12 @@ namespace Galvezo.Battle.Skill
 	{
 		Broadcaster skillInstance;
 
-		protected UniRx.IObservable<TimeSpan> Updatable;
+		protected System.IObservable<TimeSpan> Updatable;
 
 		IDisposable updateDisposable;
 		CharacterState characterState;
 
-		public FinishNotifier(Broadcaster skillInstance, CharacterState characterState, TimeSpan duration, UniRx.IObservable<TimeSpan> updatable)
+		public FinishNotifier(Broadcaster skillInstance, CharacterState characterState, TimeSpan duration, System.IObservable<TimeSpan> updatable)
 		{
 			this.skillInstance = skillInstance;
 			this.skillInstance.Subscribe(this);

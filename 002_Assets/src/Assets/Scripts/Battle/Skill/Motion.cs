@@ -15,9 +15,9 @@ namespace Galvezo.Battle.Skill
             public Broadcaster SkillInstance;
             public SkillMotionSetting Setting;
             public TimeSpan Shift;
-            public UniRx.IObservable<TimeSpan> Updatable;
+            public System.IObservable<TimeSpan> Updatable;
             public Galvezo.Character.Animation.Motion Motion;
-            public UniRx.IObserver<Unit> MotionEndNotifier;
+            public System.IObserver<Unit> MotionEndNotifier;
             public UpdatableEvents UpdatableEvents;
             public float PlaySpeed;
             public PlayerSkillType SkillType;
@@ -25,10 +25,10 @@ namespace Galvezo.Battle.Skill
 
         Broadcaster SkillInstance;
         Galvezo.Character.Animation.Motion motion;
-        UniRx.IObserver<Unit> motionEndNotifier;
+        System.IObserver<Unit> motionEndNotifier;
         SkillMotionSetting setting;
         TimeSpan shift;
-        UniRx.IObservable<TimeSpan> updatable;
+        System.IObservable<TimeSpan> updatable;
         float motionSpeed;
         UpdatableEvents updatableEvents;
 

@@ -5,10 +5,10 @@ namespace Galvezo.Battle.Skill
 {
 	public class Observables
 	{
-		public UniRx.IObservable<TimeSpan> Updatable = new Subject<TimeSpan>();
+		public System.IObservable<TimeSpan> Updatable = new Subject<TimeSpan>();
 
-		public UniRx.IObserver<Unit> AttackUnbinder = new Subject<Unit>();
-		public UniRx.IObserver<Unit> WazaUnbinder = new Subject<Unit>();
-		public UniRx.IObserver<Unit> MotionEndNotifier = new Subject<Unit>();
+		public System.IObserver<Unit> AttackUnbinder = new Subject<Unit>();
+		public System.IObserver<Unit> WazaUnbinder = new Subject<Unit>();
+		public System.IObserver<Unit> MotionEndNotifier = new Subject<Unit>();
 	}
 }

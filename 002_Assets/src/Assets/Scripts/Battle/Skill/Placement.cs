@@ -19,7 +19,7 @@ namespace Galvezo.Battle.Skill
 		protected Vector3 offset;
 		protected Effect effect;
 
-		protected UniRx.IObservable<TimeSpan> updatable;
+		protected System.IObservable<TimeSpan> updatable;
 
 		protected CompositeDisposable disposables;
 
@@ -28,7 +28,7 @@ namespace Galvezo.Battle.Skill
 
 		protected PlayerSkillType skillType;
 
-		public Placement(SkillInstanceID instanceID, SkillActionID actionID, Broadcaster skillInstance, PlacementAttackType setting, Vector3 position, Quaternion rotation, float startTime, float durationTime, Vector3 offset, UniRx.IObservable<TimeSpan> updatable, ServiceBroadcasterList actionBroadcasterList, ServiceUpdatable.UpdatableEvents updatableEvents, float playSpeed, PlayerSkillType skillType)
+		public Placement(SkillInstanceID instanceID, SkillActionID actionID, Broadcaster skillInstance, PlacementAttackType setting, Vector3 position, Quaternion rotation, float startTime, float durationTime, Vector3 offset, System.IObservable<TimeSpan> updatable, ServiceBroadcasterList actionBroadcasterList, ServiceUpdatable.UpdatableEvents updatableEvents, float playSpeed, PlayerSkillType skillType)
 		{
 			this.SkillInstance = skillInstance;
 			this.SkillInstance.Subscribe(this);

@@ -58,7 +58,7 @@ namespace Galvezo.Battle.Skill
         ///     スキルのTimeLineが起動した
         ///     時点で情報を流す
         /// </param>
-        /// <param name="updatable">各サービスを駆動させるための UniRx.IObservable trigger</param>
+        /// <param name="updatable">各サービスを駆動させるための System.IObservable trigger</param>
         public static void StartOwnWaza(Broadcaster broadcaster, SkillSetting skill, float angle, IObserver<SkillTimelineSetting> startNotifier, IObservable<Unit> updatable,
                                         CharacterExchanger characterExchanger)
         {

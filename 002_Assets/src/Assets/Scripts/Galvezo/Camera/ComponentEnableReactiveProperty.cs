@@ -57,7 +57,7 @@ namespace Galvezo.Camera
             return this.EnableReactiveProperty.IsRequiredSubscribeOnCurrentThread();
         }
 
-        public IDisposable Subscribe(UniRx.IObserver<bool> observer)
+        public IDisposable Subscribe(System.IObserver<bool> observer)
         {
             return EnableReactiveProperty.Subscribe(observer);
         }

@@ -52,7 +52,7 @@ namespace Galvezo.Scene.Title
 			}).AddTo(this.gameObject);
 		}
 
-		private UniRx.IObservable<UniRx.Unit> InstallAssetBundles()
+		private System.IObservable<UniRx.Unit> InstallAssetBundles()
 		{
 			TextAsset textAsset = Resources.Load<TextAsset>("EmbeddedAssetBundles");
 			if (textAsset == null)
@@ -320,7 +320,7 @@ namespace Galvezo.Scene.Title
 			}
 		}
 
-		private UniRx.IObservable<UniRx.Unit> LoadTutorialResources()
+		private System.IObservable<UniRx.Unit> LoadTutorialResources()
 		{
 			var requireTutorialResourceNames = TutorialSettingHoler.GetNotClearedTutorialResourceNames();
 			return TutorialResourceHolder.LoadResources(requireTutorialResourceNames);

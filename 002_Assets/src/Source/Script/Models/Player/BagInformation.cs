@@ -36,7 +36,7 @@ namespace Galvezo.Models.Player
             }
         }
 
-        public UniRx.IObservable<Unit> UpdateAsync()
+        public System.IObservable<Unit> UpdateAsync()
         {
             return new GetPlayerInfoRequest().Send()
                 .Select(res =>

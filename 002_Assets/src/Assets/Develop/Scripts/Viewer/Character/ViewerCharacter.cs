@@ -235,7 +235,7 @@ namespace Galvezo.Viewer.Character
             Controller.InitializeShadow(shadowBounds);
         }
 
-        private void AttackContent(NormalAttackID normalAttackId,SkillID attackId, int combinationStep, float angle, UniRx.IObserver<Unit> unbinder, UniRx.IObserver<Unit> resetter)
+        private void AttackContent(NormalAttackID normalAttackId,SkillID attackId, int combinationStep, float angle, System.IObserver<Unit> unbinder, System.IObserver<Unit> resetter)
         {
             var skill = Locator.Instance.Skill.GetOrDefault(attackId);
             WazaService.Attack(this, Broadcaster, normalAttackId, skill, combinationStep, angle , unbinder, Controller.WazaControl.Bind(), resetter);
@@ -246,7 +246,7 @@ namespace Galvezo.Viewer.Character
             Scene.Action.Character.Player.AttackService.OwnAttackReset(null, Controller.Mover.transform.eulerAngles.y);
         }
 
-        public void StartWaza(SkillID skillId, int deckIndex, PlayerSkillType skillType, float angle, UniRx.IObserver<Unit> unbinder, UniRx.IObserver<Unit> motionEndNotifier)
+        public void StartWaza(SkillID skillId, int deckIndex, PlayerSkillType skillType, float angle, System.IObserver<Unit> unbinder, System.IObserver<Unit> motionEndNotifier)
         {
             var skill = Locator.Instance.Skill.GetOrDefault(skillId);
             WazaService.StartWaza(this, Broadcaster, skill ,skillType, angle, Controller.AttackControl.ForWazaBind(), unbinder, motionEndNotifier);
@@ -256,7 +256,7 @@ namespace Galvezo.Viewer.Character
     public static class WazaService
     {
 	    private const string PlayerId = "1";
-        public static void Attack(this ViewerCharacter player, BattleBroadcaster battleBroadcaster, NormalAttackID normalAttackId, SkillSetting normalAttack, int combinationStep, float angle, UniRx.IObserver<Unit> attackUnbinder, UniRx.IObserver<Unit> wazaUnbinder, UniRx.IObserver<Unit> resetter)
+        public static void Attack(this ViewerCharacter player, BattleBroadcaster battleBroadcaster, NormalAttackID normalAttackId, SkillSetting normalAttack, int combinationStep, float angle, System.IObserver<Unit> attackUnbinder, System.IObserver<Unit> wazaUnbinder, System.IObserver<Unit> resetter)
         {
             var skillInstanceId = Battle.Skill.InstanceIDIssuer.Issue();
             battleBroadcaster.SkillRelationList.Add(skillInstanceId, normalAttack.Timeline.ID);
@@ -276,7 +276,7 @@ namespace Galvezo.Viewer.Character
             Battle.Skill.WazaStarter.Attack(skillInstanceId, broadcaster, character, skillInformation, normalAttack.Timeline, observables, battleBroadcaster.SkillActionBroadcasterList);
         }
 
-        public static void StartWaza(this ViewerCharacter player, BattleBroadcaster battleBroadcaster, SkillSetting skill, PlayerSkillType skillType, float angle, UniRx.IObserver<Unit> attackUnbinder, UniRx.IObserver<Unit> wazaUnbinder, UniRx.IObserver<Unit> motionEndNotifier)
+        public static void StartWaza(this ViewerCharacter player, BattleBroadcaster battleBroadcaster, SkillSetting skill, PlayerSkillType skillType, float angle, System.IObserver<Unit> attackUnbinder, System.IObserver<Unit> wazaUnbinder, System.IObserver<Unit> motionEndNotifier)
         {
             var skillInstanceId = Battle.Skill.InstanceIDIssuer.Issue();
             battleBroadcaster.SkillRelationList.Add(skillInstanceId, skill.Timeline.ID);

@@ -272,7 +272,7 @@ namespace Galvezo.Generic.Message
             safeWord.Clear();
         }
 
-        public UniRx.IObservable<bool> CreateFilterObservable(string value)
+        public System.IObservable<bool> CreateFilterObservable(string value)
         {
             return
                 UniRx.Observable.Start(() =>
@@ -291,7 +291,7 @@ namespace Galvezo.Generic.Message
         }
 
 
-        public UniRx.IObservable<bool> CreateNonFilterObservable()
+        public System.IObservable<bool> CreateNonFilterObservable()
         {
             return
                 UniRx.Observable.Create<bool>(observer =>

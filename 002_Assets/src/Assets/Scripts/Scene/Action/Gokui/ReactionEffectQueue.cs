@@ -1,5 +1,6 @@
 namespace Galvezo.Scene.Action.Gokui
 {
+using System;
 	using System.Collections.Generic;
 	using Galvezo.Battle.Enchant;
 	using SolteRex.Action;
@@ -32,7 +33,7 @@ namespace Galvezo.Scene.Action.Gokui
 			public string enemyMasterId;
 		}
 
-		private UniRx.IObservable<UniRx.Unit> updatable;
+		private System.IObservable<UniRx.Unit> updatable;
 
 		/// <summary>魔法反射IDキュー Dictionary型のキーはプレイヤーID</summary>
 		private Dictionary<string, EffectQueue> effectQueues = new Dictionary<string, EffectQueue>();

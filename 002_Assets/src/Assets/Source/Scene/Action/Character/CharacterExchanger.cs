@@ -47,7 +47,7 @@ namespace Galvezo.Scene.Action.Character
             return player.CharacterDeck.Characters.First(x => x.Value.Id == characterId).Key;
         }
 
-        public void ExchangeWithSkill(SkillTimelineSetting timeline, UniRx.IObserver<SkillTimelineSetting> startNotifier, IObservable<TimeSpan> updatable)
+        public void ExchangeWithSkill(SkillTimelineSetting timeline, System.IObserver<SkillTimelineSetting> startNotifier, IObservable<TimeSpan> updatable)
         {
             LeaveCharacter(updatable, "player_motion_leave", LeaveSeconds, null);
 

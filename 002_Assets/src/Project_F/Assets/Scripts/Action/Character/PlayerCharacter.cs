@@ -346,7 +346,7 @@ namespace Galvezo.Scene.Action
 			}
 		}
 
-		void Attack(NormalAttackID normalAttackId, SkillID attackId, int combinationStep, float angle, UniRx.IObserver<Unit> unbinder, UniRx.IObserver<Unit> resetter)
+		void Attack(NormalAttackID normalAttackId, SkillID attackId, int combinationStep, float angle, System.IObserver<Unit> unbinder, System.IObserver<Unit> resetter)
 		{
 			var skillSetting = Singleton<Locator>.Instance.Skill.GetOrDefault(attackId);
 
@@ -362,8 +362,8 @@ namespace Galvezo.Scene.Action
 			int deckIndex,
 			PlayerSkillType skillType,
 			float angle,
-			UniRx.IObserver<Unit> unbinder,
-			UniRx.IObserver<Unit> motionEndNotifier)
+			System.IObserver<Unit> unbinder,
+			System.IObserver<Unit> motionEndNotifier)
 		{
 			// 他のスキル使用時に、使用するスキルが破棄済みだと実行されないので、先に他のスキルへ移る
 			if (skillType == PlayerSkillType.SpecialSkill)

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Vector4: a 4-component vector (shader parameters, homogeneous points).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector4 : IEquatable<Vector4>
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+
+		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
+		public bool Equals(Vector4 other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+
+		public override string ToString()
+		{
+			CultureInfo c = CultureInfo.InvariantCulture;
+			return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
+		}
+	}
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode: no touch, mouse, key or axis is ever pressed.
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+    }
+
+    public enum KeyCode
+    {
+        Escape = 27,
+    }
+
+    public struct Touch
+    {
+        public Vector2 position { get; set; }
+
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static Vector3 mousePosition
+        {
+            get { return Vector3.zero; }
+        }
+
+        public static bool GetMouseButton(int button) { return false; }
+
+        public static bool GetMouseButtonDown(int button) { return false; }
+
+        public static bool GetKey(KeyCode key) { return false; }
+
+        public static float GetAxis(string axisName) { return 0f; }
+
+        public static float GetAxisRaw(string axisName) { return 0f; }
+    }
+}
