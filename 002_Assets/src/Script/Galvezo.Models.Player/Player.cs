@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Galvezo.Network.Rpc;
 using Galvezo.Utility.Config;
-using Galvezo.Facade;
 using UniRx;
 using Galvezo.Utility;
 

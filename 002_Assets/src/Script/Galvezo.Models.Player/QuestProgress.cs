@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galvezo.Facade;
 using Galvezo.Network.Rpc;
 using UnityEngine;
 using UniRx;

@@ -5,6 +5,7 @@ using UnityEngine;
 
 namespace Galvezo.Utility
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// レンダリングのチェッカー
     /// </summary>
