@@ -5,15 +5,6 @@ using UnityEngine;
 
 namespace Galvezo.UI.WebView
 {
-    public enum UrlType
-    {
-        creale,
-        contact_us,
-        license,
-        episode,
-        giftcode_search
-    }
-
     public static class WebViewUrlHolder
     {
         static Dictionary<UrlType, string> urlContainer = new Dictionary<UrlType, string>();

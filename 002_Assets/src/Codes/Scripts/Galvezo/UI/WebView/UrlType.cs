@@ -11,6 +11,11 @@ namespace Galvezo.UI.WebView
         Terms,
         Privacy,
         Faq,
-        PlayStore
+        PlayStore,
+        creale,
+        contact_us,
+        license,
+        episode,
+        giftcode_search
     }
 }
