@@ -93,8 +93,16 @@ namespace UnityEngine
 
 		// Back to a blank engine for the next test: every object destroyed (OnDisable/OnDestroy run), coroutines,
 		// registered resources, scenes and PlayerPrefs cleared, Time restarted. SceneBuilder, FixedDeltaTime and ResourcesPath stay.
+		// Holds a key down (Input.GetKey answers true) until it is released.
+		public static void SetKey(KeyCode key, bool down)
+		{
+			if (down) Input.held.Add(key);
+			else Input.held.Remove(key);
+		}
+
 		public static void Reset()
 		{
+			Input.held.Clear();
 			Lifecycle.DestroyEverything();
 			Scheduler.Clear();
 			Resources.Clear();

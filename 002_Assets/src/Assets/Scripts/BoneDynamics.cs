@@ -445,7 +445,7 @@ public class BoneDynamics : MonoBehaviour
 
     void CheckDistance()
     {
-        var cam = Camera.main != null ? Camera.main.transform : null;
+        var cam = UnityEngine.Camera.main != null ? UnityEngine.Camera.main.transform : null;
         if (cam != null)
         {
             float dist = (cam.position - transform.position).sqrMagnitude;

@@ -5,7 +5,6 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 
-using Galvezo.Battle.Game.PartyMember;
 using Galvezo.Character.Animation;
 using Galvezo.Character.Model;
 

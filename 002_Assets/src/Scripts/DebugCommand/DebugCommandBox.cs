@@ -54,7 +54,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugChangeLevelRequest { Level = level },
+			Api.Requester.Send(new DebugChangeLevelRequest { Level = level },
 				(DebugChangeLevelResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -72,10 +72,10 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugChangeLevelRequest { Level = level },
+			Api.Requester.Send(new DebugChangeLevelRequest { Level = level },
 				(DebugChangeLevelResponse res) => 
 				{
-					Requester.Send(new DebugChangeExpRequest { Exp = -1 },
+					Api.Requester.Send(new DebugChangeExpRequest { Exp = -1 },
 						(DebugChangeExpResponse res2) => 
 						{
 							AddLog("送信が完了しました！");
@@ -94,7 +94,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugChangeExpRequest { Exp = exp },
+			Api.Requester.Send(new DebugChangeExpRequest { Exp = exp },
 				(DebugChangeExpResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -113,7 +113,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugChangeGoldRequest { Gold = gold },
+			Api.Requester.Send(new DebugChangeGoldRequest { Gold = gold },
 				(DebugChangeGoldResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -134,7 +134,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugGetAllCharacterPiecesRequest { Count = count },
+			Api.Requester.Send(new DebugGetAllCharacterPiecesRequest { Count = count },
 				(DebugGetAllCharacterPiecesResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -156,7 +156,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugCreateCharacterPieceRequest { Id = id, Count = count },
+			Api.Requester.Send(new DebugCreateCharacterPieceRequest { Id = id, Count = count },
 				(DebugCreateCharacterPieceResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -175,7 +175,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugCreateUniversalPieceRequest { Count = count },
+			Api.Requester.Send(new DebugCreateUniversalPieceRequest { Count = count },
 				(DebugCreateUniversalPieceResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -221,7 +221,7 @@ namespace Galvezo.DebugCommand
 				list.Add(new StrengtheningMaterial { Id=ids[i], Count=count });
 			}
 			
-			Requester.Send(new DebugChangeStrengtheningMaterialsRequest { Materials = list },
+			Api.Requester.Send(new DebugChangeStrengtheningMaterialsRequest { Materials = list },
 				(DebugChangeStrengtheningMaterialsResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -243,7 +243,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugCreateSkillCardsRequest { Id = id, Count = count },
+			Api.Requester.Send(new DebugCreateSkillCardsRequest { Id = id, Count = count },
 				(DebugCreateSkillCardsResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -265,7 +265,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugGetAllSkillCardsRequest { Count = count },
+			Api.Requester.Send(new DebugGetAllSkillCardsRequest { Count = count },
 				(DebugGetAllSkillCardsResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -281,7 +281,7 @@ namespace Galvezo.DebugCommand
 		{
 			int level = ToInt(param);
 			
-			Requester.Send(new DebugChangeSkillCardsLevelRequest { Level = level },
+			Api.Requester.Send(new DebugChangeSkillCardsLevelRequest { Level = level },
 				(DebugChangeSkillCardsLevelResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -314,7 +314,7 @@ namespace Galvezo.DebugCommand
 			
 			List<LimitBreakingMaterial> list = ids.Select(x => new LimitBreakingMaterial { Id=x, Count=count }).ToList();
 			
-			Requester.Send(new DebugChangeLimitBreakingMaterialsRequest { Materials = list },
+			Api.Requester.Send(new DebugChangeLimitBreakingMaterialsRequest { Materials = list },
 				(DebugChangeLimitBreakingMaterialsResponse res) =>
 				{
 					AddLog("送信が完了しました！");
@@ -336,7 +336,7 @@ namespace Galvezo.DebugCommand
 				return;
 			}
 			
-			Requester.Send(new DebugChangeIterationCountOfQuestRequest {
+			Api.Requester.Send(new DebugChangeIterationCountOfQuestRequest {
 				QuestId = questId,
 				Count = iterationCount
 			},
@@ -357,7 +357,7 @@ namespace Galvezo.DebugCommand
 		{
 			string chapterId = param;
 			
-			Requester.Send(new DebugFinishQuestByChapterIdRequest {
+			Api.Requester.Send(new DebugFinishQuestByChapterIdRequest {
 				ChapterId = chapterId
 			},
 				(DebugFinishQuestByChapterIdResponse res) =>

@@ -11,6 +11,7 @@ namespace Galvezo.UI
     using UnityEngine;
     using UnityEngine.UI;
     using UniRx;
+    using Player = Galvezo.Models.Player.Player;
 
     /// <summary>
     /// フッターメニュー

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Galvezo.Utility;
-using Galvezo.Utility.FileSystem;
 using SolteRex;
 using UnityEngine;
 

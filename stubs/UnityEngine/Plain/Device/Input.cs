@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode: no touch, mouse, key or axis is ever pressed.
+// Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode: no touch, mouse or axis is ever pressed; a key only when the host or a test holds it (Engine.SetKey).
 namespace UnityEngine
 {
     public enum TouchPhase
@@ -9,6 +9,17 @@ namespace UnityEngine
     public enum KeyCode
     {
         Escape = 27,
+    }
+
+    public enum DeviceOrientation
+    {
+        Unknown,
+        Portrait,
+        PortraitUpsideDown,
+        LandscapeLeft,
+        LandscapeRight,
+        FaceUp,
+        FaceDown,
     }
 
     public struct Touch
@@ -39,7 +50,15 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return false; }
 
-        public static bool GetKey(KeyCode key) { return false; }
+        // Keys held down: only the host or a test sets them, through Engine.SetKey.
+        internal static readonly System.Collections.Generic.HashSet<KeyCode> held = new System.Collections.Generic.HashSet<KeyCode>();
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+
+        public static DeviceOrientation deviceOrientation
+        {
+            get { return DeviceOrientation.Unknown; }
+        }
 
         public static float GetAxis(string axisName) { return 0f; }
 

@@ -40,12 +40,15 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_Equality(GokuiId x, GokuiId y) {
+		public static bool operator ==(GokuiId x, GokuiId y) {
 			return object.ReferenceEquals(x, y) ||
 				!object.ReferenceEquals(x, null) &&
 				!object.ReferenceEquals(y, null) &&
 				x.Value == y.Value;
+		}
+
+		public static bool operator !=(GokuiId x, GokuiId y) {
+			return !(x == y);
 		}
 	}
 }

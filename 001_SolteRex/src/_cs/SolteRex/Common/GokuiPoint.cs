@@ -40,10 +40,13 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_LessThanOrEqual(GokuiPoint x, GokuiPoint y) {
+		public static bool operator <=(GokuiPoint x, GokuiPoint y) {
 			return object.ReferenceEquals(x, null) ||
 				x.CompareTo(y) <= 0;
+		}
+
+		public static bool operator >=(GokuiPoint x, GokuiPoint y) {
+			return y <= x;
 		}
 
 		public static GokuiPoint operator +(GokuiPoint x, GokuiPoint y) {

@@ -44,12 +44,15 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_Equality(IconID x, IconID y) {
+		public static bool operator ==(IconID x, IconID y) {
 			return object.ReferenceEquals(x, y) ||
 				!object.ReferenceEquals(x, null) &&
 				!object.ReferenceEquals(y, null) &&
 				x.Value == y.Value;
+		}
+
+		public static bool operator !=(IconID x, IconID y) {
+			return !(x == y);
 		}
 	}
 }

@@ -40,12 +40,15 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_Equality(MasteryId x, MasteryId y) {
+		public static bool operator ==(MasteryId x, MasteryId y) {
 			return object.ReferenceEquals(x, y) ||
 				!object.ReferenceEquals(x, null) &&
 				!object.ReferenceEquals(y, null) &&
 				x.Value == y.Value;
+		}
+
+		public static bool operator !=(MasteryId x, MasteryId y) {
+			return !(x == y);
 		}
 	}
 }

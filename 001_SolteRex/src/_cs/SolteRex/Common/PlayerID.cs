@@ -44,12 +44,15 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_Equality(PlayerID x, PlayerID y) {
+		public static bool operator ==(PlayerID x, PlayerID y) {
 			return object.ReferenceEquals(x, y) ||
 				!object.ReferenceEquals(x, null) &&
 				!object.ReferenceEquals(y, null) &&
 				x.Value == y.Value;
+		}
+
+		public static bool operator !=(PlayerID x, PlayerID y) {
+			return !(x == y);
 		}
 	}
 }

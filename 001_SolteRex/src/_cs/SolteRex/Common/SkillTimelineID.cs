@@ -44,12 +44,15 @@ namespace SolteRex {
 			return Value.Equals(o.Value);
 		}
 
-		[SpecialName]
-		public static bool op_Equality(SkillTimelineID x, SkillTimelineID y) {
+		public static bool operator ==(SkillTimelineID x, SkillTimelineID y) {
 			return object.ReferenceEquals(x, y) ||
 				!object.ReferenceEquals(x, null) &&
 				!object.ReferenceEquals(y, null) &&
 				x.Value == y.Value;
+		}
+
+		public static bool operator !=(SkillTimelineID x, SkillTimelineID y) {
+			return !(x == y);
 		}
 	}
 }

@@ -32,7 +32,6 @@ using SolteRex.Action;
 using StoreProduct = Galvezo.Generic.StoreProduct;
 using Galvezo.Generic.Skit;
 using Skill = Galvezo.Generic.Skill;
-using Galvezo.Generic.Skit.BattleSetting;
 
 namespace Galvezo
 {
@@ -60,7 +59,7 @@ namespace Galvezo
         /// </summary>
         private void InitializeSettingCacheHolder()
         {
-            SettingLoader = new Generic.SettingLoader(Config.NetworkHost.CacheServerUri);
+            SettingLoader = new Generic.SettingLoader(Utility.Config.NetworkHost.CacheServerUri);
 
             General = new Generic.General.SettingHolder(JsonNames.General);
             SettingLoader.RegisterSettingHolder(General);
@@ -74,13 +73,13 @@ namespace Galvezo
             SettingLoader.RegisterSettingHolder(swSettingHolder);
             WordsFilter = new WordFilter(nswSettingHolder, swSettingHolder);
 
-            var characterMasterHolder = new Character.MasterSettingHolder(JsonNames.CharacterMaster);
-            var characterStatusHolder = new Character.StatusSettingHolder(JsonNames.CharacterStatus);
+            var characterMasterHolder = new Generic.Character.MasterSettingHolder(JsonNames.CharacterMaster);
+            var characterStatusHolder = new Generic.Character.StatusSettingHolder(JsonNames.CharacterStatus);
             var characterAppearanceHolder = new Generic.Appearance.CharacterSettingHolder(JsonNames.CharacterAppearance);
             SettingLoader.RegisterSettingHolder(characterMasterHolder);
             SettingLoader.RegisterSettingHolder(characterStatusHolder);
             SettingLoader.RegisterSettingHolder(characterAppearanceHolder);
-            this.Character = new Character.SettingHolderBundle(characterMasterHolder, characterStatusHolder,
+            this.Character = new Generic.Character.SettingHolderBundle(characterMasterHolder, characterStatusHolder,
                 characterAppearanceHolder);
 
             var enemyMasterHolder = new Generic.Enemy.MasterSettingHolder(JsonNames.EnemyMasterKey);
@@ -190,7 +189,7 @@ namespace Galvezo
 
         public Generic.General.SettingHolder General { get; private set; }
 
-        public Character.SettingHolderBundle Character { get; private set; }
+        public Generic.Character.SettingHolderBundle Character { get; private set; }
 
         public Generic.Enemy.SettingHolderBundle Enemy { get; private set; }
 

@@ -5,7 +5,7 @@ namespace Galvezo
     public class CameraDepthModeSetting : MonoBehaviour
     {
         [SerializeField]
-        Camera camera;
+        UnityEngine.Camera camera;
         [SerializeField]
         DepthTextureMode mode = DepthTextureMode.Depth;
 
@@ -13,7 +13,7 @@ namespace Galvezo
         {
             if (camera == null)
             {
-                camera = Camera.main;
+                camera = UnityEngine.Camera.main;
             }
             camera.depthTextureMode = mode;
         }

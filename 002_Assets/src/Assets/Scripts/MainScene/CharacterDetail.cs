@@ -9,6 +9,7 @@ using SolteRex;
 
 namespace Galvezo.UI
 {
+    using Character = Galvezo.Network.Rpc.Character;
     /// <summary>
     /// キャラクター画面
     /// </summary>

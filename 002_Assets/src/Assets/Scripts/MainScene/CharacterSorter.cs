@@ -5,6 +5,7 @@ using Galvezo.Network.Rpc;
 
 namespace Galvezo.UI
 {
+    using Character = Galvezo.Network.Rpc.Character;
     /// <summary>
     /// キャラクターを何かで並び変える
     /// </summary>

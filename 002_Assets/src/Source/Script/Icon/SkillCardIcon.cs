@@ -1,7 +1,6 @@
 using Galvezo.Api;
 using Galvezo.Asset;
 using Galvezo.UI;
-using Galvezo.UI.Tab;
 using SolteRex;
 using System;
 using TMPro;

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 
 namespace Galvezo.Icon
 {
+    using Environment = System.Environment;
     public class SkillCardIconLarge : MonoBehaviour
     {
         static readonly MessageId levelTextFormat = new MessageId("Msg_Common_6040");

@@ -15,6 +15,7 @@ using Galvezo.Asset;
 
 namespace Galvezo.Asset.AssetBundle
 {
+	using Scene = UnityEngine.SceneManagement.Scene;
 	public static class Loader
 	{
 		static uint concurrentDownloading = 5;

@@ -35,7 +35,7 @@ namespace Galvezo.Asset.AssetBundle
 		{
 			get
 			{
-				string host = Config.NetworkHost.AssetBundleServerUri + "assetbundles/Production/";
+				string host = Utility.Config.NetworkHost.AssetBundleServerUri + "assetbundles/Production/";
 				return new Uri(string.Format("{0}/{1}/", host, Folder));
 			}
 		}

@@ -10,13 +10,13 @@ namespace Galvezo
         /// <summary>
         /// キャラクターが持つ制限解放段階から、現在の制限レベルを返す
         /// </summary>
-        public static int GetLimitLevel(this Character character)
+        public static int GetLimitLevel(this Network.Rpc.Character character)
         => Singleton<Locator>.Instance.LimitLevel.GetLimitLevel(character.LimitBreakingLevel);
 
         /// <summary>
         /// キャラクターが持つ制限解放段階から、制限を解放できるかを返す
         /// </summary>
-        public static bool IsLimitBreak(this Character character)
+        public static bool IsLimitBreak(this Network.Rpc.Character character)
         => Singleton<Locator>.Instance.LimitLevel.IsLimitBreak(character.LimitBreakingLevel + 1);
 
         public static int GetLimitLevel(this SkillCardClassification cardClassification)

@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Galvezo.Environment
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Edge detection.
     /// </summary>

@@ -4,6 +4,7 @@ using UnityEngine.Rendering;
 
 namespace Galvezo.Environment
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Render target buffer.
     /// </summary>

@@ -4,6 +4,7 @@ using UnityEngine.Rendering;
 
 namespace Galvezo.Environment
 {
+    using Camera = UnityEngine.Camera;
     /// <summary>
     /// Manager of shadow creating
     /// </summary>

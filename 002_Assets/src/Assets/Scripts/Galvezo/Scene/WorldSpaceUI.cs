@@ -109,7 +109,7 @@ namespace Galvezo.Scene
 
         void UpdateComponentPosition(Transform playerTransform, Transform componentTransform, Vector2 offset)
         {
-            componentTransform.position = RectTransformUtility.WorldToScreenPoint(Camera.main, playerTransform.position) + offset;
+            componentTransform.position = RectTransformUtility.WorldToScreenPoint(UnityEngine.Camera.main, playerTransform.position) + offset;
         }
 
         public void GenerateOverheadMessage(string message, IOverheadUIHolder speaker, float remainTime = 2f, float offsetY = 0f)

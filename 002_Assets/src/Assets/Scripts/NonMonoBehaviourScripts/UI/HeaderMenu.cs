@@ -5,8 +5,6 @@ using SolteRex;
 using Galvezo.UI.WebView;
 using Galvezo.Utility;
 using Galvezo.Scene;
-using Galvezo.UI.Components;
-using Galvezo.Coroutines.Effect;
 using Galvezo.Models.Player;
 using Galvezo.Models;
 

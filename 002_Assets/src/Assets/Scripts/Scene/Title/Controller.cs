@@ -244,7 +244,7 @@ namespace Galvezo.Scene.Title
 			}
 			Darken.Instance.Push();
 
-			var request = new GetSystemGuideRequest();
+			var request = new Api.GetSystemGuideRequest();
 			request.Send().Subscribe(_ =>
 			{
 				Darken.Instance.Pop();

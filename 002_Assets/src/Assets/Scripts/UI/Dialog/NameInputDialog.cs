@@ -39,7 +39,7 @@ namespace Galvezo.UI.Dialog
                     return;
                 }
 
-                var playerCheckWindow = Controller.Instance.AddWindow(WindowType.DialogNameConfirm, Layer.Front, isKeepWindow: true) as PlayerNameConfirmWindow;
+                var playerCheckWindow = Controller.Instance.AddWindow(WindowType.DialogNameConfirm, Layer.Front) as PlayerNameConfirmWindow;
                 playerCheckWindow.SetDialog(inputField.text, (bool answer) =>
                 {
                     if (!answer)

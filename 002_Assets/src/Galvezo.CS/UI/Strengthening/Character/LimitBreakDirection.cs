@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Galvezo.Extensions;
 using Galvezo.Sound;
 using Galvezo.Network.Rpc;
 using Galvezo.Generic.Character;

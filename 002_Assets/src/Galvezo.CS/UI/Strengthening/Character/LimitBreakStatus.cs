@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using Galvezo.Utility;
 using Galvezo.Network.Rpc;
-using Galvezo.Extensions;
 
 namespace Galvezo.UI.Strengthening.Character
 {

@@ -1,5 +1,4 @@
 using Galvezo;
-using Galvezo.Extensions;
 using Galvezo.Generic.Item;
 using Galvezo.Models.Player;
 using Galvezo.Sound;

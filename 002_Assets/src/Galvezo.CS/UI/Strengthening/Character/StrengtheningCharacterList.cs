@@ -1,4 +1,3 @@
-using Galvezo.Extensions;
 using Galvezo.Utility;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Galvezo.Extensions;
 using Galvezo.Network.Rpc;
 using Galvezo.Utility;
 using SolteRex;

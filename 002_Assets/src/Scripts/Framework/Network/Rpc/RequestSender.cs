@@ -7,6 +7,7 @@ using Galvezo.Utility;
 using Galvezo.UI;
 
 namespace Galvezo.Network.Rpc {
+    using Environment = System.Environment;
     public class RequestSender {
         private readonly string baseUri = string.Empty;
 

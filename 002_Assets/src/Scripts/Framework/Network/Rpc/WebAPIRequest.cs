@@ -14,7 +14,7 @@ namespace Galvezo.Network.Rpc {
         protected WebAPIRequest() { }
 
         public IObservable<ResponseType> Send() {
-            RequestSender sender = new RequestSender(Config.NetworkHost.ApiUri);
+            RequestSender sender = new RequestSender(Utility.Config.NetworkHost.ApiUri);
             return sender.Send(this);
         }
     }

@@ -7,6 +7,8 @@ using UniRx;
 
 namespace Galvezo.Models.Player
 {
+    using GStone = Galvezo.Purchase.GStone;
+
     public class BagInformation : IDisposable
     {
         IDisposable disposable;

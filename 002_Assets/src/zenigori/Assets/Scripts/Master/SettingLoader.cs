@@ -1,8 +1,6 @@
 namespace Galvezo.Generic {
     using Galvezo.Network.CacheServer;
     using SolteRex.Action;
-    using SolteRex.Skit;
-    using SolteRex.SkillCard;
     using SolteRex;
     using System;
     using System.Linq;

@@ -108,7 +108,7 @@ namespace Galvezo.Skit
 
 		private void OnScreenRotated(ScreenRotateState rotateState)
 		{
-			if (rotateState == ScreenRotateState.PORTRAIT)
+			if (rotateState == ScreenRotateState.Partrait)
 			{
 				skipButton.image.enabled = true;
 				maximaizeButton.image.enabled = true;

@@ -32,8 +32,8 @@ namespace Galvezo.Generic.Campaign
                 cache[type] = new CampaignSetting
                 {
                     type = type,
-                    startAt = campaigns[i].startAt.ToDateTime(),
-                    endAt = campaigns[i].endAt.ToDateTime(),
+                    startAt = Generic.Deserializer.ToDateTime(campaigns[i].startAt),
+                    endAt = Generic.Deserializer.ToDateTime(campaigns[i].endAt),
                     rate = campaigns[i].rate,
                 };
             }

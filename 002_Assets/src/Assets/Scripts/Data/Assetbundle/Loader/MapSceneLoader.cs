@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 
 namespace Galvezo.Asset
 {
+	using Scene = UnityEngine.SceneManagement.Scene;
 	public static class MapSceneLoader
     {
         public static IObservable<Scene> LoadLevelAsync(string bundleName)

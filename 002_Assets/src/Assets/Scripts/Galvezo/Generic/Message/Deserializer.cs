@@ -1,6 +1,7 @@
 using SolteRex;
 using System.Collections.Generic;
 using System.Linq;
+using UniRx;
 
 namespace Galvezo.Generic.Message
 {

@@ -11,6 +11,7 @@ using UnityEngine.UI;
 
 namespace Galvezo.UI
 {
+    using Scene = UnityEngine.SceneManagement.Scene;
     public class Controller : SingletonMonoBehaviour<Controller>
     {
         [SerializeField]

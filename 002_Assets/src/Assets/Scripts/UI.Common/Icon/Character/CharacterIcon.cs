@@ -7,6 +7,7 @@ using SolteRex;
 
 namespace Galvezo.Icon
 {
+    using Character = Galvezo.Network.Rpc.Character;
     /// <summary>
     /// キャラアイコン
     /// </summary>

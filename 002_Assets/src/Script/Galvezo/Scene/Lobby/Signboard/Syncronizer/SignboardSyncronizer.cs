@@ -12,7 +12,6 @@ using Galvezo.Scene.Lobby.Character;
 using Galvezo.Scene.Lobby.Signboard;
 using Galvezo.UI.QuestSelect;
 using Galvezo.Utility;
-using Galvezo.Extensions;
 
 namespace Galvezo.Scene.Lobby.Signboard.Syncronizer
 {

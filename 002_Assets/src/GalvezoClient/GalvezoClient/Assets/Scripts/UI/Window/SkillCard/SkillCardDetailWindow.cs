@@ -3,8 +3,6 @@ using Galvezo.Network;
 using Galvezo.Network.Rpc;
 using Galvezo.Status;
 using Galvezo.Utility;
-using Galvezo.Utility.Extensions;
-using Galvezo.Extensions;
 using SolteRex;
 using TMPro;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Galvezo.Utility;
 using SolteRex;
-using Galvezo.Utility.Extensions;
 
 namespace Galvezo.UI
 {

@@ -1,5 +1,3 @@
-using Galvezo.UI.InputField;
-using Galvezo.Utility.Extensions;
 using SolteRex;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Galvezo.Utility;
-using Galvezo.Utility.Extensions;
 using Galvezo.UI.WebView;
 using UnityEngine;
 using UnityEngine.UI;

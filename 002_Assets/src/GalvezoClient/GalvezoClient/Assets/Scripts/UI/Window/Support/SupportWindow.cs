@@ -1,6 +1,4 @@
-using Galvezo.Extensions;
 using Galvezo.Utility;
-using Galvezo.Utility.Extensions;
 using Galvezo.UI.WebView;
 using SolteRex;
 using UnityEngine.UI;
