@@ -8,6 +8,7 @@ using Network = Galvezo.Network.Rpc;
 
 namespace Galvezo.Status
 {
+	using Network = Galvezo.Network.Rpc;
 	public static class StatusCalculator
 	{
 		public static CommonStatus CalculateSkillCardStatus(Network.SkillCard card)

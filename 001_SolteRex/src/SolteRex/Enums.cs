@@ -485,6 +485,8 @@ namespace SolteRex
 		Wild,
 
 		Equipment = Equip,
+		レア = Equip,     // 強化のベースになれるカード
+		超レア = Skill,   // どのカードのスキルも上げる素材
 	}
 
 	// スキルの区間 (Directions の添字)

@@ -7,6 +7,9 @@ namespace SolteRex
 		Normal,
 		Penetrating,
 		Staying,
+
+		Stop = Staying,     // サーバーの StayingStraightMoving で止まる
+		NonStop = Normal,
 	}
 
 	#endregion

@@ -15,7 +15,7 @@ namespace QuateMex.Impl
             return ret;
         }
 
-        public static Dictionary<string, object> GetDictionaryOrDefault(this Dictionary<string, object> data, string key, Dictionary<string, object> defaultValue)
+        public static Dictionary<string, object> GetDictionaryOrDefault(this Dictionary<string, object> data, string key, Dictionary<string, object> defaultValue = null)
         {
             Dictionary<string, object> val;
             return TryGetDictionary(data, key, out val) ? val : defaultValue;
@@ -29,7 +29,7 @@ namespace QuateMex.Impl
             return ret;
         }
 
-        public static string GetStringOrDefault(this Dictionary<string, object> data, string key, string defaultValue)
+        public static string GetStringOrDefault(this Dictionary<string, object> data, string key, string defaultValue = null)
         {
             string val;
             return TryGetString(data, key, out val) ? val : defaultValue;
@@ -57,7 +57,7 @@ namespace QuateMex.Impl
             return ret;
         }
 
-        public static bool GetBoolOrDefault(this Dictionary<string, object> data, string key, bool defaultValue)
+        public static bool GetBoolOrDefault(this Dictionary<string, object> data, string key, bool defaultValue = false)
         {
             bool val;
             return TryGetBool(data, key, out val) ? val : defaultValue;

@@ -6,12 +6,10 @@ using Galvezo.Asset.AssetBundle;
 using Galvezo.Models;
 using Galvezo.Utility;
 using Galvezo.Network;
-using Galvezo.Util.Aws;
 using Galvezo.Asset;
 using SolteRex;
 using System.Collections.Generic;
 using System.Linq;
-using Galvezo.Preview;
 using Spine.Unity;
 using Galvezo.Utility.Config;
 

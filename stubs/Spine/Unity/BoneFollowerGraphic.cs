@@ -6,6 +6,7 @@ namespace Spine.Unity
 	public class BoneFollowerGraphic : MonoBehaviour
 	{
 		public SkeletonGraphic skeletonGraphic;
+		public string boneName;
 
 		public SkeletonGraphic SkeletonGraphic
 		{

@@ -5,6 +5,9 @@ namespace SolteRex.Action
 		TopPriority,
 		HigherThanEnemy,
 		LowerThanEnemyAndObstacle,
+		First = TopPriority,
+		Second = HigherThanEnemy,
+		Third = LowerThanEnemyAndObstacle,
 	}
 
 	public enum EnchantReactionEffectType
@@ -12,6 +15,9 @@ namespace SolteRex.Action
 		Reduction,
 		Nullification,
 		Counter,
+		REDUCE = Reduction,
+		INVALID = Nullification,
+		COUNTER = Counter,
 	}
 
 	public enum AutoTargetType
@@ -19,6 +25,8 @@ namespace SolteRex.Action
 		None,
 		MoreThanEnemy,
 		LessThanEnemy,
+		First = MoreThanEnemy,
+		Second = LessThanEnemy,
 	}
 
 	public enum DirectionPlayType
@@ -28,6 +36,11 @@ namespace SolteRex.Action
 		BossAppearance,
 		Advent,
 		AdventBossAppearance,
+		WaveInStart = WaveStart,
+		WaveOutEnd = WaveEnd,
+		BossWaveStart = BossAppearance,
+		LastAdvent = Advent,
+		BossAppear = AdventBossAppearance,
 	}
 
 	public enum ItemDropType
@@ -50,6 +63,8 @@ namespace SolteRex.Action
 		FailedToGetPlayerInfo,
 		FailedToAuthLogin,
 		MultipleLogin,
+		NotFound,
+		EntryTimeOut,
 	}
 
 	public enum MapRoleType
@@ -57,33 +72,33 @@ namespace SolteRex.Action
 		None,
 		Obstacle,
 		WaveSpawner,
-		AreaSensor,
-		QuestClear,
-		QuestFailed,
+		MapControllerAreaSensor,
+		Quest_Clear,
+		Quest_Failed,
 		CharacterWarp,
 		Recovery,
-		Telop,
+		telop,
 		RushSpawner,
 		PresentationCamera,
 		Guide,
-		Timer,
+		timer,
 		SceneTranslation,
 		CountDown,
-		TriggerHub,
+		triggerHub,
 		ConditionTrigger,
 		JoinLimiter,
 		StartPlayerSpawner,
 		QuestStartPerformance,
-		Spawner,
-		TriggerCounter,
+		spawner,
+		triggerCounter,
 		EnemyKillCounter,
-		AiChanger,
+		MapControllerAiChanger,
 		SkillInvocation,
-		BgmChanger,
-		BattleSkitPlayer,
-		AiTrigger,
+		MapControllerBgmChanger,
+		MapControllerBattleSkitPlayer,
+		MapControllerAiTrigger,
 		DirectionPlayer,
-		UiPointing,
+		uiPointing,
 		LoadCompleteTrigger,
 	}
 
@@ -92,12 +107,14 @@ namespace SolteRex.Action
 		Player,
 		Enemy,
 		Obstacle,
+		TargetAbsolute,
+		MonsterPosition = Enemy,
 	}
 
 	public enum ConditionTriggerExpressionType
 	{
-		ActiveObject,
-		InactiveObject,
+		active,
+		inactive,
 	}
 
 	public enum UiPointingIconType
@@ -111,20 +128,22 @@ namespace SolteRex.Action
 		Plus,
 		Minus,
 		Unchanged,
+		Positive = Plus,
 	}
 
 	public enum SyncMyCharacterResult
 	{
 		Success,
 		QuestFinished,
+		NOT_FOUND,
 	}
 
 	public enum PresentationCameraTweenType
 	{
 		Linear,
-		EaseIn,
-		EaseOut,
-		EaseInOut,
+		strongEaseInOut,
+		strongEaseInOut2,
+		easeOutCubic,
 	}
 
 	public enum ConditionTriggerOperator
@@ -153,6 +172,10 @@ namespace SolteRex.Action
 	{
 		Running,
 		Stopping,
+		Start = Running,
+		Stop = Stopping,
+		Move = Running,
+		Rotation = Stopping,
 	}
 
 	public enum ModelPartsLocation
@@ -160,6 +183,9 @@ namespace SolteRex.Action
 		None,
 		RightHandWeapon,
 		LeftHandWeapon,
+		Body = None,
+		GripRight = RightHandWeapon,
+		GripLeft = LeftHandWeapon,
 	}
 
 	public enum TelopCategory
@@ -174,6 +200,10 @@ namespace SolteRex.Action
 		ExchangeCharacterButton2,
 		SkillCardSkillButton1,
 		Center,
+		MainCharacter = SpecialSkillButton,
+		SubCharacter = ExchangeCharacterButton2,
+		Skill = SkillCardSkillButton1,
+		None = Center,
 	}
 
 	public enum ContainerType

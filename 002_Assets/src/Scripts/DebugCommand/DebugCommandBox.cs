@@ -8,12 +8,12 @@ using Galvezo.Api;
 using Galvezo.Network.Rpc;
 using Galvezo.Generic.Strengthening;
 using Galvezo.Generic.Quest;
-using Galvezo.Generic.ModelFactory;
 
 using UniRx;
 
 namespace Galvezo.DebugCommand
 {
+	using Player = Galvezo.Models.Player.Player;
 	public class DebugCommandBox : DebugCommandBase
 	{
 		readonly string ErrorLogFormat =  "\n{0}～{1}の値を入力してください。";

@@ -56,7 +56,7 @@ namespace Galvezo.DebugCommand
 			}
 		}
 		
-		void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+		void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
 		{
 			if (scene.name == "Title" || scene.name == "Lobby" || scene.name == "Action")
 			{

@@ -9,6 +9,8 @@ using Galvezo.Utility.Develop;
 
 namespace Galvezo.DebugCommand
 {
+	using Button = UnityEngine.UI.Button;
+	using Toggle = UnityEngine.UI.Toggle;
 	public abstract class DebugWindow : MonoBehaviour
 	{
 		[SerializeField]

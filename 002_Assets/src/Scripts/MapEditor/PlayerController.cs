@@ -94,7 +94,7 @@ namespace Galvezo
             {
                 if (Input.GetMouseButton(0))
                 {
-                    Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+                    Ray ray = UnityEngine.Camera.main.ScreenPointToRay(Input.mousePosition);
                     int  mask = LayerMask.GetMask("GroundCollision");
 
                     RaycastHit hit;

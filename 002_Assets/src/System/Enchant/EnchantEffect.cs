@@ -5,7 +5,6 @@ using Galvezo.Battle;
 using Galvezo.Battle.Enchant;
 using Galvezo.Character;
 using Galvezo.Character.Status;
-using Galvezo.Definition.Setting;
 using Galvezo.Effect;
 using Galvezo.Scene.Action.Gokui;
 using Galvezo.UniRxExtension;

@@ -5,7 +5,6 @@ using Galvezo.Battle.Enchant.Service;
 using Galvezo.Character;
 using Galvezo.Character.Animation;
 using Galvezo.Character.Status;
-using Galvezo.Definition.Setting;
 using Galvezo.Scene.Action;
 using SolteRex;
 using UniRx;

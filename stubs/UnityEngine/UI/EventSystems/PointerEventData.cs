@@ -5,6 +5,9 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) { }
 
+		// The selected object of the event system when the event was made (BaseEventData.selectedObject).
+		public GameObject selectedObject { get; set; }
+
 		public Vector2 position { get; set; }
 
 		public Vector2 delta { get; set; }

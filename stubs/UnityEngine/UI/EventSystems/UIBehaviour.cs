@@ -13,6 +13,8 @@ namespace UnityEngine.EventSystems
 
 		protected virtual void OnDestroy() { }
 
+		public bool IsDestroyed() { return this == null; }
+
 		public virtual bool IsActive()
 		{
 			return isActiveAndEnabled;

@@ -1,24 +1,12 @@
 using UnityEngine;
 using Galvezo.Utility;
 using Galvezo.Utility.Input;
-using Galvezo.Protocol;
-using Galvezo.Scene.View;
-using Galvezo.Scene.Action.BGM;
-using Galvezo.Scene.Action.SE;
 using Galvezo.Scene.Action.Input;
 using Galvezo.Effect;
-using Galvezo.Battle.Character;
 using System.Collections.Generic;
-using MessagePack.Unity;
-using DG.Tweening;
-using Packets;
 using System.Linq;
 using Galvezo.Battle;
 using Galvezo.Scene.Action;
-using Galvezo.Utility.Constant;
-using Galvezo.Preview;
-using Galvezo.Scene.Menu;
-using Galvezo.Scene.Menu.Home;
 
 namespace Galvezo.Viewer
 {

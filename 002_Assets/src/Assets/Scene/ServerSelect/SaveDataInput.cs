@@ -14,7 +14,7 @@ namespace Galvezo.Scene.ServerSelect
         [SerializeField]
         Dropdown saveDataNameDropdown;
 
-        public event Action onChangeSaveData = () => { };
+        public event System.Action onChangeSaveData = () => { };
 
         public void Initialize()
         {

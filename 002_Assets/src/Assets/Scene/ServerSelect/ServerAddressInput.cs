@@ -14,7 +14,7 @@ namespace Galvezo.Scene.ServerSelect
         [SerializeField]
         InputField portInput;
 
-        public event Action OnChangeInput = () => { };
+        public event System.Action OnChangeInput = () => { };
 
         public string IpAddress { get; set; }
         public uint Port { get; set; }

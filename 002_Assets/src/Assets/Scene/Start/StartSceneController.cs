@@ -62,13 +62,13 @@ namespace Galvezo.Scene.Start
         void OpenNoticeWindow()
         {
             var notice = Instantiate(titleNotice, canvas);
-            notice
-                .PopupOpen(() =>
+            WindowExtension
+                .PopupOpen(notice, () =>
                 {
                     LeanTween.value(0f, 0f, 2.5f)
                         .setOnComplete(() =>
                         {
-                            notice.PopupClose(() =>
+                            WindowExtension.PopupClose(notice, () =>
                             {
                                 finishNotice = true;
                             });

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using SolteRex;
-using MirrorzApp.BaseApp;
 using UnityEngine.EventSystems;
 
 namespace Galvezo.Skit

@@ -10,7 +10,6 @@ using Galvezo.Scene.Lobby.Signboard;
 using Galvezo.Models;
 using Galvezo.Models.Player;
 using Galvezo.Utility;
-using Galvezo.Utility.Debugs;
 using SolteRex;
 
 namespace Galvezo.Scene.Lobby
@@ -50,7 +49,7 @@ namespace Galvezo.Scene.Lobby
 
 		public void GeneratePlayerInformation(Character.Player player)
 		{
-			var information = Generate(playerInformationPrefab, playerInformationRoot, player);
+			var information = Generate(playerInformationPrefab, playerInformationRoot, player, Vector2.zero);
 			if (player.IsMySelf)
 			{ // 遅延してきたプレイヤーデータの反映を防ぐ
 				Galvezo.Models.Player.Player.Instance.PlayerName.Subscribe(name => information.PlayerName.Value = name)
@@ -72,7 +71,7 @@ namespace Galvezo.Scene.Lobby
 
 		public InvitationSignboard GenerateInvitationSignboard(Character.Player player)
 		{
-			return Generate(invitationSignboardPrefab, signboardRoot, player);
+			return Generate(invitationSignboardPrefab, signboardRoot, player, Vector2.zero);
 		}
 
 		public GameObject GenerateNpcPopup(Npc npc, LobbyNpcCategory category)
@@ -98,7 +97,7 @@ namespace Galvezo.Scene.Lobby
 
 		public Image GenerateQuestingIcon(Character.Player player)
 		{
-			return GenerateWaist(questingIconPrefab, questingIconRoot, player);
+			return GenerateWaist(questingIconPrefab, questingIconRoot, player, Vector2.zero);
 		}
 		#endregion
 	}

@@ -42,7 +42,7 @@ public class LinkUnitySample
             {
                 switch (kind)
                 {
-                    case LinkDeepLink.TokenKind.Restore:
+                    case LinkDeepLink.TokenKind.RestoreToken:
                         LinkLog($"Restore from URL. LinkRestoreToken = {token}");
                         LinkAuth.RestoreLinkAccountWithToken(token, (result, linkSessionToken) =>
                         {

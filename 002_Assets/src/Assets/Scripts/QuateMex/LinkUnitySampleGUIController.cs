@@ -128,7 +128,7 @@ public class LinkUnitySampleGUIController : MonoBehaviour
                 view.AddLog($"{result}");
                 switch (result.Code)
                 {
-                    case LinkLoginResultCode.Success_Ok:
+                    case LinkLoginResultCode.Success:
                         view.SwitchTab(GameTab);
                         break;
                     default:

@@ -359,7 +359,7 @@ namespace Galvezo
             public static void DrawIcon(Vector3 position, string iconName, int priority = 0)
             {
                 // カメラ面からのオフセットを加える position
-                var dir = position - Camera.current.transform.position;
+                var dir = position - UnityEngine.Camera.current.transform.position;
 
                 Gizmos.DrawIcon(position - dir.normalized * priority, iconName, false);
             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Galvezo.Utility;
-using Galvezo.Utility.Data;
 using UniRx;
 using UnityEngine;
 using Galvezo.Scene.Action;

@@ -1,7 +1,5 @@
 using Galvezo.Scene.Action;
-using Galvezo.Scene.EditWork.Map;
 using Galvezo.Utility.Config;
-using Galvezo.Utility.Data;
 using Galvezo.Viewer.Character;
 using UniRx;
 using UnityEngine;

@@ -14,7 +14,7 @@ namespace Galvezo.Purchase
         {
             if (Models.Player.Player.Instance.BagInformation.GStone.Paid > 10000)
             {
-                UI.ControllerExtension.ShowTextDialog(Utility.SingletonMonoBehaviour<UI.Controller>.Instance,
+                ControllerExtension.ShowTextDialog(Utility.SingletonMonoBehaviour<UI.Controller>.Instance,
                     "Gストーンが所持数上限に達してるため購入を行うことができません。", null);
                 return;
             }

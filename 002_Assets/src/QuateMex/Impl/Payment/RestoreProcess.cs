@@ -81,6 +81,7 @@ namespace QuateMex.Impl.Payment
 
                 if (deliveriesToSend.Count == 0)
                 {
+                    parent.FinishProcess();
                     callback(LinkPurchaseResult.Success(),
                              new string[0], new string[0], restoreDetails);
                     return;

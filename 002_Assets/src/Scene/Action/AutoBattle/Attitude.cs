@@ -32,7 +32,7 @@ namespace Galvezo.Scene.Action.AutoBattle
         public PlayerCharacter player { get; private set; }
         public AutoBattle.Type battleType { get; private set; }
         public bool? IsNormalAttack { get; private set; }
-        public Tuple<PlayerSkillType, SkillID>? NextSkill { get; private set; }
+        public System.ValueTuple<PlayerSkillType, SkillID>? NextSkill { get; private set; }
         public bool ForceInvokeSkill { get; set; }
 
         public bool shouldRecalculate()
@@ -63,7 +63,7 @@ namespace Galvezo.Scene.Action.AutoBattle
             IsNormalAttack = normalAttack;
         }
 
-        public void SetNextSkill(Tuple<PlayerSkillType, SkillID>? nextSkill)
+        public void SetNextSkill(System.ValueTuple<PlayerSkillType, SkillID>? nextSkill)
         {
             NextSkill = nextSkill;
         }

@@ -1,7 +1,4 @@
-using Galvezo.Generic.AI.BehaviorTree.Normal;
 using Galvezo.Scene.Action.Input;
-using Galvezo.Tsc;
-using Galvezo.Tsc.Command;
 using Galvezo.Utility;
 using SolteRex;
 using UniRx;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galvezo.Generic.AI.BehaviorTree.Normal;
-using Galvezo.Model.Framework.Normal;
 using Galvezo.Scene.Action.Input;
 using Galvezo.Utility;
 using SolteRex;

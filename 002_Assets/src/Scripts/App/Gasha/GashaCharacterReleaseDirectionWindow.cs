@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Galvezo.Asset;
 using Galvezo.Asset.AssetBundle;
 using Galvezo.UI.Piece;
 using Galvezo.Utility;

@@ -12,6 +12,8 @@ using UnityEngine;
 
 namespace Galvezo.UI.Gasha
 {
+	using Player = Galvezo.Models.Player.Player;
+	using Gasha = Galvezo.Network.Rpc.Gasha;
 	/// <summary>
 	/// ガシャでランチャーに渡すデータ列
 	/// </summary>

@@ -55,7 +55,7 @@ namespace Galvezo.Character.Enemy {
             }
 
             if (!string.IsNullOrEmpty(appearance.effectDead)) {
-                Generator.Generate(appearance.effectDead, Generator.FixedEffectRoot, transform.position);
+                Generator.Generate(appearance.effectDead, Generator.FixedEffectRoot, transform.position, Quaternion.identity);
             }
 
             Observable

@@ -6,9 +6,7 @@ using TMPro;
 using Galvezo.Asset;
 using Galvezo.UI;
 using SolteRex;
-using Galvezo.Scene.Lobby.Quest.Triggers;
 using Galvezo.Utility;
-using Galvezo.Models.Quest;
 
 namespace Galvezo.Scene.Lobby.Signboard
 {

@@ -1,11 +1,8 @@
 using System;
 
 using UniRx;
-using AppsV2DataAccess.Lobby;
-using AppsV2DataAccess;
 using UnityEngine;
 using Galvezo.Models;
-using Galvezo.Models.Quest;
 
 namespace Galvezo.Scene.Lobby.Signboard
 {
@@ -16,7 +13,7 @@ namespace Galvezo.Scene.Lobby.Signboard
 	public class InvitationSignboardInformation : IDisposable
 	{
 		#region Eventss
-		public event Action OnDispose;
+		public event System.Action OnDispose;
 		#endregion
 
 		#region Fields

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
 
-using AppsV2DataAccess;
 using Galvezo.Models;
-using Galvezo.Models.Quest;
 using Galvezo.Scene.Lobby.Character;
-using Galvezo.Scene.Lobby.Quest.Triggers;
 using Galvezo.Utility;
-using Galvezo.Utility.Debugs;
 using SolteRex.Lobby;
 
 namespace Galvezo.Scene.Lobby.Signboard

@@ -35,7 +35,7 @@ namespace Galvezo.Icon
             SetUp(skillCardId, limitLevel, onTap, onLongTap);
         }
 
-        public void SetUp(SkillCardId skillCardId, int level, Action onTap, Action onLongTap)
+        public void SetUp(SkillCardId skillCardId, int level, Action onTap = null, Action onLongTap = null)
         {
             var setting = Singleton<Locator>.Instance.SkillCard.GetOrDefault(skillCardId);
             var cardName = Singleton<Locator>.Instance.Message.GetNameOrDefault(skillCardId.Value);

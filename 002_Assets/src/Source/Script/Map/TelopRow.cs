@@ -48,22 +48,22 @@ namespace Galvezo.Map
         {
             textUI.text = previewMessage;
             textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 0.0f);
-            LeanTween.value(gameObject, (float time) => { textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, time); }, 0.0f, 1.0f, TelopDisplayParameter.fadeInDuration).setEase(fadeInType);
+            LeanTween.value(gameObject, (float time) => { textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, time); }, 0.0f, 1.0f, (float)TelopDisplayParameter.fadeInDuration).setEase(fadeInType);
             {
                 Vector3 startPosition = new Vector3(initialPosition.x, initialPosition.y - slideUpWidth, initialPosition.z);
                 Vector3 endPositoin = initialPosition;
-                LeanTween.value(gameObject, (float time) => { transform.localPosition = Vector3.Lerp(startPosition, endPositoin, time); }, 0.0f, 1.0f, TelopDisplayParameter.fadeInDuration);
+                LeanTween.value(gameObject, (float time) => { transform.localPosition = Vector3.Lerp(startPosition, endPositoin, time); }, 0.0f, 1.0f, (float)TelopDisplayParameter.fadeInDuration);
             }
 
             Observable.Timer(TimeSpan.FromSeconds(TelopDisplayParameter.fadeInDuration + TelopDisplayParameter.duration))
                 .Subscribe(_ =>
                 {
-                    LeanTween.value(gameObject, (float time) => { textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1.0f - time); }, 0.0f, 1.0f, TelopDisplayParameter.fadeOutDuration);
+                    LeanTween.value(gameObject, (float time) => { textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1.0f - time); }, 0.0f, 1.0f, (float)TelopDisplayParameter.fadeOutDuration);
                     if (currentTextIndex < textList.Length - 1)
                     {
                         Vector3 startPosition = initialPosition;
                         Vector3 endPositoin = new Vector3(initialPosition.x, initialPosition.y + slideUpWidth, initialPosition.z);
-                        LeanTween.value(gameObject, (float time) => { transform.localPosition = Vector3.Lerp(startPosition, endPositoin, time); }, 0.0f, 1.0f, TelopDisplayParameter.fadeInDuration);
+                        LeanTween.value(gameObject, (float time) => { transform.localPosition = Vector3.Lerp(startPosition, endPositoin, time); }, 0.0f, 1.0f, (float)TelopDisplayParameter.fadeInDuration);
                     }
                 }).AddTo(disposable);
 

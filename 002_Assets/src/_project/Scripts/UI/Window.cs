@@ -16,6 +16,7 @@ namespace Galvezo.UI
         [SerializeField]
         protected string backKeySe; // バックキーSE
         protected SceneController SceneController;
+        protected Controller MainController { get { return SingletonMonoBehaviour<Controller>.Instance; } }
 
         public WindowType WindowType { get; private set; }
         public Layer CurrentLayer { get; private set; }

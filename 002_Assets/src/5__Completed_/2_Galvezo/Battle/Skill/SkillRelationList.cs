@@ -35,7 +35,7 @@ namespace Galvezo.Battle.Skill
             if (timelineID == null)
                 return null;
             
-            SkillTable table = Singleton<Locator>.Instance.Skill;
+            Generic.Skill.SettingHolder table = Singleton<Locator>.Instance.Skill;
             return table.GetOrDefault(timelineID);
         }
     }

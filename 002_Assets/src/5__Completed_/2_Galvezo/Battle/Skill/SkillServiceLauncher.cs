@@ -8,7 +8,6 @@ using Galvezo.Utility;
 using Galvezo.Battle.Skill.PredictiveIndication;
 using Galvezo.Character;
 using Galvezo.Character.Moving;
-using Galvezo.Resource;
 using Galvezo.Scene.Action;
 using ColorType = Galvezo.Effect.TargetingArea.ColorType;
 using Object = UnityEngine.Object;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -12,6 +13,7 @@ using UniRx;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
     public class DeckWindow : Window
     {
         private static readonly MessageId TeamMemberEditMessage = new MessageId("Msg_Team_0090");

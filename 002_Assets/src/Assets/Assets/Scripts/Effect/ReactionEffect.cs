@@ -14,7 +14,7 @@ namespace Galvezo.Effect
             {
                 if (cameraTransform == null)
                 {
-                    cameraTransform = Camera.main.transform;
+                    cameraTransform = UnityEngine.Camera.main.transform;
                 }
                 return cameraTransform;
             }

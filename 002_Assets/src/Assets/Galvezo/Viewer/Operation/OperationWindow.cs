@@ -9,8 +9,6 @@ using System.Linq;
 using Galvezo.UI;
 using UniRx;
 using Galvezo.Effect;
-using DG.Tweening;
-using Galvezo.Model;
 
 namespace Galvezo.Viewer
 {
@@ -20,7 +18,7 @@ namespace Galvezo.Viewer
         private WindowCloser closer;
 
         [SerializeField]
-        private Button cutInButton;
+        private UnityEngine.UI.Button cutInButton;
 
         [SerializeField]
         private ParameterSelectWindow paramSelectWindowPrefab;

@@ -126,12 +126,12 @@ namespace Galvezo.Scene.Action
         {
             SoundManager.Instance.SetMuteSeExceptSystemSE(true);
 
-            Controller.Instance.UpdateExpansionImage("UI");
+            Galvezo.UI.Controller.Instance.UpdateExpansionImage("UI");
             onStageClean();
 
             System.Action showResultAction = () =>
             {
-                Controller.Instance.SetActiveExpansionImage(true);
+                Galvezo.UI.Controller.Instance.SetActiveExpansionImage(true);
                 ShowResult(cleared, setting, clearTime, myCharacter, otherCharacters, res);
             };
 
@@ -148,7 +148,7 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            Controller.Instance.SetActiveExpansionImage(false);
+            Galvezo.UI.Controller.Instance.SetActiveExpansionImage(false);
             ShowVictoryDirection(Locator.Instance.Message.GetNameOrDefault(setting.questId.Value), clearTime, mvpCharacter, showResultAction);
         }
 
@@ -169,7 +169,7 @@ namespace Galvezo.Scene.Action
             }
 
             // MVPの場合の勝利演出を再生する
-            victoryDirection = Controller.Instance.AddWindow<VictoryDirectionWindow>(WindowType.ResultVictoryDirection, Layer.FrontBack, false);
+            victoryDirection = Galvezo.UI.Controller.Instance.AddWindow<VictoryDirectionWindow>(WindowType.ResultVictoryDirection, Layer.FrontBack, false);
             victoryDirection.Play(mvpCharacter.PlayerName, questName, clearTime
                                 , appearance.model, appearance.victoryMotionId, appearance.victoryEffectId
                                 , mvpCharacter.CharacterDeck.CurrentCharacter.MasterId, onCompleted);
@@ -178,7 +178,7 @@ namespace Galvezo.Scene.Action
         void ShowResult(bool cleard, QuestMasterSetting setting, TimeSpan clearTime
                         , PlayerCharacter myCharacter, PlayerCharacter[] otherCharacters, GetQuestResultResponse res)
         {
-            resultWindow = Controller.Instance.AddWindow<ResultWindow>(WindowType.Result, Layer.Back, false);
+            resultWindow = Galvezo.UI.Controller.Instance.AddWindow<ResultWindow>(WindowType.Result, Layer.Back, false);
             resultWindow.Setup(cleard, setting, myCharacter, otherCharacters, res.response, SendNice, onLogout);
             RegistEvent();
 
@@ -189,7 +189,7 @@ namespace Galvezo.Scene.Action
 
         void SendNice(PlayerID playerId)
         {
-            Session.Instance.Sender.SendEmojiStamp(new EmojiStamp
+            Session.Instance.Sender.SendEmojiStamp(new SolteRex.Action.EmojiStamp
             {
                 playerID = playerId,
                 emojiStamp = new IconID(string.Empty)

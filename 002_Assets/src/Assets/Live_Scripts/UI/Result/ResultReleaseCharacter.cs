@@ -22,7 +22,7 @@ namespace Galvezo.UI.Result
         }
         public ResultReleaseCharacter(IEnumerable<Galvezo.Network.Rpc.Reward> rewards, RewardSetting ignoreReward) {
             this.getPieces = rewards
-                .Where(x => x.Type.ToRewardType() == RewardType.JewelPiece)
+                .Where(x => Deserializer.ToRewardType(x.Type) == RewardType.JewelPiece)
                 .GroupBy(x => x.Id)
                 .ToDictionary(k => new RewardID(k.Key), v => v.Sum(x => x.Count));
             
@@ -87,7 +87,7 @@ namespace Galvezo.UI.Result
 
 
         private IObservable<GameObject> LoadAsyncReleaseDirectionPrefab(UniRx.Unit a) {
-            return Loader.LoadAsync<UnityEngine.GameObject>(new AssetBundlePath("cutin/release"), new AssetPath("Kaihou.prefab"));
+            return Loader.LoadAsync<UnityEngine.GameObject>(new AssetBundlePath("cutin/release"), new AssetPath("Kaihou.prefab"), null, null);
         }
 
         private void SendReleaseRequest(Stack<string> releases, Action onComplete) {

@@ -20,7 +20,7 @@ namespace Galvezo.Chat
         Text roomName;
 
         [SerializeField]
-        InputField inputField;
+        UnityEngine.UI.InputField inputField;
 
         [SerializeField]
         ScrollRect scrollView;
@@ -52,7 +52,7 @@ namespace Galvezo.Chat
             this.model = model;
             roomName.text = model.CurrentInformation.Group.Name;
 
-            transform.Find("button_departure").GetComponent<Button>().onClick.AddListener(SendAddMembers);
+            transform.Find("button_departure").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(SendAddMembers);
             inputField.onEndEdit.AddListener(SendFindPlayer);
         }
 
@@ -73,7 +73,7 @@ namespace Galvezo.Chat
         void SendFindPlayer(string input)
         {
             inputField.text = string.Empty;
-            if (Player.Instance.AccountCode == input || string.IsNullOrEmpty(input)) return;
+            if (Models.Player.Player.Instance.AccountCode == input || string.IsNullOrEmpty(input)) return;
 
             Requester.Send(
                 new FindPlayerRequest { AccountCode = input },

@@ -9,6 +9,7 @@ using SolteRex;
 
 namespace Galvezo.Chat
 {
+    using Button = UnityEngine.UI.Button;
     //フレンド情報ウィンドウ
     public class ChatMemberInformation : ChatDialogWindowBase
     {

@@ -1,5 +1,6 @@
 namespace Galvezo.Scene.Action.AutoBattle
 {
+    using System;
     using Galvezo.Utility;
     using SolteRex;
     using System.Collections.Generic;

@@ -3,7 +3,7 @@ using UnityEngine;
 using Galvezo.Character.Status;
 using Galvezo.Character.Moving;
 using UniRx;
-using ServiceUpdatable;
+using static Galvezo.Battle.Skill.ServiceUpdatable;
 using SolteRex;
 
 namespace Galvezo.Battle.Skill

@@ -6,10 +6,8 @@ using Galvezo.Effect;
 using Galvezo.Character.Animation;
 using Galvezo.UniRxExtension;
 using UniRx;
-using ServiceUpdatable;
+using static Galvezo.Battle.Skill.ServiceUpdatable;
 using SolteRex;
-using Rendering = Galvezo.Rendering;
-using Galvezo.Player.Skill;
 
 namespace Galvezo.Battle.Skill
 {

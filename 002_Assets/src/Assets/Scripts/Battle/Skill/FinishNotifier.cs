@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using SolteRex;
-using PlayerSkill = Galvezo.Player.Skill;
 using Galvezo.Character.Status;
 
 namespace Galvezo.Battle.Skill

@@ -1,7 +1,7 @@
 using System;
 using Diag = System.Diagnostics;
 using UniRx;
-using ServiceUpdatable;
+using static Galvezo.Battle.Skill.ServiceUpdatable;
 using Galvezo.UniRxExtension;
 using Galvezo.Character.Animation;
 using SolteRex;

@@ -1,6 +1,5 @@
 using SolteRex;
 using SolteRex.Action;
-using SolteRex.Action.Character;
 using System;
 using System.Collections.Generic;
 

@@ -141,7 +141,7 @@ namespace Galvezo.Camera
             Gizmos.DrawSphere(lookAtPoint, 0.5f);
 
             Gizmos.color = new Color(0, 0.5f, 1f);
-            transform.position.DrawArrow(lookAtPoint);
+            GizmosUtility.DrawArrow(transform.position, lookAtPoint);
         }
 
         //カメラに対して正面を向くように入れ替える

@@ -72,7 +72,7 @@ namespace Galvezo.Camera
       }
     }
 
-    public static System.Tuple<UnityEngine.Vector3, UnityEngine.Vector3>? ForceUpdateInEditor(CameraParameter parameter)
+    public static System.ValueTuple<UnityEngine.Vector3, UnityEngine.Vector3>? ForceUpdateInEditor(CameraParameter parameter)
     {
       if (parameter.Target == null)
       {
@@ -85,7 +85,7 @@ namespace Galvezo.Camera
       matrix.SetTRS(parameter.Target.position, rotation, UnityEngine.Vector3.one);
 
 
-      return new System.Tuple<UnityEngine.Vector3, UnityEngine.Vector3>(
+      return new System.ValueTuple<UnityEngine.Vector3, UnityEngine.Vector3>(
         matrix.MultiplyPoint3x4(parameter.RelativePosition),
         matrix.MultiplyPoint3x4(parameter.ViewPoint)
       );

@@ -4,7 +4,6 @@ using Galvezo.Chat;
 using Galvezo.Scene.Action.Input;
 using Galvezo.UI;
 using Galvezo.UI.Battle;
-using Galvezo.UI.Phase;
 using Galvezo.UI.UiPointing;
 using SolteRex.Action;
 using System.Collections;
@@ -60,7 +59,7 @@ namespace Galvezo.Scene.Action
             // チャットのボタンを制限する
             ChatController.Instance.Window.Footer.IsRestrictButton = true;
 
-            pointingWindow = Controller.Instance.AddWindow<UiPointingWindow>(WindowType.UiPointing, Layer.BackFront, false);
+            pointingWindow = Galvezo.UI.Controller.Instance.AddWindow<UiPointingWindow>(WindowType.UiPointing, Layer.BackFront, false);
 
             GameObject pickUpUi = GetPickupButton(param.type);
             if (pickUpUi != null)

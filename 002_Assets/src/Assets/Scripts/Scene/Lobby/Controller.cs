@@ -1,6 +1,5 @@
 using Galvezo.Asset;
 using Galvezo.Chat;
-using Galvezo.Common;
 using Galvezo.Models.Player;
 using Galvezo.Models.Tutorial;
 using Galvezo.Network;
@@ -149,7 +148,7 @@ namespace Galvezo.Scene.Lobby
         {
             if (session != null)
             {
-                session.Sender.SendLoginRequest(new LoginRequest()
+                session.Sender.SendLoginRequest(new SolteRex.Lobby.LoginRequest()
                 {
                     playerID = Galvezo.Models.Player.Player.Instance.PlayerID.ToString(),
                     authToken = authToken
@@ -327,7 +326,7 @@ namespace Galvezo.Scene.Lobby
 
                     if (MapSceneLoader.ExistsSetting(param.mapName))
                     {
-                        MapSceneLoader.LoadAndApplyMapSetting(param.mapName).AddTo(this).AddTo(disposables);
+                        MapSceneLoader.LoadAndApplyMapSetting(param.mapName, "default").AddTo(this).AddTo(disposables);
                     }
 
                 }).AddTo(this).AddTo(disposables);
@@ -421,10 +420,10 @@ namespace Galvezo.Scene.Lobby
         {
             switch (param.movement.type)
             {
-                case MovementType.Move:
+                case MovementType.Running:
                     MoveOtherCharacter(param);
                     break;
-                case MovementType.Stop:
+                case MovementType.Stopping:
                     StopOtherCharacter(param);
                     break;
             }
@@ -603,7 +602,7 @@ namespace Galvezo.Scene.Lobby
             LoadActionScene(nextQuestId, stageInstanceId);
         }
 
-        public List<InvitationSignboard> GetInvitationSignboardList()
+        public List<Signboard.InvitationSignboard> GetInvitationSignboardList()
         {
             return signboardConnection.GetInvitationSignboardList();
         }

@@ -1,5 +1,4 @@
 using Galvezo.Api;
-using Galvezo.Helpers;
 using Galvezo.Models.Player;
 using Galvezo.Models.Tutorial;
 using Galvezo.Network.Rpc;

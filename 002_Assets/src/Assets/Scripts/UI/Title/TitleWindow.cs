@@ -1,5 +1,4 @@
 using System;
-using Galvezo.AudioService;
 using Galvezo.Utility;
 using Galvezo.Utility.Config;
 using UnityEngine;

@@ -9,6 +9,7 @@ using Galvezo.MapEditor;
 
 namespace Galvezo.Chat
 {
+    using Camera = UnityEngine.Camera;
     public class DistantEmojiStamp : EmojiStamp
     {
         [SerializeField]

@@ -30,7 +30,7 @@ namespace Galvezo.Chat
             
             var stamp      = Instantiate(distantEmojiStampPrefab);
             var rectTrans  = stamp.GetComponent<RectTransform>();
-            rectTrans.SetParent(transform: base.transform, worldPositionStays: false);
+            rectTrans.SetParent(parent: base.transform, worldPositionStays: false);
             rectTrans.localPosition = Vector3.zero;
             stamp.SetTarget(transform);
             

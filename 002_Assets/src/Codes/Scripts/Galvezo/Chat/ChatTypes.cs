@@ -2,16 +2,11 @@ using System.Runtime.InteropServices;
 
 namespace Galvezo.Chat
 {
-    [StructLayout(LayoutKind.Explicit)]
     public struct Body
     {
-        [FieldOffset(0)]
         public MessageBody message;
-        [FieldOffset(0)]
         public SystemBody system;
-        [FieldOffset(0)]
         public RecruitQuestBody recruitQuest;
-        [FieldOffset(0)]
         public RecruitQuestCancelBody recruitQuestCancel;
     }
 

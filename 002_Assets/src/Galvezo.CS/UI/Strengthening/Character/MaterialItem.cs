@@ -1,15 +1,11 @@
 using Galvezo;
-using Galvezo.Generic.Item;
 using Galvezo.Models.Player;
 using Galvezo.Sound;
 using Galvezo.Utility;
-using SolteRex.ApplicationDatas;
-using SolteRex.ApplicationLocalize;
 using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using SolteRex;
 
 namespace Galvezo.UI.Strengthening.Character

@@ -2,9 +2,7 @@ using Galvezo;
 using Galvezo.Generic.Strengthening;
 using Galvezo.Models.Player;
 using Galvezo.Utility;
-using SolteRex.ApplicationData;
-using SolteRex.ApplicationLocalize;
-using SolteRex.ApplicationDatas;
+using SolteRex;
 using System.Collections.Generic;
 using System.Linq;
 using System;
@@ -84,7 +82,7 @@ namespace Galvezo.UI.Strengthening.Character
         void MaterialSetup(MaterialItem item, string id, Dictionary<string, int> materials, StrengtheningMaterialSetting setting)
         {
             int count = materials.ContainsKey(id) ? materials[id] : 0;
-            item.Setup(id, Extensions.Extensions.GetIconId(RewardType.Material, new RewardID(id)), count, setting.obtainableExperiencePoint, setting.needsGold);
+            item.Setup(id, Extensions.GetIconId(RewardType.Material, new RewardID(id)), count, setting.obtainableExperiencePoint, setting.needsGold);
         }
 
         public void Reset()

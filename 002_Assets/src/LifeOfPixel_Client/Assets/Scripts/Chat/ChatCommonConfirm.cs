@@ -5,6 +5,7 @@ namespace Galvezo.Chat
     using System;
     using UnityEngine;
     using UnityEngine.UI;
+    using Button = UnityEngine.UI.Button;
 
     public class ChatCommonConfirm : ChatDialogWindowBase
 	{

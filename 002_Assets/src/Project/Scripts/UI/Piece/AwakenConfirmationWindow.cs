@@ -1,5 +1,4 @@
 using System;
-using Galvezo.ViewModel;
 using SolteRex;
 using UnityEngine;
 using UnityEngine.UI;

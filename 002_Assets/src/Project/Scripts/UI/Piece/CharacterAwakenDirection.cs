@@ -1,6 +1,5 @@
 using System;
 using Galvezo.Sound;
-using Galvezo.ViewModel;
 using Galvezo.Utility;
 using SolteRex;
 using Spine.Unity;

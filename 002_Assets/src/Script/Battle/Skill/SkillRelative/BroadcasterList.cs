@@ -31,7 +31,7 @@ namespace Galvezo.Battle.Skill
         {
             foreach (var kv in broadcasters)
             {
-                kv.Value.Broadcast(t => t.Cancel(SkillCancelReason.RequestAlways));
+                kv.Value.Broadcast<ICancelable>(t => t.Cancel(SkillCancelReason.RequestAlways));
             }
 
             base.Clear();

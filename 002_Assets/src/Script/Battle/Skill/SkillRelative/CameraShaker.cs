@@ -1,5 +1,6 @@
 using Galvezo.Camera;
 using Galvezo.Utility;
+using Galvezo.UniRxExtension;
 using System;
 using UniRx;
 using UnityEngine;

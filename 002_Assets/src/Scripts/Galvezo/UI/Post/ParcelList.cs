@@ -1,5 +1,7 @@
 namespace Galvezo.UI.Post
 {
+	using Player = Galvezo.Models.Player.Player;
+	using Controller = Galvezo.UI.Controller;
 	using System;
 	using System.Linq;
 	using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Galvezo.Icon;
 using Galvezo.Sound;
-using Galvezo.UI.TempBubble;
 using Galvezo.Utility;
 using SolteRex;
 using Spine.Unity;

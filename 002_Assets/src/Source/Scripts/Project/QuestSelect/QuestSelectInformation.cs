@@ -88,8 +88,8 @@ namespace Galvezo.UI.QuestSelect
         /// </summary>
         protected void OpenRewardWindow()
         {
-            var window = Controller.Instance.AddWindow<QuestRewardWindow>(WindowType.QuestReward, Layer.FrontBack, isSave: true);
-            window.Setup(questId, clearCount, isEvent: true);
+            var window = Controller.Instance.AddWindow<QuestRewardWindow>(WindowType.QuestReward, Layer.FrontBack, true);
+            window.Setup(questId, clearCount, true);
         }
     }
 }

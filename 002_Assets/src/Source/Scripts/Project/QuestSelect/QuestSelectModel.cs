@@ -10,6 +10,7 @@ using UnityEngine;
 
 namespace Galvezo.UI.QuestSelect
 {
+    using Player = Galvezo.Models.Player.Player;
     /// <summary>
     /// ステージ選択画面のModel
     /// </summary>

@@ -18,7 +18,7 @@ namespace Galvezo.Character.Avatar
 
         public static IObservable<GameObject> GanerateBaseModelAsync(string name)
         {
-            var generateBaseModelAsync = AvatarLoader.LoadModelAsync(name:name);
+            var generateBaseModelAsync = AvatarLoader.LoadModelAsync(modelName:name);
 
             return generateBaseModelAsync;
         }

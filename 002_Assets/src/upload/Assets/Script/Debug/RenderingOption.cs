@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Galvezo.Scene.Action;
 using UnityEngine;
-using UM = Util.Math;
 
 namespace Galvezo.DebugCommand
 {

@@ -5,7 +5,6 @@ using Galvezo.Utility;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UniRx;
-using UM = Util.Math;
 using System.Text.RegularExpressions;
 
 namespace Galvezo.DebugCommand

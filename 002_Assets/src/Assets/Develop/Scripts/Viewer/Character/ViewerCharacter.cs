@@ -264,8 +264,8 @@ namespace Galvezo.Viewer.Character
             broadcaster.CharacterID = "1";
             var service = new Galvezo.Battle.Skill.ServiceUpdatable(battleBroadcaster.Updatable, Time.time);
             battleBroadcaster.SkillServiceUpdatableList.Add(skillInstanceId, service);
-            var character = new Battle.Skill.SkillCharacter(player.Controller, player.State, player.Status, IdentificationFriendOrFoe.FRIEND);
-            var skillInformation = new Battle.Skill.SkillInformation(SkillTrigger.INPUT);
+            var character = new Battle.Skill.SkillCharacter(player.Controller, player.State, player.Status, IdentificationFriendOrFoe.FRIEND, true, angle);
+            var skillInformation = new Battle.Skill.SkillInformation(SkillTrigger.INPUT, PlayerSkillType.NormalAttack, true);
             Battle.Skill.Observables observables = new Battle.Skill.Observables()
             {
                 MotionEndNotifier = resetter,
@@ -282,8 +282,8 @@ namespace Galvezo.Viewer.Character
             battleBroadcaster.SkillRelationList.Add(skillInstanceId, skill.Timeline.ID);
             var broadcaster = battleBroadcaster.SkillBroadcasterList.CreateItem(skillInstanceId);
             broadcaster.CharacterID = "1";
-            var character = new Battle.Skill.SkillCharacter(player.Controller, player.State, player.Status, IdentificationFriendOrFoe.FRIEND);
-            var skillInformation = new Battle.Skill.SkillInformation(SkillTrigger.INPUT, skillType);
+            var character = new Battle.Skill.SkillCharacter(player.Controller, player.State, player.Status, IdentificationFriendOrFoe.FRIEND, true, angle);
+            var skillInformation = new Battle.Skill.SkillInformation(SkillTrigger.INPUT, skillType, true);
 
             // 回避や奥義をスローする場合は、常にキャンセル扱いとする
             battleBroadcaster.CancelCancellationSkill(PlayerId, SkillCancelReason.OTHER, true);

@@ -12,6 +12,8 @@ using UnityEngine;
 
 namespace Galvezo.Scene.Title
 {
+    using Player = Galvezo.Models.Player.Player;
+
     internal class LoginFlow
     {
         public enum State

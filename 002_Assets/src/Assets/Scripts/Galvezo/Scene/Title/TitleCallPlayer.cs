@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Galvezo.Asset;
-using Galvezo.Informations;
 using Galvezo.Sound;
 using Galvezo.Utility;
 using UnityEngine;

@@ -7,6 +7,7 @@ using Galvezo.Utility;
 
 namespace Galvezo.UI.Piece
 {
+    using Character = Galvezo.Network.Rpc.Character;
     /// <summary>
     /// キャラ欠片モデル
     /// </summary>

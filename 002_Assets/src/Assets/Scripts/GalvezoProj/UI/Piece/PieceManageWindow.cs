@@ -3,8 +3,6 @@ using Galvezo.Api;
 using Galvezo.Generic;
 using Galvezo.Network.Rpc;
 using Galvezo.UI;
-using Galvezo.UI.Character;
-using Galvezo.UI.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 using Galvezo.Utility;
@@ -272,7 +270,7 @@ namespace Galvezo.UI.Piece
                     AssetBundlePath bundle = new AssetBundlePath ("cutin/release");
                     AssetPath asset = new AssetPath ("Kaihou.prefab", true);
 
-                    var directionPrefabLoader = AssetBundle.Loader.LoadAsync<GameObject>(bundle, asset);
+                    var directionPrefabLoader = AssetBundle.Loader.LoadAsync<GameObject>(bundle, asset, null, null);
                     directionPrefabLoader.Subscribe(prefab => 
                     {
                         Darken.Instance.Pop();
@@ -284,7 +282,7 @@ namespace Galvezo.UI.Piece
                             prefab,
                             name,
                             new SolteRex.IconID(res.response.Character.Icon),
-                            res.response.Character.Rarity.ToCharacterRarity(),
+                            Deserializer.ToCharacterRarity(res.response.Character.Rarity),
                             res.response.Character.MasterId,
                             () => 
                             {
@@ -323,7 +321,7 @@ namespace Galvezo.UI.Piece
                     AssetBundlePath bundle = new AssetBundlePath ("cutin/awaken");
                     AssetPath asset = new AssetPath ("Kakusei.prefab", true);
 
-                    var directionPrefabLoader = AssetBundle.Loader.LoadAsync<GameObject>(bundle, asset);
+                    var directionPrefabLoader = AssetBundle.Loader.LoadAsync<GameObject>(bundle, asset, null, null);
                     directionPrefabLoader.Subscribe(prefab =>
                     {
                         Darken.Instance.Pop();

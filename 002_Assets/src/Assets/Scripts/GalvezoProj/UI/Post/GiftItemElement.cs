@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Galvezo.Generic;
-using Galvezo.UI.Character;
 using SolteRex;
 using UnityEngine;
 
@@ -23,7 +22,7 @@ namespace Galvezo.UI.Post
 
         public void Set(string type, string id, int count)
         {
-            Set(type.ToRewardType(), new RewardID(id), count);
+            Set(Deserializer.ToRewardType(type), new RewardID(id), count);
         }
 
         public void Set(RewardType type, RewardID id, int count)

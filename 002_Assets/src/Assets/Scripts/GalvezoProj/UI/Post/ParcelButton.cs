@@ -1,6 +1,5 @@
 using System;
 using Galvezo.Network.Rpc;
-using Galvezo.UI.Utility;
 using Galvezo.Icon;
 using Galvezo.Utility;
 using SolteRex;

@@ -1,7 +1,6 @@
 using Galvezo.Api;
 using Galvezo.Generic;
 using Galvezo.Network.Rpc;
-using Galvezo.UI.Utility;
 using Galvezo.Icon;
 using SolteRex;
 using UnityEngine;
@@ -47,7 +46,7 @@ namespace Galvezo.UI.Post
 
             itemQuantity.SyncFormat(countFormat, data.Gift.Count);
 
-            var giftType = data.Gift.Type.ToRewardType();
+            var giftType = Deserializer.ToRewardType(data.Gift.Type);
             itemName.SyncItemName(giftType, data.Gift.Id);
 
             rewardIcon.OnLongTap += OpenItemDetail;

@@ -11,7 +11,7 @@ using Galvezo.Character.Player;
 using Galvezo.Character.Status;
 using Galvezo.Effect;
 using Galvezo.Effect.Damage;
-using Galvezo.Effect.TargetingArea;
+using ColorType = Galvezo.Effect.TargetingArea.ColorType;
 using Galvezo.Network.ActionServer;
 using Galvezo.Scene.Action.Gokui;
 using Galvezo.Utility;
@@ -206,7 +206,7 @@ namespace Galvezo.Scene.Action
 
             int currentNumber = player.CurrentNumber.Value;
             player.State.EnabledEnchantEffect = false;
-            player.ChangeCharacter(param.characterNumber, isImmediate: true);
+            player.ChangeCharacter(param.characterNumber, true);
 
             player.CharacterExchanger.SetNextCharacter(param.characterNumber);
             player.CharacterExchanger.ExchangeLeavingCharacter(leavingFrame);
@@ -287,7 +287,7 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            KeyValuePair<int, Character> keyValuePair = player.CharacterDeck.Characters.FirstOrDefault(x => x.Value.Id == param.characterID);
+            KeyValuePair<int, Galvezo.Character.Player.Character> keyValuePair = player.CharacterDeck.Characters.FirstOrDefault(x => x.Value.Id == param.characterID);
             keyValuePair.Value.Status.MaxHp.Value = param.maxHP.Value;
             keyValuePair.Value.Status.Hp.Value = param.currentHP.Value;
             if (player.IsExchanging)
@@ -297,7 +297,7 @@ namespace Galvezo.Scene.Action
 
             if (param.sign == HpChangingSign.Minus)
             {
-                player.Controller.Model.EmitCharacterModel(TimeSpan.FromSeconds(0.1), Color.red);
+                ModelLightEmitter.EmitCharacterModel(player.Controller.Model, TimeSpan.FromSeconds(0.1), Color.red);
             }
             else if (param.sign == HpChangingSign.Plus)
             {
@@ -354,7 +354,7 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            KeyValuePair<int, Character> keyValuePair = player.CharacterDeck.Characters.First(x => x.Value.Id == param.characterId);
+            KeyValuePair<int, Galvezo.Character.Player.Character> keyValuePair = player.CharacterDeck.Characters.First(x => x.Value.Id == param.characterId);
             keyValuePair.Value.Status.Hp.Value = param.currentHP.Value;
             keyValuePair.Value.ChangeWaitingRecovery(param.recoveryAmount);
         }
@@ -382,7 +382,7 @@ namespace Galvezo.Scene.Action
             player.Controller.Mover.RepositionImmediate(new Vector3(param.position.x, 0f, param.position.z));
             player.Controller.Mover.ReangleImmediate(param.angle.Value);
             player.IsKnockedOut = param.isKnockedOut;
-            Character character = player.CharacterDeck.Characters.First(x => x.Value.Id == param.characterId).Value;
+            Galvezo.Character.Player.Character character = player.CharacterDeck.Characters.First(x => x.Value.Id == param.characterId).Value;
             character.Status.Hp.Value = 0;
             character.State.IsDown.Value = true;
 
@@ -422,7 +422,7 @@ namespace Galvezo.Scene.Action
 
         private void PlayerCharacterDownProcessOfWaitingCharacter(PlayerCharacterDown param, PlayerCharacter player)
         {
-            KeyValuePair<int, Character> characterKeyValue = player.CharacterDeck.Characters.FirstOrDefault(c => c.Value.Id == param.characterId);
+            KeyValuePair<int, Galvezo.Character.Player.Character> characterKeyValue = player.CharacterDeck.Characters.FirstOrDefault(c => c.Value.Id == param.characterId);
             if (characterKeyValue.Value != null)
             {
                 characterKeyValue.Value.Status.Hp.Value = 0;
@@ -676,10 +676,10 @@ namespace Galvezo.Scene.Action
                 setting,
                 1f,
                 PlayerSkillType.Operation,
-                isDynamicBeginning: true,
-                isDynamicEnded: false);
+                countdown: true,
+                isStandAloneSkill: false);
 
-            ColorType color = MyCharacter.PlayerID == new PlayerID(param.invokerId) ? ColorType.Ally : ColorType.Danger;
+            ColorType color = MyCharacter.PlayerID == new PlayerID(param.invokerId) ? ColorType.Self : ColorType.Danger;
             ColorType team = RelationEvaluater.IsRelated(MyCharacter.Identification, ownerCha.Identification) ? color : ColorType.Danger;
             predictive.OnLaunchSkill(serviceUpdatable, team);
         }
@@ -938,7 +938,7 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            Character character = player.CharacterDeck.Characters.Values.FirstOrDefault(x => x.Id == param.characterId);
+            Galvezo.Character.Player.Character character = player.CharacterDeck.Characters.Values.FirstOrDefault(x => x.Id == param.characterId);
             if (character != null)
             {
                 character.Skill.SetNormalAttack(param.normalAttackId, param.skills.ToList());
@@ -954,14 +954,14 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            Dictionary<int, Character> characters = player.CharacterDeck.Characters;
+            Dictionary<int, Galvezo.Character.Player.Character> characters = player.CharacterDeck.Characters;
             if (!characters.Any(i => i.Value.Id == param.characterId))
             {
                 return;
             }
 
-            KeyValuePair<int, Character> keyValuePair = characters.First(x => x.Value.Id == param.characterId);
-            Character character = keyValuePair.Value;
+            KeyValuePair<int, Galvezo.Character.Player.Character> keyValuePair = characters.First(x => x.Value.Id == param.characterId);
+            Galvezo.Character.Player.Character character = keyValuePair.Value;
             character.Skill.SetSpecialSkill(param.skill.id);
             player.ReloadUsableWazaSkills();
 
@@ -970,7 +970,7 @@ namespace Galvezo.Scene.Action
 
         private void OnRecvCharacterNormalAttackSpeedChanged(CharacterNormalAttackSpeedChanged param)
         {
-            CharacterStatus status = null;
+            Galvezo.Character.Status.CharacterStatus status = null;
             PlayerCharacter player = GetPlayer(param.id);
             if (player != null)
             {
@@ -1153,7 +1153,7 @@ namespace Galvezo.Scene.Action
                 return;
             }
 
-            Character character = player.CharacterDeck.Characters.Values.FirstOrDefault(x => x.Id == param.characterId);
+            Galvezo.Character.Player.Character character = player.CharacterDeck.Characters.Values.FirstOrDefault(x => x.Id == param.characterId);
             if (character == null)
             {
                 return;

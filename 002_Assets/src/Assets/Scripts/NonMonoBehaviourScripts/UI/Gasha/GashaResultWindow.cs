@@ -74,7 +74,7 @@ namespace Galvezo.UI.Gasha
             }
 
             var reward = bonus[ index ];
-            Controller.Instance.OpenRecieveRewardPopup(reward.Type.ToRewardType(), new RewardID(reward.Id), reward.Count, () => ShowBonusItem(bonus, ++index, onComplete));
+            Controller.Instance.OpenRecieveRewardPopup(Deserializer.ToRewardType(reward.Type), new RewardID(reward.Id), reward.Count, () => ShowBonusItem(bonus, ++index, onComplete));
         }
 
         /// <summary>次のボーナスの演出</summary>

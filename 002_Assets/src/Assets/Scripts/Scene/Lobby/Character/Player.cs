@@ -5,7 +5,6 @@ using Galvezo.Character.Moving;
 using Galvezo.Environment;
 using Galvezo.Network.LobbyServer;
 using Galvezo.Utility;
-using MasterMemory.Validation;
 using MessagePack;
 using SolteRex;
 using SolteRex.Action;
@@ -90,7 +89,7 @@ namespace Galvezo.Scene.Lobby.Character
             }
             else
             {
-                var controller = rootObject.AddComponent<Controller>();
+                var controller = rootObject.AddComponent<Galvezo.Character.Avatar.Controller>();
                 Controller = controller;
                 controller.Initialize(position, angle, UpdateMovingMotion);
             }
@@ -126,7 +125,7 @@ namespace Galvezo.Scene.Lobby.Character
                         speedFactor = movement.speedFactor,
                         toX = movement.toX,
                         toZ = movement.toZ,
-                        type = movement.type
+                        type = (SolteRex.Lobby.MovementType)movement.type
                     }
                 };
 

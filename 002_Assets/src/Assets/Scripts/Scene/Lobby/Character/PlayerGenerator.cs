@@ -1,5 +1,4 @@
 using System;
-using Cysharp.Threading.Tasks;
 using Galvezo.Asset;
 using Galvezo.Character;
 using Galvezo.Character.Avatar;

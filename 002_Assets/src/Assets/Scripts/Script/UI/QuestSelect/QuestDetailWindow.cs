@@ -10,6 +10,7 @@ using UnityEngine.UI;
 
 namespace Galvezo.UI.QuestSelect
 {
+    using Player = Galvezo.Models.Player.Player;
     public class QuestDetailWindow : Window
     {
         [SerializeField] QuestSelectInformation information;

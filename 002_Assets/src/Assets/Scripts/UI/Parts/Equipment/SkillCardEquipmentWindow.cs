@@ -7,6 +7,7 @@ using MessageId = SolteRex.MessageId;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
     public class SkillCardEquipmentWindow : Window
     {
         [SerializeField] SkillCardEquipmentView equipmentView;

@@ -7,6 +7,7 @@ using UnityEngine.UI;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
 
     /// <summary>
     /// チーム選択ダイアログに表示するリスト項目のView

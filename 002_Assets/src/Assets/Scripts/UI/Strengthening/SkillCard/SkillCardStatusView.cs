@@ -3,7 +3,6 @@ using Galvezo.Generic.ExperiencePoint;
 using Galvezo.Icon;
 using Galvezo.Network.Rpc;
 using Galvezo.Status;
-using Galvezo.UI.Component;
 using Galvezo.Utility;
 using SolteRex;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Galvezo.Asset;
 using Galvezo.Chat;
-using Galvezo.Chat.ActionScene;
-using Galvezo.EmojiSetting;
 using Galvezo.Map;
 using Galvezo.Models.Player;
 using SolteRex;

@@ -5,6 +5,8 @@ using UniRx;
 
 namespace Galvezo.Scene.Action.Character
 {
+    using Action = System.Action;
+
     public class CharacterExchanger
     {
         private PlayerCharacter player;

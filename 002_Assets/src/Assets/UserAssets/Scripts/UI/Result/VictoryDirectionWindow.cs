@@ -13,6 +13,8 @@ using UnityEngine.UI;
 
 namespace Galvezo.UI.Result
 {
+	using Player = Galvezo.Models.Player.Player;
+	using Camera = UnityEngine.Camera;
 	public class VictoryDirectionWindow : Window
 	{
 		[SerializeField]
@@ -179,7 +181,7 @@ namespace Galvezo.UI.Result
 					CharacterVoicePlayer.PlayCharacterCommonVoiceWithMasterId(characterId, CharacterVoicePlayer.CommonCharacterVoiceCategory.Victory);
 
 					// モデルのポージング
-					avatar.Motion.CrossFade("motion_wait", TimeSpan.MaxValue, TimeSpan.Zero);
+					avatar.Motion.CrossFade("motion_wait", TimeSpan.MaxValue, TimeSpan.Zero, 1f);
 
 					if (!string.IsNullOrEmpty(effectId))
 					{

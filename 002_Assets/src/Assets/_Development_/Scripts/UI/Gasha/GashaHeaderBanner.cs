@@ -4,7 +4,6 @@ using SolteRex;
 using Galvezo.Network.Rpc;
 using System;
 using Galvezo.Utility;
-using LT = LTUnity;
 using UnityEngine.Events;
 
 namespace Galvezo.UI.Gasha

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Galvezo.Api;
 using Galvezo.Models.Player;
-using Galvezo.Models.Player.Calculator;
 using SolteRex;
 using Galvezo.Network.Rpc;
 using Galvezo.UI.Post;
-using Galvezo.UI.SkillDetail;
-using Galvezo.ViewModel;
 using UnityEngine;
 using UnityEngine.UI;
 using Galvezo.Utility;
@@ -17,6 +14,7 @@ using UnityEngine.Events;
 
 namespace Galvezo.UI.Mission
 {
+    using Player = Galvezo.Models.Player.Player;
     public class MissionWindow : Window
     {
         static readonly MessageId completeMessage = new MessageId("Msg_Mission_0200");

@@ -22,7 +22,7 @@ namespace Galvezo.Chat
     public static class ChatOperator
     {
         /// メッセージ受信
-        public static event Action<bool, string, Message> onReceiveMessage = (a,b,c) => { };
+        public static event Action<bool, string, Sharp.Xmpp.Im.Message> onReceiveMessage = (a,b,c) => { };
 
         /// <summary>
         /// チャット退室

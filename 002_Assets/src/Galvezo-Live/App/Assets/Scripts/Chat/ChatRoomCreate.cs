@@ -14,7 +14,7 @@ namespace Galvezo.Chat
         /// ルーム名入力欄
         /// </summary>
         [SerializeField]
-        private InputField inputField;
+        private UnityEngine.UI.InputField inputField;
 
         /// <summary>
         /// 見出し表記用
@@ -89,7 +89,7 @@ namespace Galvezo.Chat
             applyButton.onClick.AddListener(SendEditRequest);
             transform.Find("button_departure/label").GetComponent<SyncText>().Sync(new MessageId("Msg_Chat_0270"));
 
-            if (Player.Instance.PlayerID != model.CurrentInformation.Group.LeaderId)
+            if (Models.Player.Player.Instance.PlayerID != model.CurrentInformation.Group.LeaderId)
             {
                 // リーダーではないならこの設定画面を触らせない
                 questToggle.interactable = false;

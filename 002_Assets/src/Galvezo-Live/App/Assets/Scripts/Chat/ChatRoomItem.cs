@@ -109,7 +109,7 @@ namespace Galvezo.Chat
             }
             icon.ChangeSprite(type);
             ChangeConfigMode(config);
-            roomId.SyncFormat(new MessageId("Msg_Chat_0090"), info.Group.Id);
+            roomId.SyncFormat(new SolteRex.MessageId("Msg_Chat_0090"), info.Group.Id);
             var isGroup = (info.Type == RoomType.Direct || info.Type == RoomType.Group);
             foreach (Transform child in roomTitle.transform) child.gameObject.SetActive(isGroup);
 

@@ -22,7 +22,7 @@ namespace Galvezo.Chat
         ///     ルーム名入力欄
         /// </summary>
         [SerializeField]
-        private InputField inputField;
+        private UnityEngine.UI.InputField inputField;
 
         /// <summary>
         ///     初期化時に生成されたルームたちの配置を管理する

@@ -43,7 +43,7 @@ namespace Galvezo.Scene.Action
 
 		IdentificationFriendOrFoe identification;
 
-		public CharacterStatus Status { get { return CharacterDeck.CurrentStatus; } }
+		public Galvezo.Character.Status.CharacterStatus Status { get { return CharacterDeck.CurrentStatus; } }
 		public CharacterState State { get { return CharacterDeck.CurrentState; } }
 		public Aura Aura { get; private set; }
 
@@ -259,7 +259,7 @@ namespace Galvezo.Scene.Action
 			}
 			else
 			{
-				var c = obj.AddComponent<Controller>();
+				var c = obj.AddComponent<Galvezo.Character.Avatar.Controller>();
 				Controller = c;
 				c.Initialize(position, angle, UpdateMovingMotion);
 				InitializeCharacterSet(c, statuses);

@@ -31,7 +31,7 @@ namespace Galvezo.Scene.Lobby.Character.Npc
 			OffHours
 		}
 
-		public event Action onDestroy = () => { };
+		public event System.Action onDestroy = () => { };
 
 		public Npc(GameObject rootObject, LobbyNpcSetting setting)
 		{

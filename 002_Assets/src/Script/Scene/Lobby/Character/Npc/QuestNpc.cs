@@ -17,6 +17,9 @@ using UniRx;
 
 namespace Galvezo.Scene.Lobby.Character.Npc
 {
+    using Action = System.Action;
+    using Player = Galvezo.Models.Player.Player;
+
     public class QuestNpc : Npc, IDisposable
 	{
 		private GameObject popupObject;

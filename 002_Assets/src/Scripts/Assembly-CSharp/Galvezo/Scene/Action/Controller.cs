@@ -5,28 +5,22 @@ namespace Galvezo.Scene.Action
 	using Galvezo.Chat;
 	using Galvezo.Character.Effect;
 	using Galvezo.Character.Player;
-	using Galvezo.Cryptography;
 	using Galvezo.Environment;
 	using Galvezo.Map;
 	using Galvezo.Models.Player;
 	using Galvezo.Network.ActionServer;
 	using Galvezo.Network.Rpc;
-	using Galvezo.Quest;
 	using Galvezo.Scene.Action.AutoBattle;
 	using Galvezo.Scene.Action.Character;
 	using Galvezo.Scene.Action.DirectionUI;
 	using Galvezo.Scene.Action.Input;
 	using Galvezo.Scene.Action.BattleUI;
-	using Galvezo.Scene.Action.SkitSetting;
 	using Galvezo.Sound;
 	using Galvezo.UI;
 	using Galvezo.UI.Battle;
-	using Galvezo.UI.InputButton;
 	using Galvezo.Utility;
-	using Mirrorz;
 	using SolteRex;
 	using SolteRex.Action;
-	using SolteRex.Rpc.Response;
 	using System;
 	using System.Collections.Generic;
 	using System.Diagnostics;
@@ -34,6 +28,8 @@ namespace Galvezo.Scene.Action
 	using UniRx;
 	using UnityEngine;
 	using UnityEngine.SceneManagement;
+	using Player = Galvezo.Models.Player.Player;
+	using Chat = Galvezo.Chat;
 
 	public class Controller : SceneController
 	{
@@ -302,7 +298,7 @@ namespace Galvezo.Scene.Action
 		{
 			if (this.session != null)
 			{
-				var request = new LoginRequest
+				var request = new SolteRex.Action.LoginRequest
 				{
 					playerID = Player.Instance.PlayerID.ToString(),
 					authToken = authToken
@@ -449,7 +445,7 @@ namespace Galvezo.Scene.Action
 			this.disposables.Add(this.AutoBattleController);
 
 			// UI系の追加
-			this.battleUi = SingletonMonoBehaviour<Galvezo.UI.Controller>.Instance.AddWindow<Galvezo.UI.Battle.BattleUI>(WindowType.BattleUI);
+			this.battleUi = SingletonMonoBehaviour<Galvezo.UI.Controller>.Instance.AddWindow<Galvezo.UI.Battle.BattleUI>(WindowType.BattleUI, Layer.Back);
 
 			this.battleUi.OnLogoutRequest += (bool openQuestSelect) =>
 			{
@@ -1016,7 +1012,7 @@ namespace Galvezo.Scene.Action
 		private void OpenRewultWindow(bool cleared, KilledEnemy killedEnemy, TimeSpan clearTime, PlayerID mvpPlayer)
 		{
 			// 終了処理をしてからリザルトウィンドウのPresentation へ映る
-			Action finishProcess = () =>
+			System.Action finishProcess = () =>
 			{
 				this.WorldSpaceUI.gameObject.SetActive(false);
 				this.directionUI.gameObject.SetActive(false);

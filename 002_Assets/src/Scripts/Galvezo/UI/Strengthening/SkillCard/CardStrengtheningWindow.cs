@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Galvezo.Api;
+using Galvezo.Asset;
 using Galvezo.Asset.AssetBundle;
 using Galvezo.Network.LobbyServer;
 using Galvezo.Network.Rpc;
@@ -383,12 +384,12 @@ namespace Galvezo.UI.Strengthening.SkillCard {
 		private void PlayDirection(StrengthenSkillCardResponse result, System.Action onOpen) {
 			Darken.Instance.Push();
 			// 演出再生
-			Loader.LoadAsync<GameObject>(new AssetBundlePath("cutin/strengthcard"), new AssetPath("StrengthCard.prefab"))
+			Loader.LoadAsync<GameObject>(new AssetBundlePath("cutin/strengthcard"), new AssetPath("StrengthCard.prefab"), null, null)
 				.Subscribe(
 					prefab => {
 						var strengthPath = new AssetBundlePath("cutin/skillcard_levelup");
 						var skeletonDataPath = new AssetPath("spi_scard_special_SkeletonData.asset");
-						Loader.LoadAsync<Spine.Unity.SkeletonDataAsset>(strengthPath, skeletonDataPath)
+						Loader.LoadAsync<Spine.Unity.SkeletonDataAsset>(strengthPath, skeletonDataPath, null, null)
 							.Subscribe(
 								asset => {
 									Darken.Instance.Pop();
@@ -397,7 +398,7 @@ namespace Galvezo.UI.Strengthening.SkillCard {
 									var direction = Controller.Instance.AddWindow<SkillCardDirection>(WindowType.SkillCardDirection, Layer.FrontBack, false);
 									direction.Play(prefab, asset, beforeCard, result.response.SkillCard, result.response.ObtainedExp, result.response.Result, isEffective, () => {
 										if (result.response.MissionAchieved) {
-											Controller.Instance.PopMissionAchiveNotice();
+											Controller.Instance.PopMissionAchiveNotice(0);
 										}
 
 										Session.Instance.SetErrorIgnore(false);

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using SolteRex;
 using Galvezo.Network.Rpc;
 using Galvezo.Status;
@@ -10,6 +9,7 @@ using UnityEngine;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
     public class Deck : MonoBehaviour
     {
         public class SlotEquipmentData

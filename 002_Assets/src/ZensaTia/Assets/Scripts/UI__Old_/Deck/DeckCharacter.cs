@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
     public class DeckCharacter : MonoBehaviour
     {
         [SerializeField] private SkillCardIcon      cardIconPrefab;

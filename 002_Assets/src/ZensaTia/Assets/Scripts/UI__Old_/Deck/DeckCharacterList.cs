@@ -9,6 +9,7 @@ using UnityEngine.SceneManagement;
 
 namespace Galvezo.UI.Deck
 {
+    using Character = Galvezo.Network.Rpc.Character;
     /// <summary>
     /// キャラクター一覧
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Galvezo.Character;
 using Galvezo.Character.Status;
-using Galvezo.Input.State;
 using Galvezo.Utility;
 using SolteRex;
 using SolteRex.Action;
@@ -37,7 +36,7 @@ namespace Galvezo.Scene.Action.Character
 			public CharacterModelParts[] modelParts;
 		}
 
-		public PlayerCharacter GenerateOwn(Parameter param, Battle.BattleBroadcaster broadcaster)
+		public PlayerCharacter GenerateOwn(Parameter param, BattleBroadcaster broadcaster)
 		{
 			return Generate(param.playerID, param.name, param.position, param.angle, param.modelParts, param.statuses, true, param.currentCharacterOrder, param.identification, broadcaster);
 		}
@@ -52,7 +51,7 @@ namespace Galvezo.Scene.Action.Character
 			});
 		}
 
-		public IObservable<PlayerCharacter> GenerateOtherObservable(Parameter param, int number, Battle.BattleBroadcaster broadcaster)
+		public IObservable<PlayerCharacter> GenerateOtherObservable(Parameter param, int number, BattleBroadcaster broadcaster)
 		{
 			IObservable<Unit> observable = Singleton<Locator>.Instance.LoadOtherCharacterResource(param.statuses);
 
@@ -63,12 +62,12 @@ namespace Galvezo.Scene.Action.Character
 			return Observable.FromMicroCoroutine(WaitMyCharacterGenerating);
 		}
 
-		private PlayerCharacter GenerateOther(Parameter param, int number, Battle.BattleBroadcaster broadcaster)
+		private PlayerCharacter GenerateOther(Parameter param, int number, BattleBroadcaster broadcaster)
 		{
 			return Generate(param.playerID, param.name, param.position, param.angle, param.modelParts, param.statuses, false, number, param.identification, broadcaster);
 		}
 
-		private PlayerCharacter Generate(PlayerID playerID, string playerName, Vector3 position, float angle, CharacterModelParts[] modelParts, SyncCharacterStatus[] statuses, bool isMyself, int characterNumber, IdentificationFriendOrFoe identification, Battle.BattleBroadcaster broadcaster)
+		private PlayerCharacter Generate(PlayerID playerID, string playerName, Vector3 position, float angle, CharacterModelParts[] modelParts, SyncCharacterStatus[] statuses, bool isMyself, int characterNumber, IdentificationFriendOrFoe identification, BattleBroadcaster broadcaster)
 		{
 			GameObject obj = Instantiate(playerPrefab);
 			var player = new PlayerCharacter(obj, playerID, playerName, position, angle, statuses, isMyself, characterNumber, identification, broadcaster);

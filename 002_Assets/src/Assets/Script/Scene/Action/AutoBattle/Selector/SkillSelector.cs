@@ -35,9 +35,9 @@ namespace Galvezo.Scene.Action.AutoBattle
 
         static SkillID dummyId = new SkillID();
         // 通常攻撃を発動するスキル
-        static Tuple<PlayerSkillType, SkillID> normalAttack = new Tuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, dummyId);
+        static ValueTuple<PlayerSkillType, SkillID> normalAttack = new ValueTuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, dummyId);
 
-        public Tuple<PlayerSkillType, SkillID> LotSkill(List<PlayerSkillType> includedTypes)
+        public ValueTuple<PlayerSkillType, SkillID> LotSkill(List<PlayerSkillType> includedTypes)
         {
             var lot = CreateLotteryList(includedTypes);
             var weightTotal = lot.Sum(x => x.Weight);
@@ -48,7 +48,7 @@ namespace Galvezo.Scene.Action.AutoBattle
                 if (rand < lot[i].Weight)
                 {
                     timers[lot[i].Type] = TimeSynchronizer.Now;
-                    return new Tuple<PlayerSkillType, SkillID>(lot[i].Type, lot[i].SkillId);
+                    return new ValueTuple<PlayerSkillType, SkillID>(lot[i].Type, lot[i].SkillId);
                 }
 
                 rand -= lot[i].Weight;

@@ -35,26 +35,26 @@ namespace Galvezo.Scene.Action.AutoBattle
             }
         }
 
-        Tuple<PlayerSkillType, SkillID> GetNextSkill()
+        System.ValueTuple<PlayerSkillType, SkillID> GetNextSkill()
         {
             decidedTime = TimeSynchronizer.Now;
 
-            Tuple<PlayerSkillType, SkillID> nextSkill;
+            System.ValueTuple<PlayerSkillType, SkillID> nextSkill;
 
             // auto時に平均で一定間隔でスキルを発動する
-            if (attitude.battleType == Type.UseSkill)
+            if (attitude.battleType == AutoBattle.Type.UseSkill)
             {
                 nextSkill = attitude.player.CharacterDeck.CurrentSkill.SkillSelector.LotSkill(attitude.GetInvokableSkills());
 
                 bool normalAttack =  nextSkill.Item1 == PlayerSkillType.Normal;
                 if(normalAttack)
                 {
-                    nextSkill = new Tuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, attitude.player.GetNextNormalAttack());
+                    nextSkill = new System.ValueTuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, attitude.player.GetNextNormalAttack());
                 }
             }
             else
             {
-                nextSkill = new Tuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, attitude.player.GetNextNormalAttack());
+                nextSkill = new System.ValueTuple<PlayerSkillType, SkillID>(PlayerSkillType.Normal, attitude.player.GetNextNormalAttack());
             }
 
             attitude.SetNextSkill(nextSkill);

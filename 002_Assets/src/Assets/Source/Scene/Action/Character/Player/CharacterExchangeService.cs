@@ -1,4 +1,3 @@
-using Galvezo.Battle.Network.ActionServer;
 using Galvezo.Character.Player;
 using Galvezo.Effect;
 using Galvezo.Network.ActionServer;

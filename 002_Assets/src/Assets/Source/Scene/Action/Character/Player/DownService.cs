@@ -74,7 +74,7 @@ namespace Galvezo.Scene.Action.Character.Player
 
             player.battleBroadcaster.CancelSkill(player.PlayerID.Value, SolteRex.SkillCancelReason.KnockDown);
 
-            player.Controller.Motion.CrossFade("motion_blow", Motion.infinityDuration, TimeSpan.FromSeconds(0.2), 1.0f);
+            player.Controller.Motion.CrossFade("motion_blow", Galvezo.Character.Animation.Motion.infinityDuration, TimeSpan.FromSeconds(0.2), 1.0f);
 
             player.Controller.GetComponent<Collider>().enabled = false;
         }

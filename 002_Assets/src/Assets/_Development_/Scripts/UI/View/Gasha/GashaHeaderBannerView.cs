@@ -1,12 +1,10 @@
 using Galvezo.Icon;
-using LTUnity;
 using SolteRex;
 using Galvezo.Network.Rpc;
 using System;
 using System.Collections.Generic;
 using Galvezo.Utility;
 using UnityEngine;
-using LT = LTUnity;
 using UnityEngine.Events;
 
 namespace Galvezo.UI.Gasha
@@ -87,7 +85,7 @@ namespace Galvezo.UI.Gasha
                 inst.SetUp(gasha, (data) => onPressed(data));
                 generatedObjectList.Add(inst);
             }
-            scrollView.SetPages(gashaDataList.Count);
+            scrollView.SetPages(gashaDataList.Count, 0);
             scrollView.ForceFeedPage(0, 0, true);
         }
 

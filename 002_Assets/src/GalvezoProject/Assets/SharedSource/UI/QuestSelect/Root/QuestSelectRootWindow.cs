@@ -5,8 +5,6 @@ using Galvezo.Api;
 using Galvezo.Asset;
 using Galvezo.Generic;
 using Galvezo.Generic.Quest;
-using Galvezo.Generic.Quest.Episode;
-using Galvezo.Gimmick.Quest.Definition;
 using Galvezo.Models.Player;
 using Galvezo.Models.Tutorial;
 using Galvezo.Network.Rpc;
@@ -26,6 +24,7 @@ using Object = UnityEngine.Object;
 
 namespace Galvezo.UI.QuestSelect
 {
+    using Player = Galvezo.Models.Player.Player;
     public class QuestSelectRootWindow : Window
     {
         /// <summary>クエスト背景色(メイン)</summary>
@@ -205,7 +204,7 @@ namespace Galvezo.UI.QuestSelect
                 }).AddTo(gameObject);
 
                 SceneController.Logout(LogoutReason.Quest);
-                SceneController.LoadActionScene(questId, isPrivate: isPrivate);
+                SceneController.LoadActionScene(questId, privateQuest: isPrivate);
 
             }
             else if (item.type == QuestType.Skit)

@@ -3,8 +3,6 @@ using System.Linq;
 using Galvezo.Asset;
 using Galvezo.Generic;
 using Galvezo.Generic.Quest;
-using Galvezo.Generic.Quest.Episode;
-using Galvezo.Models.Reward;
 using Galvezo.Models.Tutorial;
 using Galvezo.Network.Rpc;
 using Galvezo.Sound;

@@ -1,5 +1,6 @@
 namespace Galvezo.UI.Strengthening.Character
 {
+	using Player = Galvezo.Models.Player.Player;
 	using UnityEngine;
 	using SolteRex;
 	using Network.Rpc;
@@ -13,12 +14,9 @@ namespace Galvezo.UI.Strengthening.Character
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Migration = Migration.Migration;
 	using UI;
 	using Models;
 	using Models.Player;
-	using Models.Loader;
-	using Models.MasterData;
 	
 	public class CharacterLimitBreaker : Window
 	{
@@ -92,7 +90,7 @@ namespace Galvezo.UI.Strengthening.Character
 			characterNameText.SyncName( select.character.MasterId );
 			characterSubNameText.SyncRuby( select.character.MasterId );
 			characterIcon.Set( IconType.Character, new IconID( select.character.Icon ) );
-			jankenIcon.SetJankenIcon( select.character.JankenAttribute.ToJanken() );
+			jankenIcon.SetJankenIcon( Deserializer.ToJanken(select.character.JankenAttribute) );
 			rarityStar.Set( select.character.Rarity );
 			limitBreakStatus.gameObject.SetActive( true );
 			limitBreakStatus.Initialize( select.character );
@@ -104,7 +102,7 @@ namespace Galvezo.UI.Strengthening.Character
 		{
 			LevelUpCostSetting invokeCostSetting = Locator.Instance.Strengthening.GetOrDefaultLimitBreakCost( ( CharacterRarity )( select.character.Rarity - 1 ), select.character.LimitBreakingLevel );
 			IEnumerable<LimitBreakMaterialSetting> materialSettings = Locator.Instance.Strengthening.GetOrDefaultLimitBreakMaterials(
-				select.character.NenType.ToNen() );
+				Deserializer.ToNen(select.character.NenType) );
 			List<LimitBreakingMaterial> materials = Player.Instance.BagInformation.LimitBreakingMaterials;
 			enoughMaterial = true;
 			int[] needArray = { invokeCostSetting.needSmallMaterial, invokeCostSetting.needMediumMaterial, invokeCostSetting.needLargeMaterial, invokeCostSetting.needSpecialMaterial };
@@ -204,7 +202,7 @@ namespace Galvezo.UI.Strengthening.Character
         {
             Darken.Instance.Push();
             SoundLoader.LoadCharacterVoice( new CharacterMasterId( res.response.Character.MasterId ), SoundPurpose.CharacterStrength )
-                .Subscribe( _ => Loader.LoadAsync<GameObject>( new AssetBundlePath("cutin/limitbreak"), new AssetPath("Gentotsu.prefab") ).Subscribe( prefab =>
+                .Subscribe( _ => Loader.LoadAsync<GameObject>( new AssetBundlePath("cutin/limitbreak"), new AssetPath("Gentotsu.prefab"), null, null ).Subscribe( prefab =>
                 {
                     Darken.Instance.Pop();
                     LimitBreakDirection limitBreak = Controller.Instance.AddWindow<LimitBreakDirection>( WindowType.CharacterLimitBreakDirection, Layer.Front );

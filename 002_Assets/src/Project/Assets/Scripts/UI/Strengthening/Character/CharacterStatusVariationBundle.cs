@@ -1,11 +1,10 @@
 namespace Galvezo.UI.Strengthening.Character
 {
+	using ExperiencePoint = Galvezo.Generic.ExperiencePoint;
 	using UnityEngine;
 	using Network.Rpc;
 	using Generic;
 	using Status;
-	using Models.MasterData;
-	using Migration = Migration.Migration;
 	
 	public class CharacterStatusVariationBundle : StatusVariationBundle
 	{

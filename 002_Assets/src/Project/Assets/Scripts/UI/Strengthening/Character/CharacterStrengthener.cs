@@ -1,5 +1,7 @@
 namespace Galvezo.UI.Strengthening.Character
 {
+	using ExperiencePoint = Galvezo.Generic.ExperiencePoint;
+	using Player = Galvezo.Models.Player.Player;
 	using UnityEngine;
 	using SolteRex;
 	using Network.Rpc;
@@ -13,12 +15,10 @@ namespace Galvezo.UI.Strengthening.Character
 	using System;
 	using System.Linq;
 	using System.Collections.Generic;
-	using Migration = Migration.Migration;
 	using UI;
 	using Models;
 	using Models.Player;
-	using Models.Loader;
-	using Models.MasterData;
+	using Utility;
 	
 	public class CharacterStrengthener : Window
 	{
@@ -83,7 +83,7 @@ namespace Galvezo.UI.Strengthening.Character
 			characterNameText.SyncName( select.character.MasterId );
 			characterSubNameText.SyncRuby( select.character.MasterId );
 			characterIcon.Set( IconType.Character, new IconID( select.character.Icon ) );
-			jankenIcon.SetJankenIcon( select.character.JankenAttribute.ToJanken() );
+			jankenIcon.SetJankenIcon( Deserializer.ToJanken(select.character.JankenAttribute) );
 			rarityStar.Set( select.character.Rarity );
 			strengthStatusVariation.gameObject.SetActive( true );
 			strengthStatusVariation.Initialize( select.character, false );
@@ -234,7 +234,7 @@ namespace Galvezo.UI.Strengthening.Character
 			
 			SoundLoader.LoadCharacterVoice( new CharacterMasterId( result.response.Character.MasterId ), SoundPurpose.CharacterStrength )
 				 .Subscribe( _ =>
-				Loader.LoadAsync<GameObject>( new AssetBundlePath("cutin/strengthchar"), new AssetPath("StrengthChar.prefab") ).Subscribe( prefab =>
+				Loader.LoadAsync<GameObject>( new AssetBundlePath("cutin/strengthchar"), new AssetPath("StrengthChar.prefab"), null, null ).Subscribe( prefab =>
 				{
 					Darken.Instance.Pop();
 					CharacterDirection strengthChar = Controller.Instance.AddWindow<CharacterDirection>( WindowType.CharacterDirection, Layer.Front );

@@ -15,6 +15,8 @@ using Galvezo.Utility;
 
 namespace Galvezo.Scene.Lobby.Signboard.Syncronizer
 {
+    using Action = System.Action;
+
     /// <summary>
     /// 看板管理用クラス
     /// </summary>

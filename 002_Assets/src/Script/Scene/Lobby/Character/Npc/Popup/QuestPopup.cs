@@ -46,7 +46,7 @@ namespace Galvezo.Scene.Lobby.Character.Npc.Popup
             }
         }
 
-        public void Setup(QuestMasterSetting setting, bool isNew, Action onClick)
+        public void Setup(QuestMasterSetting setting, bool isNew, System.Action onClick)
         {
             this.difficultyImage.ChangeSprite((int)setting.difficulty);
             if (setting.category == QuestCategory.General)

@@ -4,25 +4,17 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Galvezo.Battle;
 using Galvezo.Camera;
-using Galvezo.Character.Avatar.UI;
 using Galvezo.Character.Effect;
-using Galvezo.Database;
 using Galvezo.Effect;
-using Galvezo.Localize;
 using Galvezo.Map;
-using Galvezo.Stamp;
 using Galvezo.UI;
 using Galvezo.UI.Battle;
 using Galvezo.Environment;
 using Galvezo.Scene.Action.Input;
 using Galvezo.Scene.Action.BattleUI;
 using Galvezo.Utility;
-using AuthorityType = SolteRex.Action.AuthorityType;
-using BezierSplinePointMode = SolteRex.Action.BezierSplinePointMode;
-using CameraType = SolteRex.Action.CameraType;
 using SolteRex;
 using SolteRex.Action;
-using PanelSize = SolteRex.Action.PanelSize;
 using UniRx;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
@@ -53,7 +45,7 @@ namespace Galvezo.Scene.Action {
         }
 
         public MapObjectController(IReceiver receiver, ActionWorldSpaceUIGenerator worldSpaceUI, ReadOnlyReactiveProperty<bool> isInitializedOwnCharacter) {
-            this.battleInformation = Controller.Instance.AddWindow<BattleInformation>(WindowType.BattleInformation, Layer.Back, active: false);
+            this.battleInformation = Galvezo.UI.Controller.Instance.AddWindow<BattleInformation>(WindowType.BattleInformation, Layer.Back, false);
             this.receiver = receiver;
             this.receiver.OnRecvObstacleSpawned += SpawnObstacle;
             this.receiver.OnRecvObstacleDestroyed += DestroyObstacle;

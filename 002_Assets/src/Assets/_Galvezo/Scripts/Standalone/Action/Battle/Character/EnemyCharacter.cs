@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Galvezo.AddressableTool;
 using Galvezo.Battle.Skill;
 using Galvezo.Character;
 using Galvezo.Character.Animation;
 using Galvezo.Character.Enemy;
-using Galvezo.Character.Event;
-using Galvezo.Character.Handling;
 using Galvezo.Character.Model;
-using Galvezo.Character.Motion;
 using Galvezo.Character.Moving;
-using Galvezo.Character.SkillCooperation;
 using Galvezo.Character.Status;
 using Galvezo.Effect;
 using Galvezo.Effect.Damage;
@@ -23,6 +18,7 @@ using SolteRex.Action;
 using UniRx;
 using UnityEngine;
 using EnemyController = Galvezo.Character.Enemy.Controller;
+using CharacterStatus = Galvezo.Character.Status.CharacterStatus;
 
 namespace Galvezo.Scene.Action
 {

@@ -73,7 +73,7 @@ namespace Galvezo.UI
 
 		private void OpenBalanceWindow()
 		{
-			Controller.AddWindow(WindowType.GStoneDetail, CurrentLayer);
+			MainController.AddWindow(WindowType.GStoneDetail, CurrentLayer);
 
 		}
 

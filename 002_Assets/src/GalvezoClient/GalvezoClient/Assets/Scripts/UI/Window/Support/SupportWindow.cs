@@ -65,7 +65,7 @@ namespace Galvezo.UI
 
 		private void OpenSupportOtherWindow()
 		{
-			SupportOthersWindow supportOthersWindow = Controller.AddWindow<SupportOthersWindow>(WindowType.SupportOtherWindow, CurrentLayer);
+			SupportOthersWindow supportOthersWindow = MainController.AddWindow<SupportOthersWindow>(WindowType.SupportOtherWindow, CurrentLayer);
 			supportOthersWindow.SetOpenBlanceButtonEnabled(false);
 		}
 
@@ -115,7 +115,7 @@ namespace Galvezo.UI
 
 		private void OpenOwnPlayerProfile()
 		{
-			OwnPlayerProfile ownPlayerProfile = Controller.AddWindow<OwnPlayerProfile>(WindowType.DetailOwnPlayer, Layer.FrontBack);
+			OwnPlayerProfile ownPlayerProfile = MainController.AddWindow<OwnPlayerProfile>(WindowType.DetailOwnPlayer, Layer.FrontBack);
 			ownPlayerProfile.Setup(playerCode, playerName);
 		}
 	}

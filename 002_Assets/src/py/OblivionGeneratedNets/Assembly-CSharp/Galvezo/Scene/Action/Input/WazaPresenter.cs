@@ -1,7 +1,6 @@
 using System;
 using Galvezo.Character;
 using Galvezo.Character.Avatar;
-using Galvezo.Character.Avatar.Action;
 using Galvezo.Sound;
 using Galvezo.Utility;
 using SolteRex;

@@ -9,6 +9,8 @@ using UnityEngine;
 
 namespace Galvezo.Scene.Action.DirectionUI
 {
+    using Action = System.Action;
+
     public class DirectionUIParent : MonoBehaviour
     {
         [SerializeField]

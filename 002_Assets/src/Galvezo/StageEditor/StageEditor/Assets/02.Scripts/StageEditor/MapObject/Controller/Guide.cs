@@ -48,7 +48,7 @@ namespace Galvezo.StageEditor.MapObject.Controller
 
             // ポータル描画
             Gizmos.color = Color.cyan;
-            GizmosUtility.DrawPortal(transform.position, 0f, portalScale: 4f);
+            GizmosUtility.DrawPortal(transform.position, 0f, height: 4f);
 
 
             Vector3 beforeWayPointPosition = Vector3.zero;

@@ -8,6 +8,7 @@ using UnityEngine;
 
 namespace Galvezo.StageEditor.MapObject.Controller
 {
+    using PresentationCameraMoving = Galvezo.StageEditor.MapObject.Model.PresentationCameraMoving;
     public class PresentationCamera : TriggerRoleBase
     {
         private const string eventName = "/presentation-camera-finish";
