@@ -11,6 +11,7 @@ namespace Galvezo.Host
         {
             string until = args.Length > 0 ? args[0] : "Lobby";
             float seconds = args.Length > 1 ? float.Parse(args[1]) : 60f;
+            Galvezo.Server.StandIns.Start();
             Engine.SceneBuilder = Scenes.Build;
             Scenes.Build("Start");
             bool reached = Engine.RunUntil(() => Engine.LoadedScenes.Contains(until), seconds);
