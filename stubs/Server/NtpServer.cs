@@ -6,8 +6,11 @@ using System.Threading;
 
 namespace Galvezo.Server
 {
-    internal sealed class NtpServer
+    public sealed class NtpServer
     {
+        /// <summary>How far the stand-in's clock runs ahead of this machine's; only a test sets it.</summary>
+        public static TimeSpan ClockOffset { get; set; }
+
         static readonly DateTime Epoch = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         readonly UdpClient m_Udp;
 
@@ -42,7 +45,7 @@ namespace Galvezo.Server
             reply[0] = 0x24; // leap 0, version 4, mode 4 (server)
             reply[1] = 1;    // stratum 1
             if (request.Length >= 48) Array.Copy(request, 40, reply, 24, 8); // originate = the client's transmit time
-            var now = DateTime.UtcNow;
+            var now = DateTime.UtcNow + ClockOffset;
             WriteTimestamp(reply, 16, now); // reference
             WriteTimestamp(reply, 32, now); // receive
             WriteTimestamp(reply, 40, now); // transmit

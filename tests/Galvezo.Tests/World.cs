@@ -1,0 +1,23 @@
+using Galvezo.Server;
+using Galvezo.Utility.Config;
+using UnityEngine;
+
+namespace Galvezo.Tests
+{
+	// The program's surroundings for one test: a fresh engine world, the server stand-ins, and the API address the start sets.
+	static class World
+	{
+		public static void Start()
+		{
+			Engine.Reset();
+			Engine.FixedDeltaTime = 0f;
+			StandIns.Start();
+			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
+		}
+
+		public static void Run(System.Func<bool> done, float seconds = 20f)
+		{
+			Xunit.Assert.True(Engine.RunUntil(done, seconds), "timed out");
+		}
+	}
+}
