@@ -1,6 +1,10 @@
 // Unity's part, played by a short host: it starts the server stand-ins, builds the Start scene with its
-// StartSceneController, runs frames, and builds each scene that the code loads by name (see Scenes).
+// StartSceneController, runs frames, and builds each scene that the code loads by name (see Scenes); Taps does
+// what a person would tap. Usage: dotnet run --project host [until-scene [seconds [stay-seconds]]] [--server-select]
+// runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Galvezo.Host
@@ -9,15 +13,54 @@ namespace Galvezo.Host
     {
         public static int Main(string[] args)
         {
-            string until = args.Length > 0 ? args[0] : "Lobby";
-            float seconds = args.Length > 1 ? float.Parse(args[1]) : 60f;
+            var positional = new List<string>();
+            bool serverSelect = false;
+            foreach (var arg in args)
+            {
+                if (arg == "--server-select") serverSelect = true;
+                else positional.Add(arg);
+            }
+            string until = positional.Count > 0 ? positional[0] : "Lobby";
+            float seconds = positional.Count > 1 ? float.Parse(positional[1], CultureInfo.InvariantCulture) : 60f;
+            float stay = positional.Count > 2 ? float.Parse(positional[2], CultureInfo.InvariantCulture) : 5f;
+
+            HttpLog.Start();
             Galvezo.Server.StandIns.Start();
+            Debug.Log("[Host] server stand-ins started on " + Galvezo.Server.StandIns.Settings.Host);
+            Build.FreshInstall();
+            Boot(serverSelect);
+            bool reached = RunUntilScene(until, seconds);
+            if (reached)
+            {
+                Debug.Log("[Host] reached the " + until + " scene; staying " + stay + " s");
+                Engine.RunUntil(() => { Taps.Step(); return false; }, stay);
+            }
+            else Debug.Log("[Host] did not reach the " + until + " scene in " + seconds + " s");
+            Galvezo.Server.StandIns.Stop();
+            return reached ? 0 : 1;
+        }
+
+        /// <summary>The start of the app (the server stand-ins already running): the built-in bundles, the config switch,
+        /// the scene builder, and the Start scene.</summary>
+        public static void Boot(bool serverSelect = false)
+        {
+            // After an Engine.Reset in the same process (tests), the asset-bundle loader's static download loop is a
+            // coroutine that the reset stopped; a new process would start with none, so drop it.
+            Galvezo.Asset.AssetBundle.Loader.Restart();
+            Build.EmbedAssetBundles(Build.EmbeddedPrefixes);
+            if (serverSelect) Scenes.UseServerSelect();
             Engine.SceneBuilder = Scenes.Build;
             Scenes.Build("Start");
-            bool reached = Engine.RunUntil(() => Engine.LoadedScenes.Contains(until), seconds);
-            Engine.RunFrames(30);
-            Console.WriteLine(reached ? "Reached the " + until + " scene." : "Did not reach the " + until + " scene in " + seconds + " s.");
-            return reached ? 0 : 1;
+        }
+
+        /// <summary>Runs frames, with the person's taps, until the scene is loaded or the time is up.</summary>
+        public static bool RunUntilScene(string scene, float seconds)
+        {
+            return Engine.RunUntil(() =>
+            {
+                Taps.Step();
+                return Engine.LoadedScenes.Contains(scene);
+            }, seconds);
         }
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Galvezo.Network.MsgPack;
 
@@ -19,6 +20,10 @@ namespace Galvezo.Server
         public const string StageToken = "standin-stage-token";
         public const string MasterVersion = "1";
         public const string LinkBearerToken = "standin-link-bearer-token";
+        public const string ChatService = "standin";
+
+        /// <summary>The tutorial checkpoint that /login answers (a TutorialProgress name); "Finished" skips the tutorial.</summary>
+        public static string LoginTutorialProgress = "Finished";
 
         // Values set by property path (response classes are reached by name: some are not compiled in yet).
         static readonly Dictionary<string, Action<object, object>> s_Answers = new Dictionary<string, Action<object, object>>
@@ -32,24 +37,27 @@ namespace Galvezo.Server
                     Set(response, "response.NTPServerPort", s.Ntp);
                     Set(response, "response.ClientVersion", "1.0.0");
                     Set(response, "response.MasterVersion", MasterVersion);
-                    Set(response, "response.LinkBaseUrl", s.Url(s.Link));
+                    Set(response, "response.LinkBaseUrl", s.Url(s.Link).TrimEnd('/'));
                     Set(response, "response.LinkBearerToken", LinkBearerToken);
                 }
             },
+            // The account of the Link session (one the Link stand-in issued; any other non-empty token is the first account).
             { "/login", (request, response) =>
                 {
                     var s = StandIns.Settings;
-                    Set(response, "response.Account.ID", PlayerId);
+                    var playerId = LinkServer.PlayerIdOf(((Galvezo.Network.Rpc.LoginRequest)request).LinkSessionToken);
+                    if (playerId == 0) playerId = PlayerId;
+                    Set(response, "response.Account.ID", playerId);
                     Set(response, "response.Account.Name", PlayerName);
                     Set(response, "response.Account.Code", PlayerCode);
                     Set(response, "response.Token.SessionToken", SessionToken);
                     Set(response, "response.Token.ExpireTime", 86400);
                     Set(response, "response.Chat.Address", s.Host);
-                    Set(response, "response.Chat.ServiceName", "standin");
-                    Set(response, "response.Chat.UserName", PlayerId.ToString());
+                    Set(response, "response.Chat.ServiceName", ChatService);
+                    Set(response, "response.Chat.UserName", playerId.ToString());
                     Set(response, "response.Chat.Password", SessionToken);
                     Set(response, "response.Location.IsLobby", true);
-                    Set(response, "response.TutorialProgress", "Finished");
+                    Set(response, "response.TutorialProgress", LoginTutorialProgress);
                 }
             },
             { "/get_lobby", (request, response) =>
@@ -58,6 +66,84 @@ namespace Galvezo.Server
                     Set(response, "response.Lobby.IpAddress", s.Host);
                     Set(response, "response.Lobby.Port", s.Lobby);
                     Set(response, "response.LobbyAuthToken", LobbyToken);
+                }
+            },
+            // Every quest of the master data released (and played once), so that its signboards show.
+            { "/get_quest_progresses", (request, response) =>
+                {
+                    var quests = MasterData.Quests();
+                    Set(response, "response.ReleasedChapterIds", quests.Select(q => (string)q["chapterId"]).Distinct().ToList());
+                    Set(response, "response.QuestProgresses", quests.Select(q => new Galvezo.Network.Rpc.QuestProgress { Id = (string)q["id"], PlayCount = 1, IterationCount = 1 }).ToList());
+                }
+            },
+            // The missions of the master data: the daily ones achieved (logged in today), the others not started.
+            { "/get_mission_progresses", (request, response) =>
+                {
+                    Set(response, "response.Missions", MasterData.Missions().Select(m => new Galvezo.Network.Rpc.Mission
+                    {
+                        Id = (string)m["id"],
+                        ProgressCount = (string)m["missionType"] == "デイリー" ? (int)m["achievementCondition"]["targetNumber"] : 0,
+                    }).ToList());
+                }
+            },
+            { "/receive_mission_rewards", (request, response) =>
+                    Set(response, "response.ReceivedRewardIds", ((Galvezo.Network.Rpc.ReceiveMissionRewardsRequest)request).MissionIds)
+            },
+            // One team: the first character of the master data.
+            { "/get_teams", (request, response) =>
+                {
+                    var character = (Galvezo.Network.Rpc.Character)Create(typeof(Galvezo.Network.Rpc.Character));
+                    character.Id = "1";
+                    character.MasterId = (string)MasterData.Characters()[0]["id"];
+                    character.Level = 1;
+                    var slot = new Galvezo.Network.Rpc.ResponseTeamSlot { Order = 0, CharacterData = character, SkillCards = new List<Galvezo.Network.Rpc.SkillCard>() };
+                    var team = new Galvezo.Network.Rpc.ResponseTeam { Id = "1", Name = "チーム1", Slots = new List<Galvezo.Network.Rpc.ResponseTeamSlot> { slot } };
+                    Set(response, "response.Teams", new List<Galvezo.Network.Rpc.ResponseTeam> { team });
+                }
+            },
+            // One parcel in the post box: a message with a gift of jenny, unread.
+            { "/get_parcels", (request, response) =>
+                {
+                    Set(response, "response.Parcels", new List<Galvezo.Network.Rpc.Parcel> { Parcel() });
+                    Set(response, "response.TotalCount", 1);
+                    Set(response, "response.BadgeCount", 1);
+                }
+            },
+            { "/receive_parcel", (request, response) =>
+                {
+                    Set(response, "response.Result.Id", ((Galvezo.Network.Rpc.ReceiveParcelRequest)request).Id);
+                    Set(response, "response.Result.Gift", Parcel().Gift);
+                }
+            },
+            // Growth screens: the player's bag, the characters of Characters(), and plain results of strengthening.
+            { "/get_player_info", (request, response) =>
+                {
+                    Set(response, "response.Gold", Gold);
+                    Set(response, "response.StrengtheningMaterials", StrengtheningMaterials());
+                    Set(response, "response.LimitBreakingMaterials", LimitBreakingMaterials());
+                }
+            },
+            { "/get_characters", (request, response) => Set(response, "response.Characters", Characters()) },
+            // The character at level 5 for the materials sent.
+            { "/strengthen_character", (request, response) =>
+                {
+                    var character = Characters().First(c => c.Id == ((Galvezo.Network.Rpc.StrengthenCharacterRequest)request).CharacterId);
+                    character.Level = 5;
+                    Set(response, "response.Character", character);
+                    Set(response, "response.ObtainedExp", 300);
+                    Set(response, "response.Result", "成功");
+                    Set(response, "response.Gold", Gold - 300);
+                    Set(response, "response.Materials", StrengtheningMaterials());
+                }
+            },
+            // The character one limit break further.
+            { "/limit_break_character", (request, response) =>
+                {
+                    var character = Characters().First(c => c.Id == ((Galvezo.Network.Rpc.LimitBreakCharacterRequest)request).CharacterId);
+                    character.LimitBreakingLevel++;
+                    Set(response, "response.Character", character);
+                    Set(response, "response.Gold", Gold - 1000);
+                    Set(response, "response.Materials", LimitBreakingMaterials());
                 }
             },
             { "/join_stage", (request, response) =>
@@ -69,6 +155,78 @@ namespace Galvezo.Server
                 }
             },
         };
+
+        public const int Gold = 100000;
+
+        /// <summary>The player's characters: "1" the first of the master data at level 30 after one limit break (its cap),
+        /// "2" the second at level 1.</summary>
+        public static List<Galvezo.Network.Rpc.Character> Characters()
+        {
+            var masters = MasterData.Characters();
+            return new List<Galvezo.Network.Rpc.Character> { Character("1", masters[0], 30, 1), Character("2", masters[1], 1, 0) };
+        }
+
+        static Galvezo.Network.Rpc.Character Character(string id, Newtonsoft.Json.Linq.JObject master, int level, int limitBreakingLevel)
+        {
+            var character = (Galvezo.Network.Rpc.Character)Create(typeof(Galvezo.Network.Rpc.Character));
+            var status = MasterData.CharacterStatus((string)master["characterStatusId"]);
+            character.Id = id;
+            character.MasterId = (string)master["id"];
+            character.NameId = (string)master["nameId"];
+            character.Icon = (string)master["icon"];
+            character.Rarity = (int)master["rarity"];
+            character.JankenAttribute = (string)master["jankenAttribute"];
+            character.NenType = (string)master["nenType"];
+            character.Level = level;
+            character.LimitBreakingLevel = limitBreakingLevel;
+            character.Status.Hp = MasterData.Int(status, "baseHp", 0);
+            character.Status.MaxAuraPoint = MasterData.Int(status, "baseAuraPoint", 0);
+            character.Status.Attack = MasterData.Int(status, "baseAttack", 0);
+            character.Status.Defense = MasterData.Int(status, "baseDefense", 0);
+            return character;
+        }
+
+        static List<Galvezo.Network.Rpc.StrengtheningMaterial> StrengtheningMaterials()
+        {
+            return new List<Galvezo.Network.Rpc.StrengtheningMaterial>
+            {
+                new Galvezo.Network.Rpc.StrengtheningMaterial { Id = "CharaStrMat_Small", Count = 10 },
+                new Galvezo.Network.Rpc.StrengtheningMaterial { Id = "CharaStrMat_Medium", Count = 5 },
+                new Galvezo.Network.Rpc.StrengtheningMaterial { Id = "CharaStrMat_Large", Count = 2 },
+            };
+        }
+
+        static List<Galvezo.Network.Rpc.LimitBreakingMaterial> LimitBreakingMaterials()
+        {
+            return new List<Galvezo.Network.Rpc.LimitBreakingMaterial>
+            {
+                new Galvezo.Network.Rpc.LimitBreakingMaterial { Id = "Material_Limit_Strengthen_S", Count = 5 },
+            };
+        }
+
+        public const string ParcelId = "Parcel_001";
+
+        static Galvezo.Network.Rpc.Parcel Parcel()
+        {
+            return new Galvezo.Network.Rpc.Parcel
+            {
+                Id = ParcelId, Subject = "お詫び", Message = "メンテナンスのお詫びです。",
+                Gift = new Galvezo.Network.Rpc.Reward { Type = "ジェニー", Id = "", Count = 500 },
+            };
+        }
+
+        // Requests answered with {"rpc_error": {"code": ...}} instead of their response.
+        static readonly Dictionary<string, Func<object, string>> s_Refusals = new Dictionary<string, Func<object, string>>
+        {
+            { "/login", request => string.IsNullOrEmpty(((Galvezo.Network.Rpc.LoginRequest)request).LinkSessionToken) ? "invalid_link_session_token" : null },
+        };
+
+        /// <summary>The rpc_error code the request is refused with, or null.</summary>
+        internal static string Refusal(string path, object request)
+        {
+            Func<object, string> refusal;
+            return request != null && s_Refusals.TryGetValue(path, out refusal) ? refusal(request) : null;
+        }
 
         internal static void Fill(string path, object request, object response)
         {

@@ -98,6 +98,8 @@ namespace Galvezo.Server
                 return HttpReply.Error(400, "cannot decode " + endpoint.Request.Name);
             }
             lock (s_Lock) s_Requests[path] = request;
+            var refusal = ApiAnswers.Refusal(path, request);
+            if (refusal != null) return HttpReply.Ok(Error(refusal, "stand-in: refused"), ContentType);
 
             var response = ApiAnswers.Create(endpoint.Response);
             ApiAnswers.Fill(path, request, response);

@@ -1,4 +1,4 @@
-// Stand-in for the game's asset-bundle server: the manifest (plain JSON bundle) and every bundle (JSON bundle encrypted with the game's Crypt) from Data/assetbundles.
+// Stand-in for the game's asset-bundle server: the manifest (plain JSON bundle) and every bundle (JSON bundle encrypted with the game's Crypt) from Data/assetbundles; the movie files (CPK) from Data/movies.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +13,7 @@ namespace Galvezo.Server
     internal static class AssetBundleServer
     {
         const string Prefix = "assetbundles/Production/";
+        const string MoviePrefix = "assetbundles/Movie/";
 
         // Each file Data/assetbundles/<name>.json is the bundle <name> (lower case, '/' kept); its hash is the MD5 of the file.
         internal static HttpServer Start(ServerSettings settings)
@@ -38,12 +39,18 @@ namespace Galvezo.Server
             return new HttpServer("assets", settings.Host, settings.Assets, (request, body) => Handle(request, manifestBytes, bundles));
         }
 
-        // /assetbundles/Production//<Platform>/<Platform> is the manifest, /assetbundles/Production//<Platform>/<bundle name> a bundle.
+        // /assetbundles/Production//<Platform>/<Platform> is the manifest, /assetbundles/Production//<Platform>/<bundle name> a bundle,
+        // /assetbundles/Movie/<name>.cpk a movie file.
         static HttpReply Handle(HttpListenerRequest request, byte[] manifest, Dictionary<string, byte[]> bundles)
         {
             var path = Uri.UnescapeDataString(request.Url.AbsolutePath);
             while (path.Contains("//")) path = path.Replace("//", "/");
             path = path.TrimStart('/');
+            if (path.StartsWith(MoviePrefix, StringComparison.Ordinal))
+            {
+                var movie = Path.Combine(StandIns.DataPath, "movies", Path.GetFileName(path));
+                return File.Exists(movie) ? HttpReply.Ok(File.ReadAllBytes(movie), "application/octet-stream") : HttpReply.Error(404, "no movie " + path);
+            }
             if (!path.StartsWith(Prefix, StringComparison.Ordinal)) return HttpReply.Error(404, "not found");
             var rest = path.Substring(Prefix.Length);
             var slash = rest.IndexOf('/');

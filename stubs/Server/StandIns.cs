@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: starts and stops the API, cache, asset-bundle and NTP stand-ins on the host and ports of Data/servers.json.
+// Stand-in for the game's servers: starts and stops the API, cache, asset-bundle, NTP, QuateMex Link, lobby and action stand-ins on the host and ports of Data/servers.json.
 using System;
 using System.IO;
 using Newtonsoft.Json;
@@ -14,6 +14,9 @@ namespace Galvezo.Server
         static HttpServer s_Cache;
         static HttpServer s_Assets;
         static NtpServer s_Ntp;
+        static HttpServer s_Link;
+        static FrameServer s_Lobby;
+        static FrameServer s_Action;
 
         /// <summary>The Data folder: by default the nearest "stubs/Server/Data" above the program or the current directory.</summary>
         public static string DataPath
@@ -58,6 +61,9 @@ namespace Galvezo.Server
                     s_Cache = CacheServer.Start(settings);
                     s_Assets = AssetBundleServer.Start(settings);
                     s_Ntp = new NtpServer(settings.Host, settings.Ntp);
+                    s_Link = LinkServer.Start(settings);
+                    s_Lobby = LobbyServer.Start(settings);
+                    s_Action = ActionServer.Start(settings);
                 }
                 catch
                 {
@@ -78,8 +84,12 @@ namespace Galvezo.Server
             if (s_Cache != null) s_Cache.Stop();
             if (s_Assets != null) s_Assets.Stop();
             if (s_Ntp != null) s_Ntp.Stop();
-            s_Api = s_Cache = s_Assets = null;
+            if (s_Link != null) s_Link.Stop();
+            if (s_Lobby != null) s_Lobby.Stop();
+            if (s_Action != null) s_Action.Stop();
+            s_Api = s_Cache = s_Assets = s_Link = null;
             s_Ntp = null;
+            s_Lobby = s_Action = null;
         }
 
         static string Search(string start)

@@ -35,6 +35,9 @@ namespace SolteRex {
         }
 
         public void SendRaw(int type, byte[] body) {
+            if (!IsConnected) {
+                return;
+            }
             var frame = new byte[HeaderSize + body.Length];
             WriteInt32(frame, 0, body.Length);
             WriteInt32(frame, 4, type);

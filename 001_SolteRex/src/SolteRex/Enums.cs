@@ -477,7 +477,6 @@ namespace SolteRex
 		Equip,      // 装備用
 		Level,      // レベル強化用
 		Skill,      // スキル強化用
-		Normal,
 		Party,
 		Material,
 		LimitBreak,
@@ -485,6 +484,7 @@ namespace SolteRex
 		Wild,
 
 		Equipment = Equip,
+		Normal = Equip,   // 通常のカード (装備用): レベル上限は設定から
 		レア = Equip,     // 強化のベースになれるカード
 		超レア = Skill,   // どのカードのスキルも上げる素材
 	}

@@ -45,8 +45,10 @@ namespace Galvezo.Generic {
         }
 
         public IObservable<Unit> StartLoadAsync() {
+            var allIds = requestAllIds.ToArray ();
+            requestAllIds.Clear ();
             return Observable
-                .ReturnUnit()
+                .WhenAll (allIds.Select (x => LoadAllIds (x.Key, x.Value)))
                 .ContinueWith(LoadAllRequests);
         }
 
@@ -139,6 +141,7 @@ namespace Galvezo.Generic {
         }
 
         public SettingLoader RegisterAllEnemy() {
+            requestAllIds [JsonNames.EnemyMasterKey] = RegisterEnemy;
             return this;
         }
 
@@ -154,6 +157,7 @@ namespace Galvezo.Generic {
         }
 
         public SettingLoader RegisterAllEnemyAi() {
+            requestAllIds [JsonNames.EnemyAiKey] = RegisterEnemyAi;
             return this;
         }
 
@@ -176,6 +180,7 @@ namespace Galvezo.Generic {
         }
 
         public SettingLoader RegisterAllSkill() {
+            requestAllIds [JsonNames.SkillKey] = RegisterSkill;
             return this;
         }
 

@@ -95,7 +95,7 @@ namespace Galvezo.Asset
                 return largeLoader.GetSpriteAsync(path, id);
             }
 
-            if (spriteAssetBundlePathFormats.ContainsKey(type))
+            if (spriteAssetBundlePathFormats.ContainsKey(type) || !atlasAssetBundlePaths.ContainsKey(type))
             {
                 return spriteLoader.LoadAssetBundleAsync(GetPath(type, id), id);
             }

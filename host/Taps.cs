@@ -1,0 +1,179 @@
+// The person in front of the screen: what they enter and tap at each step (server address, login button, the
+// first-login dialogs, closing the mission window), called once per frame by the host; and a log line for each
+// window the UI opens and each character the lobby shows.
+using System;
+using System.Collections.Generic;
+using Galvezo.UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
+
+namespace Galvezo.Host
+{
+    public static class Taps
+    {
+        static readonly HashSet<int> s_Done = new HashSet<int>();
+        static readonly HashSet<int> s_Logged = new HashSet<int>();
+        static readonly HashSet<object> s_LoggedCharacters = new HashSet<object>();
+        static float s_LastClick;
+        static float? s_LastSync;
+
+        /// <summary>Whether Step may tap (false: only the windows are logged).</summary>
+        public static bool Enabled = true;
+
+        /// <summary>A click on a button. Galvezo.UI.Button ignores taps within 0.3 s of the last one (its clock is static and
+        /// survives Engine.Reset), so each click is stamped at least a second after the previous one.</summary>
+        public static void Click(UnityEngine.UI.Button button)
+        {
+            s_LastClick = Math.Max(Time.unscaledTime, s_LastClick + 1f);
+            button.OnPointerClick(new PointerEventData(EventSystem.current) { clickTime = s_LastClick });
+        }
+
+        /// <summary>Forget what was done (for a new run after Engine.Reset).</summary>
+        public static void Reset()
+        {
+            s_Done.Clear();
+            s_Logged.Clear();
+            s_LoggedCharacters.Clear();
+            s_LastSync = null;
+        }
+
+        /// <summary>One look at the screen: log new windows, then do the one thing the current screen asks for.</summary>
+        public static void Step()
+        {
+            LogWindows();
+            if (!Enabled) return;
+
+            var development = Object.FindObjectOfType<Galvezo.Scene.ServerSelect.DevelopmentController>();
+            if (development != null && Once(development))
+            {
+                EnterServerAddress(development);
+                return;
+            }
+
+            var title = Object.FindObjectOfType<Galvezo.UI.Title.TitleWindow>();
+            if (title != null && Fader.Instance != null && !Fader.Instance.InFadeOutOrBlack && Once(title))
+            {
+                Debug.Log("[Host] title ready (" + CachedBundles() + " asset bundles in the cache); tap: login button");
+                Click(Scenes.Get<Galvezo.UI.Button>(title, "loginButton"));
+                return;
+            }
+
+            var terms = Object.FindObjectOfType<Galvezo.UI.Title.TermsOfServiceDialog>();
+            if (terms != null && Once(terms))
+            {
+                Debug.Log("[Host] tap: agree with the terms of service");
+                terms.AgreeWithTermsOfService();
+                return;
+            }
+
+            var notes = Object.FindObjectOfType<Galvezo.UI.Title.ChatNotesDialog>();
+            if (notes != null && Once(notes))
+            {
+                Debug.Log("[Host] tap: confirm the chat notes");
+                notes.Confirm();
+                return;
+            }
+
+            var mission = Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>();
+            if (mission != null && Ready(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton")) && Once(mission))
+            {
+                Debug.Log("[Host] tap: close the mission window");
+                Click(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton"));
+                return;
+            }
+        }
+
+        static int CachedBundles()
+        {
+            var root = System.IO.Path.Combine(Application.temporaryCachePath, "AssetBundles");
+            return System.IO.Directory.Exists(root) ? System.IO.Directory.GetFiles(root, "*", System.IO.SearchOption.AllDirectories).Length : 0;
+        }
+
+        /// <summary>A button a person can tap: shown and interactable (not during a window's popup animation).</summary>
+        public static bool Ready(UnityEngine.UI.Button button)
+        {
+            return button != null && button.IsActive() && button.IsInteractable();
+        }
+
+        /// <summary>ServerSelect: enter the stand-ins' addresses (API, asset bundles, cache) and log in.</summary>
+        public static void EnterServerAddress(Galvezo.Scene.ServerSelect.DevelopmentController development)
+        {
+            var settings = Galvezo.Server.StandIns.Settings;
+            var selector = Scenes.Get<Component>(development, "addressSelector");
+            Enter(Scenes.Get<Component>(selector, "apiAddress"), settings.Host, settings.Api);
+            Enter(Scenes.Get<Component>(selector, "assetBundleAddress"), settings.Host, settings.Assets);
+            Enter(Scenes.Get<Component>(selector, "cacheAddress"), settings.Host, settings.Cache);
+            Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + "; login");
+            development.Login();
+        }
+
+        static void Enter(Component addressInput, string host, int port)
+        {
+            Type(Scenes.Get<UnityEngine.UI.InputField>(addressInput, "ipAddressInput"), host);
+            Type(Scenes.Get<UnityEngine.UI.InputField>(addressInput, "portInput"), port.ToString());
+        }
+
+        /// <summary>Typing into an input field: the text, then the end of the edit.</summary>
+        public static void Type(UnityEngine.UI.InputField field, string text)
+        {
+            field.text = text;
+            field.onEndEdit.Invoke(text);
+        }
+
+        static bool Once(Object target)
+        {
+            return s_Done.Add(target.GetInstanceID());
+        }
+
+        // ---- what the screen shows ----
+
+        /// <summary>Log lines for what the lobby shows that is not a window: the own player, the other players and the NPCs.</summary>
+        static void LogLobby()
+        {
+            var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
+            if (lobby == null) return;
+            var own = lobby.MyPlayer;
+            if (own != null && s_LoggedCharacters.Add(own)) Debug.Log("[Host] lobby: own player " + Describe(own));
+            foreach (var other in Scenes.Get<System.Collections.IDictionary>(lobby, "players").Values)
+                if (s_LoggedCharacters.Add(other)) Debug.Log("[Host] lobby: other player " + Describe((Galvezo.Scene.Lobby.Character.Player)other));
+            foreach (System.Collections.DictionaryEntry npc in Scenes.Get<System.Collections.IDictionary>(lobby, "npcs"))
+                if (s_LoggedCharacters.Add(npc.Value)) Debug.Log("[Host] lobby: NPC " + npc.Key);
+        }
+
+        static string Describe(Galvezo.Scene.Lobby.Character.Player player)
+        {
+            return player.PersonalInformation.PlayerID + " " + player.PersonalInformation.PlayerName + " (" + player.MasterId + ") at " + player.Controller.transform.position;
+        }
+
+        /// <summary>A log line when the clock was synchronized with the NTP server (a UDP exchange, so not in the HTTP log).</summary>
+        static void LogTimeSync()
+        {
+            var sync = Time.realtimeSinceStartup - Galvezo.Utility.TimeSyncronize.NtpSynchronizer.GetElapsedTimeAfterLastSync();
+            if (s_LastSync.HasValue && Math.Abs(sync - s_LastSync.Value) > 0.001f)
+                Debug.Log("[Host] time synchronized with NTP " + Galvezo.Utility.Config.NetworkHost.NtpServerHost + ":" + Galvezo.Utility.Config.NetworkHost.NtpServerPort
+                    + ": " + Galvezo.Utility.TimeSynchronizer.Now.ToString("yyyy-MM-dd HH:mm:ss") + " JST");
+            s_LastSync = sync;
+        }
+
+        /// <summary>A log line for each window the UI opens (with a dialog's text), for the lobby's characters and for time syncs.</summary>
+        static void LogWindows()
+        {
+            LogTimeSync();
+            LogLobby();
+            var controller = Object.FindObjectOfType<Controller>();
+            if (controller == null) return;
+            foreach (Layer layer in Enum.GetValues(typeof(Layer)))
+            {
+                foreach (var window in controller.GetCanvasChildren(layer))
+                {
+                    if (window == null || !s_Logged.Add(window.GetInstanceID())) continue;
+                    var field = window.GetType().GetField("bodyText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                    var text = field != null ? field.GetValue(window) as SyncText : null;
+                    var body = text != null && !string.IsNullOrEmpty(text.text) ? ": " + text.text : "";
+                    Debug.Log("[Host] window " + window.WindowType + " on " + layer + body);
+                }
+            }
+        }
+    }
+}
