@@ -146,12 +146,82 @@ namespace Galvezo.Server
                     Set(response, "response.Materials", LimitBreakingMaterials());
                 }
             },
+            // Chat groups: the group created or renamed as asked, in room group_<id> of the chat service.
+            { "/create_chat_group", (request, response) =>
+                {
+                    var create = (Galvezo.Network.Rpc.CreateChatGroupRequest)request;
+                    Set(response, "response.ChatGroup", ChatGroup(ChatGroupId, create.Name, create.Category, create.Private));
+                }
+            },
+            { "/change_chat_group_name", (request, response) =>
+                {
+                    var change = (Galvezo.Network.Rpc.ChangeChatNameRequest)request;
+                    Set(response, "response.ChatGroup", ChatGroup(change.ChatGroupId, change.Name, "talk", false));
+                }
+            },
+            // One gasha: a single cast for jenny, picking up the first skill card of the master data; a cast draws that card.
+            { "/get_gashas", (request, response) => Set(response, "response.Gashas", new List<Galvezo.Network.Rpc.Gasha> { Gasha() }) },
+            { "/cast_gasha", (request, response) =>
+                {
+                    var card = new Galvezo.Network.Rpc.Reward { Type = "スキルカード", Id = Gasha().PickupSkillCardIds[0], Count = 1 };
+                    Set(response, "response.Results", new List<Galvezo.Network.Rpc.GashaReward> { new Galvezo.Network.Rpc.GashaReward { Result = card } });
+                }
+            },
+            // The player's skill cards (SkillCards()); strengthening answers the base card at level 3, the materials used up.
+            { "/get_skill_cards", (request, response) => Set(response, "response.SkillCards", SkillCards()) },
+            { "/strengthen_skill_card", (request, response) =>
+                {
+                    var asked = (Galvezo.Network.Rpc.StrengthenSkillCardRequest)request;
+                    var card = SkillCards().First(c => c.Id == asked.SkillCardId);
+                    card.CurrentLevel = 3;
+                    Set(response, "response.SkillCard", card);
+                    Set(response, "response.UsedMaterialSkillCardIds", asked.MaterialSkillCardIds);
+                    Set(response, "response.ObtainedExp", 200);
+                    Set(response, "response.Result", "成功");
+                }
+            },
+            // Pieces: the first character released with 12 pieces (one awakening's worth), the second not released yet with 6
+            // (enough to release it); releasing and awakening answer the character and its piece one step further.
+            { "/get_character_pieces", (request, response) =>
+                {
+                    var masters = MasterData.Characters();
+                    Set(response, "response.CharacterPieces", new List<Galvezo.Network.Rpc.ResponseCharacterPiece>
+                    {
+                        new Galvezo.Network.Rpc.ResponseCharacterPiece { Id = (string)masters[0]["id"], Count = 12, IsReleased = true, AwakenLevel = 0 },
+                        new Galvezo.Network.Rpc.ResponseCharacterPiece { Id = (string)masters[1]["id"], Count = 6, IsReleased = false },
+                    });
+                }
+            },
+            { "/release_character", (request, response) =>
+                {
+                    var id = ((Galvezo.Network.Rpc.ReleaseCharacterRequest)request).CharacterId;
+                    Set(response, "response.Character", Characters().First(c => c.MasterId == id));
+                    Set(response, "response.CharacterPiece", new Galvezo.Network.Rpc.ResponseCharacterPiece { Id = id, Count = 1, IsReleased = true, AwakenLevel = 0 });
+                }
+            },
+            { "/awaken_character", (request, response) =>
+                {
+                    var id = ((Galvezo.Network.Rpc.AwakenCharacterRequest)request).CharacterId;
+                    var character = Characters().First(c => c.MasterId == id);
+                    character.AwakenLevel = 1;
+                    Set(response, "response.Character", character);
+                    Set(response, "response.CharacterPiece", new Galvezo.Network.Rpc.ResponseCharacterPiece { Id = id, Count = 2, IsReleased = true, AwakenLevel = 1 });
+                }
+            },
             { "/join_stage", (request, response) =>
                 {
                     var s = StandIns.Settings;
                     Set(response, "response.Stage.IpAddress", s.Host);
                     Set(response, "response.Stage.Port", s.Action);
                     Set(response, "response.StageAuthToken", StageToken);
+                }
+            },
+            // The gold of the quest that the last /join_stage played.
+            { "/get_quest_result", (request, response) =>
+                {
+                    var join = ApiServer.LastRequest("/join_stage") as Galvezo.Network.Rpc.JoinStageRequest;
+                    var quest = MasterData.Quests().FirstOrDefault(q => join != null && (string)q["id"] == join.QuestId);
+                    Set(response, "response.ObtainedGold", quest != null ? (int)quest["gold"] : 0);
                 }
             },
         };
@@ -179,11 +249,39 @@ namespace Galvezo.Server
             character.NenType = (string)master["nenType"];
             character.Level = level;
             character.LimitBreakingLevel = limitBreakingLevel;
+            character.Gokui1Id = (string)master["gokui1Id"];
+            character.Gokui1Point = (int)master["gokui1Point"];
+            character.Gokui2Id = (string)master["gokui2Id"];
+            character.Gokui2Point = (int)master["gokui2Point"];
+            character.Gokui3Id = (string)master["gokui3Id"];
+            character.Gokui3Point = (int)master["gokui3Point"];
             character.Status.Hp = MasterData.Int(status, "baseHp", 0);
             character.Status.MaxAuraPoint = MasterData.Int(status, "baseAuraPoint", 0);
             character.Status.Attack = MasterData.Int(status, "baseAttack", 0);
             character.Status.Defense = MasterData.Int(status, "baseDefense", 0);
             return character;
+        }
+
+        /// <summary>The player's skill cards: "c1" and "c2" of the first skill card of the master data, "c3" of the second; all at level 1.</summary>
+        public static List<Galvezo.Network.Rpc.SkillCard> SkillCards()
+        {
+            var masters = MasterData.SkillCards();
+            return new List<Galvezo.Network.Rpc.SkillCard> { SkillCard("c1", masters[0]), SkillCard("c2", masters[0]), SkillCard("c3", masters[1]) };
+        }
+
+        static Galvezo.Network.Rpc.SkillCard SkillCard(string id, Newtonsoft.Json.Linq.JObject master)
+        {
+            var card = (Galvezo.Network.Rpc.SkillCard)Create(typeof(Galvezo.Network.Rpc.SkillCard));
+            card.Id = id;
+            card.PlayerId = PlayerId;
+            card.MasterSkillCardId = (string)master["id"];
+            card.CurrentLevel = 1;
+            card.SkillCurrentLevel = 1;
+            card.Status.Hp = MasterData.Int(master, "baseHp", 0);
+            card.Status.AuraPoint = MasterData.Int(master, "baseAuraPoint", 0);
+            card.Status.Attack = MasterData.Int(master, "baseAttack", 0);
+            card.Status.Defense = MasterData.Int(master, "baseDefense", 0);
+            return card;
         }
 
         static List<Galvezo.Network.Rpc.StrengtheningMaterial> StrengtheningMaterials()
@@ -201,6 +299,32 @@ namespace Galvezo.Server
             return new List<Galvezo.Network.Rpc.LimitBreakingMaterial>
             {
                 new Galvezo.Network.Rpc.LimitBreakingMaterial { Id = "Material_Limit_Strengthen_S", Count = 5 },
+            };
+        }
+
+        public const int ChatGroupId = 1;
+
+        static Galvezo.Network.Rpc.ChatGroup ChatGroup(int id, string name, string category, bool isPrivate)
+        {
+            return new Galvezo.Network.Rpc.ChatGroup
+            {
+                Id = id, Name = name, Category = category, Private = isPrivate, LeaderId = PlayerId,
+                RoomAddress = "group_" + id + "@muc." + ChatService, NumberOfParticipants = 1,
+            };
+        }
+
+        public const string GashaId = "Gasha_001";
+
+        static Galvezo.Network.Rpc.Gasha Gasha()
+        {
+            return new Galvezo.Network.Rpc.Gasha
+            {
+                Id = GashaId, Banner = GashaId, BannerLinkId = "",
+                PickupSkillCardIds = new List<string> { (string)MasterData.SkillCards()[0]["id"] },
+                Buttons = new List<Galvezo.Network.Rpc.GashaButton>
+                {
+                    new Galvezo.Network.Rpc.GashaButton { Castable = true, TotalCastCount = 1, MainCurrency = new Galvezo.Network.Rpc.GashaCurrency { Type = "ジェニー", Id = "", Count = 300 } },
+                },
             };
         }
 

@@ -60,6 +60,12 @@ namespace Galvezo.Server
             return ReadAll("skill_card").FirstOrDefault(x => ((string)x["skillId"] ?? "").StartsWith(stem, StringComparison.Ordinal));
         }
 
+        /// <summary>Every skill card of the master data (Data/settings/skill_card), in file-name order.</summary>
+        public static JObject[] SkillCards()
+        {
+            return ReadAll("skill_card").ToArray();
+        }
+
         /// <summary>The skill's record (Data/settings/skill/master_skills_&lt;id&gt;.json), or an empty object.</summary>
         public static JObject Skill(string skillId)
         {

@@ -11,6 +11,8 @@ namespace Galvezo.Tests
 		{
 			Engine.Reset();
 			Engine.FixedDeltaTime = 0f;
+			// The reset stopped the asset-bundle loader's download coroutine; a new process would start without one.
+			Galvezo.Asset.AssetBundle.Loader.Restart();
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}

@@ -163,6 +163,7 @@ namespace Galvezo.Chat
         public void SetGroups(List<ChatGroup> chatGroups)
         {
             var old = groups;
+            var currentName = CurrentInformation != null ? CurrentInformation.Group.Name : null;
             groups = new List<ChatGroupInformation>();
             foreach (var group in chatGroups ?? new List<ChatGroup>())
             {
@@ -190,7 +191,7 @@ namespace Galvezo.Chat
                     onChangeCurrentRoom(string.Empty, new Message[0]);
                 }
             }
-            else if (old.Any(x => x.Group.RoomAddress == current.Group.RoomAddress && x.Group.Name != current.Group.Name))
+            else if (current.Group.Name != currentName)
             {
                 onChangeCurrentRoom(current.Group.Name, current.Messages);
             }

@@ -123,7 +123,7 @@ namespace Galvezo.Scene.Action
         private void GenerateEnemy(EnemySpawned param)
         {
             var enemySetting = Singleton<Locator>.Instance.Enemy;
-            var posotion = new Vector3(param.transform.position.x, param.transform.position.z, param.transform.position.z);
+            var posotion = new Vector3(param.transform.position.x, param.transform.position.y, param.transform.position.z);
             var rotation = new Quaternion(param.transform.rotation.x,
                                           param.transform.rotation.y,
                                           param.transform.rotation.z,
