@@ -13,6 +13,10 @@ namespace Galvezo.Tests
 			Engine.FixedDeltaTime = 0f;
 			// The reset stopped the asset-bundle loader's download coroutine; a new process would start without one.
 			Galvezo.Asset.AssetBundle.Loader.Restart();
+			// What the title clears when the app comes back to it: loads a reset cut off must not be waited for.
+			Galvezo.Asset.AnimationLoader.Clear();
+			Galvezo.Asset.AvatarLoader.Clear();
+			Galvezo.Asset.EffectLoader.Clear();
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}

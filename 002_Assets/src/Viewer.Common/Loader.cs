@@ -67,6 +67,7 @@ namespace Galvezo.Viewer
             var bundleNames = Manifest
                 .GetAllAssetBundles()
                 .Where(x => x.StartsWith("sound/") && !x.EndsWith("acf") && !x.Contains("common"))
+                .Select(x => System.IO.Path.GetFileNameWithoutExtension(x)).Distinct()
                 .ToArray();
 
             var bgms = bundleNames.Where(x => x.Contains("bgm")).ToArray();
