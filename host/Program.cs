@@ -1,7 +1,9 @@
 // Unity's part, played by a short host: it starts the server stand-ins, builds the Start scene with its
 // StartSceneController, runs frames, and builds each scene that the code loads by name (see Scenes); Taps does
 // what a person would tap. Usage: dotnet run --project host [until-scene [seconds [stay-seconds]]] [--server-select]
-// runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps.
+// runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps;
+// for Action the person starts a quest from the lobby, and the stay (default 60 s) ends when the battle's result shows;
+// for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when it has loaded.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,7 +24,9 @@ namespace Galvezo.Host
             }
             string until = positional.Count > 0 ? positional[0] : "Lobby";
             float seconds = positional.Count > 1 ? float.Parse(positional[1], CultureInfo.InvariantCulture) : 60f;
-            float stay = positional.Count > 2 ? float.Parse(positional[2], CultureInfo.InvariantCulture) : 5f;
+            float stay = positional.Count > 2 ? float.Parse(positional[2], CultureInfo.InvariantCulture) : until == "Action" || until == "MapViewer" ? 60f : 5f;
+            if (until == "Action") Taps.Quest = "Quest_Sto_N_001_B_001";
+            Taps.MapViewer = until == "MapViewer";
 
             HttpLog.Start();
             Galvezo.Server.StandIns.Start();
@@ -33,7 +37,7 @@ namespace Galvezo.Host
             if (reached)
             {
                 Debug.Log("[Host] reached the " + until + " scene; staying " + stay + " s");
-                Engine.RunUntil(() => { Taps.Step(); return false; }, stay);
+                Engine.RunUntil(() => { Taps.Step(); return Taps.Done; }, stay);
             }
             else Debug.Log("[Host] did not reach the " + until + " scene in " + seconds + " s");
             Galvezo.Server.StandIns.Stop();

@@ -1,6 +1,6 @@
 // The person in front of the screen: what they enter and tap at each step (server address, login button, the
-// first-login dialogs, closing the mission window), called once per frame by the host; and a log line for each
-// window the UI opens and each character the lobby shows.
+// first-login dialogs, closing the mission window, the quest from the lobby, an attack in the battle), called once per
+// frame by the host; and a log line for each window the UI opens, each character the lobby shows and the battle's steps.
 using System;
 using System.Collections.Generic;
 using Galvezo.UI;
@@ -17,6 +17,17 @@ namespace Galvezo.Host
         static readonly HashSet<object> s_LoggedCharacters = new HashSet<object>();
         static float s_LastClick;
         static float? s_LastSync;
+        static readonly HashSet<string> s_Enemies = new HashSet<string>();
+        static readonly HashSet<string> s_Killed = new HashSet<string>();
+
+        /// <summary>The quest to start from the lobby once the own player is there (null: stay in the lobby).</summary>
+        public static string Quest;
+
+        /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
+        public static bool MapViewer;
+
+        /// <summary>Whether the run's last step has shown: the battle's result window, or the viewer's master data loaded.</summary>
+        public static bool Done;
 
         /// <summary>Whether Step may tap (false: only the windows are logged).</summary>
         public static bool Enabled = true;
@@ -36,6 +47,11 @@ namespace Galvezo.Host
             s_Logged.Clear();
             s_LoggedCharacters.Clear();
             s_LastSync = null;
+            s_Enemies.Clear();
+            s_Killed.Clear();
+            Quest = null;
+            MapViewer = false;
+            Done = false;
         }
 
         /// <summary>One look at the screen: log new windows, then do the one thing the current screen asks for.</summary>
@@ -82,6 +98,35 @@ namespace Galvezo.Host
                 Click(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton"));
                 return;
             }
+
+            var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
+            if (Quest != null && mission == null && lobby != null && lobby.MyPlayer != null && Once(lobby))
+            {
+                Debug.Log("[Host] start quest " + Quest + " from the lobby");
+                lobby.LoadActionScene(new SolteRex.QuestID(Quest));
+                return;
+            }
+
+            var battle = Object.FindObjectOfType<Galvezo.Scene.Action.Controller>();
+            var input = Galvezo.Scene.Action.Input.ActionInputManager.Instance;
+            if (battle != null && battle.EnemyCharacters.Count > 0 && input != null && input.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack) && Once(battle))
+            {
+                Debug.Log("[Host] tap: attack (manual play)");
+                battle.MyCharacter.ChangeAutoState(Galvezo.Scene.Action.AutoBattle.AutoBattle.Type.None);
+                TapField();
+                return;
+            }
+        }
+
+        /// <summary>A short tap on the battle field: the press and release gestures recognized in one frame.</summary>
+        public static void TapField()
+        {
+            var gestures = Galvezo.Scene.Action.Input.ActionInputManager.Instance.transform.Find("TouchManager/GestureInput");
+            foreach (var gesture in new TouchScript.Gestures.Gesture[] { gestures.GetComponent<TouchScript.Gestures.PressGesture>(), gestures.GetComponent<TouchScript.Gestures.ReleaseGesture>() })
+            {
+                gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Possible);
+                gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Recognized);
+            }
         }
 
         static int CachedBundles()
@@ -96,7 +141,7 @@ namespace Galvezo.Host
             return button != null && button.IsActive() && button.IsInteractable();
         }
 
-        /// <summary>ServerSelect: enter the stand-ins' addresses (API, asset bundles, cache) and log in.</summary>
+        /// <summary>ServerSelect: enter the stand-ins' addresses (API, asset bundles, cache) and log in (or go to the map viewer).</summary>
         public static void EnterServerAddress(Galvezo.Scene.ServerSelect.DevelopmentController development)
         {
             var settings = Galvezo.Server.StandIns.Settings;
@@ -104,6 +149,12 @@ namespace Galvezo.Host
             Enter(Scenes.Get<Component>(selector, "apiAddress"), settings.Host, settings.Api);
             Enter(Scenes.Get<Component>(selector, "assetBundleAddress"), settings.Host, settings.Assets);
             Enter(Scenes.Get<Component>(selector, "cacheAddress"), settings.Host, settings.Cache);
+            if (MapViewer)
+            {
+                Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + "; map viewer");
+                development.TransitionMapViewer();
+                return;
+            }
             Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + "; login");
             development.Login();
         }
@@ -146,6 +197,30 @@ namespace Galvezo.Host
             return player.PersonalInformation.PlayerID + " " + player.PersonalInformation.PlayerName + " (" + player.MasterId + ") at " + player.Controller.transform.position;
         }
 
+        /// <summary>Log lines for the battle: the login to the action server (the own character there), each enemy spawned and
+        /// killed, and the result window.</summary>
+        static void LogBattle()
+        {
+            var battle = Object.FindObjectOfType<Galvezo.Scene.Action.Controller>();
+            if (battle == null) return;
+            var own = battle.MyCharacter;
+            if (own != null && s_LoggedCharacters.Add(own))
+                Debug.Log("[Host] action: logged in as " + own.PlayerID.Value + " with " + own.CharacterDeck.Characters.Count + " characters");
+            var enemies = battle.EnemyCharacters;
+            foreach (var enemy in enemies)
+                if (s_Enemies.Add(enemy.Key))
+                    Debug.Log("[Host] action: enemy " + enemy.Value.EnemyID + " (" + enemy.Key + ") spawned at " + enemy.Value.Controller.transform.position + " with HP " + enemy.Value.Status.Hp.Value);
+            foreach (var id in s_Enemies)
+                if (!enemies.ContainsKey(id) && s_Killed.Add(id))
+                    Debug.Log("[Host] action: enemy " + id + " killed");
+            var result = Object.FindObjectOfType<Galvezo.UI.Result.ResultWindow>();
+            if (result != null && !Done)
+            {
+                Done = true;
+                Debug.Log("[Host] action: result window, gold " + Scenes.Get<Galvezo.Network.Rpc.GetQuestResultResponseData>(result, "reward").ObtainedGold);
+            }
+        }
+
         /// <summary>A log line when the clock was synchronized with the NTP server (a UDP exchange, so not in the HTTP log).</summary>
         static void LogTimeSync()
         {
@@ -161,6 +236,12 @@ namespace Galvezo.Host
         {
             LogTimeSync();
             LogLobby();
+            LogBattle();
+            if (!Done && Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null && Galvezo.Viewer.ViewerController.Model.Loaded)
+            {
+                Done = true;
+                Debug.Log("[Host] viewer: master data and resources loaded");
+            }
             var controller = Object.FindObjectOfType<Controller>();
             if (controller == null) return;
             foreach (Layer layer in Enum.GetValues(typeof(Layer)))

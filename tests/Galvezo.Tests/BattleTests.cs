@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Galvezo.Host;
 using Galvezo.Network.ActionServer;
 using GetQuestResultResponseData = Galvezo.Network.Rpc.GetQuestResultResponseData;
@@ -23,133 +22,13 @@ namespace Galvezo.Tests
 	{
 		const string QuestId = "Quest_Sto_N_001_B_001";
 
-		/// <summary>Window prefabs of the Action scene's "ActionPrefabHolder".</summary>
-		static readonly Dictionary<WindowType, Type> ActionWindows = new Dictionary<WindowType, Type>
-		{
-			{ WindowType.BattleUI, typeof(Galvezo.UI.Battle.BattleUI) },
-			{ WindowType.BattleInformation, typeof(Galvezo.UI.Battle.BattleInformation) },
-			{ WindowType.BattleSkit, typeof(Galvezo.UI.Skit.Battle.BattleSkit) },
-			{ WindowType.Result, typeof(Galvezo.UI.Result.ResultWindow) },
-			{ WindowType.ResultVictoryDirection, typeof(Galvezo.UI.Result.VictoryDirectionWindow) },
-			{ WindowType.PvPReady, typeof(Galvezo.UI.Battle.PvPReady) },
-		};
-
-		/// <summary>The Action scene: the camera, the input manager, the world-space UI, the direction UI, the input presenter,
-		/// the "ActionPrefabHolder" and Scene.Action.Controller with its player generator prefab.</summary>
-		static void BuildAction()
-		{
-			Scenes.BuildPersistent();
-			var holder = new GameObject("ActionPrefabHolder").AddComponent<PrefabHolder>();
-			Scenes.AddPrefabs(holder, ActionWindows);
-			var information = holder.prefabs.First(p => p.key == WindowType.BattleInformation.ToString()).prefab;
-			var dropCount = Placeholders.Path(Scenes.Get<Transform>(information, "dropCountRoot"), "label_BoxNum");
-			Placeholders.Fill(dropCount.gameObject.AddComponent<SyncText>(), 0);
-			var done = new HashSet<GameObject>();
-			foreach (var prefab in holder.prefabs) Complete(prefab.prefab.gameObject, true, done);
-			var camera = new GameObject("Main Camera");
-			camera.SetActive(false);
-			camera.tag = "MainCamera";
-			camera.AddComponent<UnityEngine.Camera>();
-			camera.AddComponent<Galvezo.Camera.CameraController>();
-			Complete(camera, false, done);
-			camera.SetActive(true);
-			Scenes.BuildInput<Action.Input.ActionInputManager>("InputManager");
-			var go = new GameObject("ActionController");
-			go.SetActive(false);
-			var controller = go.AddComponent<Action.Controller>();
-			var players = Placeholders.Prefab<Action.Character.PlayerGenerator>("PlayerGenerator");
-			Scenes.Set(players, "playerPrefab", Placeholders.PrefabObject("Player", "OverheadUIOrigin"));
-			Scenes.Set(controller, "playerGeneratorPrefab", players);
-			Placeholders.Fill(controller, 0);
-			Complete(go, false, done);
-			go.SetActive(true);
-		}
-
-		/// <summary>Components the code gets from a serialized part's object (type, field, component on the part).</summary>
-		static readonly Tuple<Type, string, Type>[] Beside =
-		{
-			Tuple.Create(typeof(Galvezo.UI.Battle.BattleUI), "autoButton", typeof(MultiSpriteImage)),
-			Tuple.Create(typeof(Action.BattleUI.PlayerAroundInformation), "gauge", typeof(CanvasGroup)),
-			Tuple.Create(typeof(Galvezo.UI.Result.VictoryDirectionWindow), "backAnimation", typeof(Galvezo.UI.Button)),
-			Tuple.Create(typeof(Galvezo.UI.Result.VictoryDirectionWindow), "cameraPrefab", typeof(UnityEngine.Camera)),
-		};
-
-		/// <summary>What blank placeholders leave out of a scene object or prefab (built inactive, so Awake sees it whole): the
-		/// references deeper than the placeholders go, a button's image, serialized structs of UI parts (a label pair), the rows of button
-		/// arrays (three, as the battle UI lays them out), and the same for the prefabs it holds.</summary>
-		static void Complete(GameObject root, bool prefab, HashSet<GameObject> done)
-		{
-			if (!done.Add(root)) return;
-			var active = root.activeSelf;
-			root.SetActive(false);
-			var held = new List<GameObject>();
-			for (var pass = 0; pass < 4; pass++)
-				foreach (var part in root.GetComponentsInChildren<MonoBehaviour>(true))
-				{
-					Placeholders.Fill(part, 2);
-					foreach (var beside in Beside.Where(b => b.Item1 == part.GetType()))
-					{
-						var reference = Scenes.Get<Object>(part, beside.Item2);
-						var holder = reference is GameObject ? (GameObject)reference : ((Component)reference).gameObject;
-						if (holder.GetComponent(beside.Item3) == null) holder.AddComponent(beside.Item3);
-					}
-					for (var t = part.GetType(); t != null && t.Namespace != null && t.Namespace.StartsWith("Galvezo"); t = t.BaseType)
-						foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						{
-							if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-							var value = f.GetValue(part);
-							var element = f.FieldType.GetElementType();
-							if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && value is Component && (Component)value)
-								held.Add(((Component)value).gameObject);
-							else if (f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 && value is GameObject && (GameObject)value)
-								held.Add((GameObject)value);
-							else if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(element) && !element.IsAbstract && ((Array)value).Length == 0)
-							{
-								var rows = Array.CreateInstance(element, 3);
-								for (var i = 0; i < rows.Length; i++) rows.SetValue(Part(part.transform, f.Name + i, element), i);
-								f.SetValue(part, rows);
-							}
-							else if (f.FieldType.IsValueType && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
-							{
-								foreach (var inner in f.FieldType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-									if (typeof(Component).IsAssignableFrom(inner.FieldType) && inner.GetValue(value) == null)
-										inner.SetValue(value, Part(part.transform, f.Name + "." + inner.Name, inner.FieldType));
-								f.SetValue(part, value);
-							}
-						}
-				}
-			foreach (var selectable in root.GetComponentsInChildren<UnityEngine.UI.Selectable>(true))
-				if (selectable.targetGraphic == null) selectable.targetGraphic = selectable.GetComponent<UnityEngine.UI.Image>() ?? selectable.gameObject.AddComponent<UnityEngine.UI.Image>();
-			if (prefab) Engine.RegisterResource("__prefabs/" + root.name + "/" + Guid.NewGuid().ToString("N"), root);
-			root.SetActive(active);
-			foreach (var other in held) Complete(other, true, done);
-		}
-
-		static Component Part(Transform parent, string name, Type type)
-		{
-			var go = new GameObject(name);
-			go.AddComponent<RectTransform>();
-			go.transform.SetParent(parent, false);
-			var component = go.GetComponent(type) ?? go.AddComponent(type);
-			Placeholders.Fill(component, 1);
-			return component;
-		}
-
-		/// <summary>From the start through the title to the lobby, then the quest started as the lobby starts it. The Fader's
-		/// mask textures (empty in the host's placeholder) are given, as the result's fade uses them.</summary>
+		/// <summary>From the start through the title to the lobby, then the quest started as the lobby starts it.</summary>
 		static Action.Controller StartQuest()
 		{
 			World.Start();
 			Taps.Reset();
 			Build.FreshInstall();
 			Program.Boot();
-			Engine.SceneBuilder = name =>
-			{
-				if (name == "Action") BuildAction();
-				else Scenes.Build(name);
-			};
-			foreach (var fade in Fader.Instance.GetComponentsInChildren<FadeImage>(true))
-				Scenes.Set(fade, "maskTextures", new Texture[] { new Texture2D(), new Texture2D() });	// FadeMask.Horizontal, Spherical
 			Assert.True(Program.RunUntilScene("Lobby", 60f), "no lobby");
 			var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
 			World.Run(() => { Taps.Step(); return lobby.MyPlayer != null; });
@@ -157,17 +36,6 @@ namespace Galvezo.Tests
 			lobby.LoadActionScene(new QuestID(QuestId));
 			Assert.True(Program.RunUntilScene("Action", 20f), "no action scene");
 			return Object.FindObjectOfType<Action.Controller>();
-		}
-
-		/// <summary>A short tap on the battle field: the press and release gestures recognized in one frame.</summary>
-		static void Tap()
-		{
-			var gestures = Action.Input.ActionInputManager.Instance.transform.Find("TouchManager/GestureInput");
-			foreach (var gesture in new TouchScript.Gestures.Gesture[] { gestures.GetComponent<TouchScript.Gestures.PressGesture>(), gestures.GetComponent<TouchScript.Gestures.ReleaseGesture>() })
-			{
-				gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Possible);
-				gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Recognized);
-			}
 		}
 
 		[Fact]
@@ -218,7 +86,7 @@ namespace Galvezo.Tests
 
 			World.Run(() => Action.Input.ActionInputManager.Instance.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack));
 			controller.MyCharacter.ChangeAutoState(Action.AutoBattle.AutoBattle.Type.None);	// manual play, as the debug window sets it
-			Tap();
+			Taps.TapField();
 			World.Run(() => ActionServer.ReceivedMessageIds.Contains(-1929432351), 5f);	// PlayerAttack
 			World.Run(() => controller.EnemyCharacters.Count == 0, 5f);
 			Assert.True(enemy.State.IsDown.Value);
@@ -232,7 +100,7 @@ namespace Galvezo.Tests
 		public void PvPStartAndFinishReachPvPController()
 		{
 			World.Start();
-			Engine.SceneBuilder = name => Scenes.AddPrefabs(new GameObject(name + "PrefabHolder").AddComponent<PrefabHolder>(), ActionWindows);
+			Engine.SceneBuilder = name => Scenes.AddPrefabs(new GameObject(name + "PrefabHolder").AddComponent<PrefabHolder>(), Scenes.ActionWindows);
 			Scenes.BuildUi();
 			SceneManager.LoadScene("Action");
 			Session session = null;

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
-using Galvezo.Camera;
 using Galvezo.Host;
 using Galvezo.Scene.Action;
-using Galvezo.Scene.Action.Input;
 using Galvezo.StageEditor.MapObject;
 using Galvezo.StageEditor.MapObject.Controller;
 using Galvezo.StageEditor.MapObject.Model;
 using Galvezo.Server;
 using Galvezo.Utility.Config;
-using Galvezo.Utility.Develop;
 using Galvezo.Viewer;
 using MiniJSON;
 using SolteRex;
@@ -147,35 +144,6 @@ namespace Galvezo.Tests
 			Assert.Equal(camera.GetId() + "/presentation-camera-finish2", transition["event"]);
 		}
 
-		// The MapViewer scene's objects: the action input manager, the viewer camera on its rail, and ViewerController with its
-		// operation window, whose select window's buttons carry the "Text" the window writes the choice into.
-		static ViewerController BuildViewer()
-		{
-			Scenes.BuildPersistent();
-			Scenes.BuildInput<ActionInputManager>("ActionInputManager");
-			var cameraObject = new GameObject("Main Camera");
-			cameraObject.SetActive(false);
-			cameraObject.AddComponent<UnityEngine.Camera>();
-			var camera = cameraObject.AddComponent<ViewerCameraController>();
-			Placeholders.Fill(camera, 0);
-			Scenes.LayRail(Scenes.Get<CameraRail>(camera, "cameraRail"));
-			cameraObject.SetActive(true);
-
-			var go = new GameObject("ViewerController");
-			go.SetActive(false);
-			go.AddComponent<FramerateLimitter>();
-			var viewer = go.AddComponent<ViewerController>();
-			Scenes.Set(viewer, "cameraController", camera);
-			Placeholders.Fill(viewer, 0);
-			var operation = Scenes.Get<OperationWindow>(viewer, "operationWindow");
-			var cutIn = Scenes.Get<Button>(operation, "cutInButton");
-			cutIn.image = cutIn.gameObject.AddComponent<Image>();
-			var select = Scenes.Get<ParameterSelectWindow>(operation, "paramSelectWindowPrefab");
-			Placeholders.Path(Scenes.Get<Button>(select, "buttonPrefab").transform, "Text").gameObject.AddComponent<Text>();
-			go.SetActive(true);
-			return viewer;
-		}
-
 		// Clicks the button named choice in the open select window.
 		static void Choose(string choice)
 		{
@@ -191,7 +159,7 @@ namespace Galvezo.Tests
 			World.Start();
 			var s = StandIns.Settings;
 			NetworkHost.SetAddress(s.Url(s.Api), s.Url(s.Cache), s.Url(s.Assets), s.Host, s.Ntp);
-			var viewer = BuildViewer();
+			var viewer = Scenes.BuildViewer();
 			World.Run(() => ViewerController.Model.Loaded, 60f);
 
 			Choose("stage_00010_10");
