@@ -2,6 +2,7 @@
 // StartSceneController, runs frames, and builds each scene that the code loads by name (see Scenes); Taps does
 // what a person would tap. Usage: dotnet run --project host [until-scene [seconds [stay-seconds]]] [--server-select]
 // runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps;
+// for Lobby the person walks the own avatar once, and the stay (default 12 s) outlasts the session's 10-second delay check;
 // for Action the person starts a quest from the lobby, and the stay (default 60 s) ends when the battle's result shows;
 // for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when it has loaded.
 using System;
@@ -24,20 +25,35 @@ namespace Galvezo.Host
             }
             string until = positional.Count > 0 ? positional[0] : "Lobby";
             float seconds = positional.Count > 1 ? float.Parse(positional[1], CultureInfo.InvariantCulture) : 60f;
-            float stay = positional.Count > 2 ? float.Parse(positional[2], CultureInfo.InvariantCulture) : until == "Action" || until == "MapViewer" ? 60f : 5f;
+            float stay = positional.Count > 2 ? float.Parse(positional[2], CultureInfo.InvariantCulture) : until == "Action" || until == "MapViewer" ? 60f : until == "Lobby" ? 12f : 5f;
             if (until == "Action") Taps.Quest = "Quest_Sto_N_001_B_001";
             Taps.MapViewer = until == "MapViewer";
+            Taps.Walk = until == "Lobby";
 
             HttpLog.Start();
             Galvezo.Server.StandIns.Start();
             Debug.Log("[Host] server stand-ins started on " + Galvezo.Server.StandIns.Settings.Host);
             Build.FreshInstall();
             Boot(serverSelect);
+            var build = Engine.SceneBuilder;
+            Engine.SceneBuilder = name =>
+            {
+                build(name);
+                // The Lobby's main camera, which the move presenter walks by (Scenes.BuildLobby has none yet; as in LobbyTests).
+                if (name == "Lobby" && UnityEngine.Camera.main == null)
+                {
+                    var camera = UnityEngine.Object.FindObjectOfType<Galvezo.Scene.Lobby.CameraController>().gameObject;
+                    camera.AddComponent<UnityEngine.Camera>();
+                    camera.tag = "MainCamera";
+                }
+            };
             bool reached = RunUntilScene(until, seconds);
             if (reached)
             {
                 Debug.Log("[Host] reached the " + until + " scene; staying " + stay + " s");
                 Engine.RunUntil(() => { Taps.Step(); return Taps.Done; }, stay);
+                if (until == "Lobby")
+                    Debug.Log(Taps.LobbyConnected() ? "[Host] lobby: still connected after " + stay + " s" : "[Host] lobby: not connected after " + stay + " s (or the delayed-communication dialog showed)");
             }
             else Debug.Log("[Host] did not reach the " + until + " scene in " + seconds + " s");
             Galvezo.Server.StandIns.Stop();

@@ -1,6 +1,7 @@
 // The person in front of the screen: what they enter and tap at each step (server address, login button, the
-// first-login dialogs, closing the mission window, the quest from the lobby, an attack in the battle), called once per
-// frame by the host; and a log line for each window the UI opens, each character the lobby shows and the battle's steps.
+// first-login dialogs, closing the mission window, a walk or the quest from the lobby, an attack in the battle), called once
+// per frame by the host; and a log line for each window the UI opens, each character and signboard the lobby shows and the
+// battle's steps.
 using System;
 using System.Collections.Generic;
 using Galvezo.UI;
@@ -19,9 +20,19 @@ namespace Galvezo.Host
         static float? s_LastSync;
         static readonly HashSet<string> s_Enemies = new HashSet<string>();
         static readonly HashSet<string> s_Killed = new HashSet<string>();
+        static readonly HashSet<object> s_Signboards = new HashSet<object>();
+        static bool s_Moving;
+        static bool s_Moved;
+        static Galvezo.Network.LobbyServer.Session s_Session;
+        static bool s_Delayed;
+        const int LobbyMovingId = -2144026399;	// LobbyServerSessionSender.SendMoving
 
         /// <summary>The quest to start from the lobby once the own player is there (null: stay in the lobby).</summary>
         public static string Quest;
+
+        /// <summary>Whether the person moves the own avatar once in the lobby (through the lobby's move presenter, as a
+        /// drag on the screen does) when no quest is to be started.</summary>
+        public static bool Walk;
 
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
@@ -49,7 +60,12 @@ namespace Galvezo.Host
             s_LastSync = null;
             s_Enemies.Clear();
             s_Killed.Clear();
+            s_Signboards.Clear();
+            s_Moving = s_Moved = false;
+            s_Session = null;
+            s_Delayed = false;
             Quest = null;
+            Walk = false;
             MapViewer = false;
             Done = false;
         }
@@ -106,6 +122,11 @@ namespace Galvezo.Host
                 lobby.LoadActionScene(new SolteRex.QuestID(Quest));
                 return;
             }
+            if (Walk && mission == null && lobby != null && lobby.MyPlayer != null && !s_Moved)
+            {
+                WalkOnce(lobby);
+                return;
+            }
 
             var battle = Object.FindObjectOfType<Galvezo.Scene.Action.Controller>();
             var input = Galvezo.Scene.Action.Input.ActionInputManager.Instance;
@@ -127,6 +148,32 @@ namespace Galvezo.Host
                 gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Possible);
                 gesture.INTERNAL_SetState(TouchScript.Gestures.Gesture.GestureState.Recognized);
             }
+        }
+
+        /// <summary>The own avatar walks forward: the lobby's move presenter gets the stick's direction (the entry its joystick
+        /// drag and keyboard axis both end in), until the lobby stand-in has the Moving message and it has gone a metre; then it stops.</summary>
+        static void WalkOnce(Galvezo.Scene.Lobby.Controller lobby)
+        {
+            var move = Scenes.Get<Galvezo.Scene.Lobby.Input.InputPresenter>(lobby, "inputPresenter").Move;
+            if (!s_Moving)
+            {
+                s_Moving = true;
+                Galvezo.Server.LobbyServer.ClearReceived();
+                Debug.Log("[Host] lobby: drag forward (move the own avatar)");
+                move.UpdateMove(Vector2.up);
+                return;
+            }
+            if (!Array.Exists(Galvezo.Server.LobbyServer.ReceivedMessageIds, id => id == LobbyMovingId) || lobby.MyPlayer.Controller.transform.position.magnitude < 1f) return;
+            move.Stop();
+            s_Moved = true;
+            Debug.Log("[Host] lobby: moved; the server got Moving (own player at " + lobby.MyPlayer.Controller.transform.position + ")");
+        }
+
+        /// <summary>Whether the lobby session is still connected and has not shown its "delayed communication" dialog.</summary>
+        public static bool LobbyConnected()
+        {
+            var session = Galvezo.Network.LobbyServer.Session.Instance;
+            return session != null && session.IsConnected && !s_Delayed;
         }
 
         static int CachedBundles()
@@ -179,7 +226,8 @@ namespace Galvezo.Host
 
         // ---- what the screen shows ----
 
-        /// <summary>Log lines for what the lobby shows that is not a window: the own player, the other players and the NPCs.</summary>
+        /// <summary>Log lines for what the lobby shows that is not a window: the own player, the other players, the NPCs and
+        /// the invitation signboards (and a watch on the session's "delayed communication").</summary>
         static void LogLobby()
         {
             var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
@@ -190,6 +238,19 @@ namespace Galvezo.Host
                 if (s_LoggedCharacters.Add(other)) Debug.Log("[Host] lobby: other player " + Describe((Galvezo.Scene.Lobby.Character.Player)other));
             foreach (System.Collections.DictionaryEntry npc in Scenes.Get<System.Collections.IDictionary>(lobby, "npcs"))
                 if (s_LoggedCharacters.Add(npc.Value)) Debug.Log("[Host] lobby: NPC " + npc.Key);
+            var session = Galvezo.Network.LobbyServer.Session.Instance;
+            if (session != null && session != s_Session)
+            {
+                s_Session = session;
+                session.onDelayedCommunication += () => s_Delayed = true;
+            }
+            if (own == null) return;	// the signboards are listed once the own avatar is there
+            foreach (var signboard in lobby.GetInvitationSignboardList())
+            {
+                if (!s_Signboards.Add(signboard)) continue;
+                var information = Scenes.Get<Galvezo.Scene.Lobby.Signboard.InvitationSignboardInformation>(signboard, "information");
+                Debug.Log("[Host] lobby: signboard " + information.SignboardID.Value + " for " + information.QuestID + " shown");
+            }
         }
 
         static string Describe(Galvezo.Scene.Lobby.Character.Player player)
