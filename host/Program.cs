@@ -35,18 +35,6 @@ namespace Galvezo.Host
             Debug.Log("[Host] server stand-ins started on " + Galvezo.Server.StandIns.Settings.Host);
             Build.FreshInstall();
             Boot(serverSelect);
-            var build = Engine.SceneBuilder;
-            Engine.SceneBuilder = name =>
-            {
-                build(name);
-                // The Lobby's main camera, which the move presenter walks by (Scenes.BuildLobby has none yet; as in LobbyTests).
-                if (name == "Lobby" && UnityEngine.Camera.main == null)
-                {
-                    var camera = UnityEngine.Object.FindObjectOfType<Galvezo.Scene.Lobby.CameraController>().gameObject;
-                    camera.AddComponent<UnityEngine.Camera>();
-                    camera.tag = "MainCamera";
-                }
-            };
             bool reached = RunUntilScene(until, seconds);
             if (reached)
             {

@@ -32,12 +32,6 @@ namespace Galvezo.Tests
 			World.Start();
 			Taps.Reset();
 			Program.Boot();
-			var build = Engine.SceneBuilder;
-			Engine.SceneBuilder = name =>
-			{
-				build(name);
-				if (name == "Lobby") CompleteLobbyScene();
-			};
 			LobbyController lobby = null;
 			World.Run(() =>
 			{
@@ -46,24 +40,6 @@ namespace Galvezo.Tests
 				return lobby != null && lobby.MyPlayer != null;
 			}, 60f);
 			return lobby;
-		}
-
-		// Parts of the Lobby scene that the host's builder lacks so far (each added only while missing): the main camera that
-		// RenderChecker and the world-space UI project with, the NPC prefab's RenderChecker that shows its popup, and the
-		// quest detail window prefab.
-		static void CompleteLobbyScene()
-		{
-			if (UnityEngine.Camera.main == null)
-			{
-				var camera = Object.FindObjectOfType<Galvezo.Scene.Lobby.CameraController>().gameObject;
-				camera.AddComponent<UnityEngine.Camera>();
-				camera.tag = "MainCamera";
-			}
-			var origin = Scenes.Get<GameObject>(Object.FindObjectOfType<NpcGenerator>(), "npcPrefab").transform.Find("OverheadUIOrigin");
-			if (origin.GetComponent<RenderChecker>() == null) origin.gameObject.AddComponent<RenderChecker>();
-			var holder = GameObject.Find("LobbyPrefabHolder").GetComponent<PrefabHolder>();
-			if (!holder.prefabs.Any(p => p.key == WindowType.QuestInformation.ToString()))
-				Scenes.AddPrefabs(holder, new Dictionary<WindowType, System.Type> { { WindowType.QuestInformation, typeof(QuestDetailWindow) } });
 		}
 
 		static object[] Signboard(int id)
