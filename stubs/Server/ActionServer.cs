@@ -44,7 +44,6 @@ namespace Galvezo.Server
         }
 
         static readonly object s_Lock = new object();
-        static readonly List<int> s_Received = new List<int>();
         static readonly Dictionary<FrameConnection, Stage> s_Stages = new Dictionary<FrameConnection, Stage>();
         static FrameServer s_Server;
 
@@ -58,32 +57,29 @@ namespace Galvezo.Server
         /// <summary>The ids of the messages the clients sent, in order (heartbeat answers left out).</summary>
         public static int[] ReceivedMessageIds
         {
-            get { lock (s_Lock) return s_Received.ToArray(); }
+            get { var server = Server(); return server == null ? new int[0] : server.Received; }
         }
 
         public static void ClearReceived()
         {
-            lock (s_Lock) s_Received.Clear();
+            var server = Server();
+            if (server != null) server.ClearReceived();
         }
 
         /// <summary>Sends a message (the Boxers' positional array, e.g. new object[] { ... }) to every logged-in client; answers how many got it.</summary>
         public static int Send(int messageId, object[] boxed)
         {
-            FrameServer server;
-            lock (s_Lock) server = s_Server;
-            if (server == null) return 0;
-            var count = 0;
-            foreach (var connection in server.Connections.Where(c => c.LoggedIn))
-            {
-                connection.Send(messageId, boxed);
-                count++;
-            }
-            return count;
+            var server = Server();
+            return server == null ? 0 : server.SendToLoggedIn(messageId, boxed);
+        }
+
+        static FrameServer Server()
+        {
+            lock (s_Lock) return s_Server;
         }
 
         static void Handle(FrameConnection connection, int messageId, byte[] body)
         {
-            lock (s_Lock) s_Received.Add(messageId);
             Stage stage;
             lock (s_Lock) s_Stages.TryGetValue(connection, out stage);
             if (messageId == LoginRequestId) Login(connection, MsgPackDecoder.Decode(body).UnboxArray());

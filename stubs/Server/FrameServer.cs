@@ -100,6 +100,7 @@ namespace Galvezo.Server
         readonly TcpListener m_Listener;
         readonly Action<FrameConnection, int, byte[]> m_OnFrame;
         readonly List<FrameConnection> m_Connections = new List<FrameConnection>();
+        readonly List<int> m_Received = new List<int>();
         readonly Timer m_Heartbeat;
         int m_NextNetworkId;
 
@@ -117,6 +118,30 @@ namespace Galvezo.Server
         public FrameConnection[] Connections
         {
             get { lock (m_Connections) return m_Connections.ToArray(); }
+        }
+
+        /// <summary>The ids of the messages the clients sent, in order (heartbeat answers left out).</summary>
+        public int[] Received
+        {
+            get { lock (m_Received) return m_Received.ToArray(); }
+        }
+
+        public void ClearReceived()
+        {
+            lock (m_Received) m_Received.Clear();
+        }
+
+        /// <summary>Sends a message to every logged-in client; answers how many got it.</summary>
+        public int SendToLoggedIn(int messageId, object[] boxed)
+        {
+            var count = 0;
+            foreach (var connection in Connections)
+            {
+                if (!connection.LoggedIn) continue;
+                connection.Send(messageId, boxed);
+                count++;
+            }
+            return count;
         }
 
         public void Stop()
@@ -147,6 +172,7 @@ namespace Galvezo.Server
             while (!connection.Closed && connection.Read(out messageId, out body))
             {
                 if (messageId == HeartbeatMessageId) continue;
+                lock (m_Received) m_Received.Add(messageId);
                 try { m_OnFrame(connection, messageId, body); }
                 catch (Exception e) { Console.Error.WriteLine("[" + m_Name + "] message " + messageId + ": " + e); }
             }

@@ -35,7 +35,6 @@ namespace Galvezo.Server
         public const string ChatRoom = "lobby_1";
 
         static readonly object s_Lock = new object();
-        static readonly List<int> s_Received = new List<int>();
         static FrameServer s_Server;
 
         internal static FrameServer Start(ServerSettings settings)
@@ -48,24 +47,25 @@ namespace Galvezo.Server
         /// <summary>The ids of the messages the clients sent, in order (heartbeat answers left out).</summary>
         public static int[] ReceivedMessageIds
         {
-            get { lock (s_Lock) return s_Received.ToArray(); }
+            get { var server = Server(); return server == null ? new int[0] : server.Received; }
         }
 
         public static void ClearReceived()
         {
-            lock (s_Lock) s_Received.Clear();
+            var server = Server();
+            if (server != null) server.ClearReceived();
         }
 
         /// <summary>Sends a message (the Boxers' positional array, e.g. new object[] { ... }) to every logged-in client; answers how many got it.</summary>
         public static int Send(int messageId, object[] boxed)
         {
-            var count = 0;
-            foreach (var connection in LoggedIn())
-            {
-                connection.Send(messageId, boxed);
-                count++;
-            }
-            return count;
+            var server = Server();
+            return server == null ? 0 : server.SendToLoggedIn(messageId, boxed);
+        }
+
+        static FrameServer Server()
+        {
+            lock (s_Lock) return s_Server;
         }
 
         /// <summary>Withdraws the signboard: FinishingQuest for it, which the client's signboard syncronizer takes down.</summary>
@@ -76,14 +76,12 @@ namespace Galvezo.Server
 
         static IEnumerable<FrameConnection> LoggedIn()
         {
-            FrameServer server;
-            lock (s_Lock) server = s_Server;
+            var server = Server();
             return server == null ? Enumerable.Empty<FrameConnection>() : server.Connections.Where(c => c.LoggedIn);
         }
 
         static void Handle(FrameConnection connection, int messageId, byte[] body)
         {
-            lock (s_Lock) s_Received.Add(messageId);
             if (messageId == LoginRequestId) Login(connection, MsgPackDecoder.Decode(body).UnboxArray());
             else if (!connection.LoggedIn) return;
             else if (messageId == MyCharacterId) SyncMyCharacter(connection, MsgPackDecoder.Decode(body).UnboxArray());
