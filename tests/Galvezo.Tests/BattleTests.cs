@@ -97,6 +97,70 @@ namespace Galvezo.Tests
 		}
 
 		[Fact]
+		public void AWazaAnotherThatCancelsItAndTheServersStunBlowAndDownRunOnTheOwnCharacter()
+		{
+			var controller = StartQuest();
+			var input = Action.Input.ActionInputManager.Instance;
+			World.Run(() => controller.EnemyCharacters.Count > 0 && input.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack), 30f);
+			var own = controller.MyCharacter;
+			own.ChangeAutoState(Action.AutoBattle.AutoBattle.Type.None);
+			ActionServer.ClearReceived();
+
+			// the skill card button: the card's skill (cancellable after 0.2 s) binds the character and goes to the server
+			input.Handler.WazaInvoke(Galvezo.Utility.Input.InputType.Card1);
+			Assert.True(own.State.IsMoveBinding);
+			World.Run(() => ActionServer.ReceivedMessageIds.Contains(-2093272351), 5f);	// PlayerWaza
+			World.Run(() => ((Galvezo.Character.Avatar.OwnController)own.Controller).IsWazaInvokable(own.CurrentNumber.Value, PlayerSkillType.Special), 5f);
+			Assert.True(own.State.IsMoveBinding);
+
+			// the main button while the card's skill may still be cancelled: the cancel goes to the server before the new waza
+			input.Handler.WazaInvoke(Galvezo.Utility.Input.InputType.Waza);
+			World.Run(() => ActionServer.ReceivedMessageIds.Count(id => id == -2093272351) == 2, 5f);
+			Assert.Equal(new[] { -2093272351, 1409533500, -2093272351 }, ActionServer.ReceivedMessageIds);	// PlayerWaza, SkillCancelRequest, PlayerWaza
+			World.Run(() => !own.State.IsMoveBinding, 5f);
+
+			// a stun the server activates binds the character for its 0.5 s
+			ActionServer.Send(-296949535, new object[] { "1001", "chr_1", "enchant_1", "Enchant_Skill_Stun", false, (int)EnchantCategory.Stun, 0L });	// ActivateEnchant
+			World.Run(() => own.State.IsWazaBinding, 5f);
+			var stunned = Time.time;
+			World.Run(() => !own.State.IsWazaBinding, 5f);
+			Assert.InRange(Time.time - stunned, 0.4f, 0.7f);
+
+			// a blow with a down moves the character 3 m back and tells the server when it starts and ends
+			ActionServer.ClearReceived();
+			var vector = new Func<float, object[]>(z => new object[] { 0f, 0f, z });
+			ActionServer.Send(-2132896543, new object[] { "1001", vector(0f), vector(-3f), 0f, 300L, 0L, (int)BlowType.Linear, true, 300L, false });	// SyncBlow
+			World.Run(() => ActionServer.ReceivedMessageIds.Contains(1086246252), 5f);	// BlowFinishedByClient
+			Assert.Equal(1232316914, ActionServer.ReceivedMessageIds[0]);	// BlowStartedByClient
+			Assert.Equal(-3f, own.Controller.transform.position.z, 1);
+
+			// the current character's down: it lies where the server says and the next one comes in
+			ActionServer.Send(826422774, new object[] { "1001", "chr_1", "chr_2", vector(2f), 90f, false });	// PlayerCharacterDown
+			World.Run(() => ActionServer.ReceivedMessageIds.Contains(1386624256), 5f);	// CompleteAutoCharacterChanging
+			Assert.Equal(new Vector3(0f, 0f, 2f), own.Controller.transform.position);
+			Assert.True(own.CharacterDeck.Characters[0].State.IsDown.Value);
+			Assert.Equal(1, own.CurrentNumber.Value);
+		}
+
+		[Fact]
+		public void AutoBattleGoesToTheEnemyAndAttacksThroughTheInputPath()
+		{
+			var controller = StartQuest();
+			World.Run(() => controller.EnemyCharacters.Count > 0, 30f);
+			var own = controller.MyCharacter;
+			Assert.Equal(Action.AutoBattle.AutoBattle.Type.NoUseSkill, own.AutoBattleType.Value);	// a fresh install's auto mode
+
+			// the enemy at (0,0,5) is the target: the character runs at it (Moving to the server) until it is in reach, then attacks
+			World.Run(() => ActionServer.ReceivedMessageIds.Any(id => id == -1929432351 || id == -2093272351), 20f);	// PlayerAttack, PlayerWaza
+			var sent = ActionServer.ReceivedMessageIds.SkipWhile(id => id != 1437815757).ToList();	// after LoadCompleteNotification
+			Assert.Equal(-1929432351, sent.Last());
+			Assert.Contains(-2144026399, sent);	// Moving
+			var position = own.Controller.transform.position;
+			Assert.InRange(position.z, 1f, 4f);
+			Assert.Equal(0f, position.x, 2);
+		}
+
+		[Fact]
 		public void PvPStartAndFinishReachPvPController()
 		{
 			World.Start();
