@@ -27,7 +27,7 @@ namespace Galvezo.Host
         static bool s_Delayed;
         const int LobbyMovingId = -2144026399;	// LobbyServerSessionSender.SendMoving
 
-        /// <summary>The quest to start from the lobby once the own player is there (null: stay in the lobby).</summary>
+        /// <summary>The quest to start from the lobby's quest select once the own player is there (null: stay in the lobby).</summary>
         public static string Quest;
 
         /// <summary>Whether the person moves the own avatar once in the lobby (through the lobby's move presenter, as a
@@ -44,11 +44,19 @@ namespace Galvezo.Host
         public static bool Enabled = true;
 
         /// <summary>A click on a button. Galvezo.UI.Button ignores taps within 0.3 s of the last one (its clock is static and
-        /// survives Engine.Reset), so each click is stamped at least a second after the previous one.</summary>
+        /// survives Engine.Reset), so each click is stamped at least a second after the previous one. As the event system does, an
+        /// exception in the button's handlers is logged.</summary>
         public static void Click(UnityEngine.UI.Button button)
         {
             s_LastClick = Math.Max(Time.unscaledTime, s_LastClick + 1f);
-            button.OnPointerClick(new PointerEventData(EventSystem.current) { clickTime = s_LastClick });
+            try
+            {
+                button.OnPointerClick(new PointerEventData(EventSystem.current) { clickTime = s_LastClick });
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         /// <summary>Forget what was done (for a new run after Engine.Reset).</summary>
@@ -64,6 +72,7 @@ namespace Galvezo.Host
             s_Moving = s_Moved = false;
             s_Session = null;
             s_Delayed = false;
+            s_Visit = 0;
             Quest = null;
             Walk = false;
             MapViewer = false;
@@ -108,7 +117,7 @@ namespace Galvezo.Host
             }
 
             var mission = Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>();
-            if (mission != null && Ready(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton")) && Once(mission))
+            if (Quest == null && mission != null && Ready(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton")) && Once(mission))
             {
                 Debug.Log("[Host] tap: close the mission window");
                 Click(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton"));
@@ -116,10 +125,9 @@ namespace Galvezo.Host
             }
 
             var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
-            if (Quest != null && mission == null && lobby != null && lobby.MyPlayer != null && Once(lobby))
+            if (Quest != null && lobby != null && lobby.MyPlayer != null && s_Visit < Visit.Length)
             {
-                Debug.Log("[Host] start quest " + Quest + " from the lobby");
-                lobby.LoadActionScene(new SolteRex.QuestID(Quest));
+                if (Visit[s_Visit]()) s_Visit++;
                 return;
             }
             if (Walk && mission == null && lobby != null && lobby.MyPlayer != null && !s_Moved)
@@ -137,6 +145,75 @@ namespace Galvezo.Host
                 TapField();
                 return;
             }
+        }
+
+        /// <summary>Before the quest, in the lobby, one step after the other (each answers whether it tapped): the mission window's
+        /// first daily reward received and the window closed; the post box through the header, a parcel read and received; then the
+        /// quest select through the footer: the main story, its chapter, the quest's cell and its start button.</summary>
+        static readonly Func<bool>[] Visit =
+        {
+            () => Tap(Find<Galvezo.UI.Mission.MissionWindow>(), m => Item(m), "mission window: receive the first daily reward"),
+            () => Find<ReceiveRewardPopup>() != null && Scenes.Get<bool>(Find<ReceiveRewardPopup>(), "isComplete") && Do("close the reward popup", () => Find<ReceiveRewardPopup>().OnBackKey()),
+            () => Find<ReceiveRewardPopup>() == null && Tap(Find<Galvezo.UI.Mission.MissionWindow>(), m => Scenes.Get<Galvezo.UI.Button>(m, "closeButton"), "close the mission window"),
+            () => Find<Galvezo.UI.Mission.MissionWindow>() == null && Find<HeaderMenu>() != null && Do("the header's post box", () => Find<HeaderMenu>().OnClickPost()),
+            () => Tap(Find<Galvezo.UI.Post.ParcelList>(), p => Parcel(p), "post box: read the parcel"),
+            () => Tap(Find<Galvezo.UI.Post.ParcelDetail>(), d => Scenes.Get<UnityEngine.UI.Button>(d, "receiveButton"), "parcel \"" + Text(Find<Galvezo.UI.Post.ParcelDetail>(), "message") + "\": receive"),
+            () => Tap(Find<Galvezo.UI.Dialog.CommonDialog>(), d => Scenes.Get<UnityEngine.UI.Button>(d, "closeButton"), "close the dialog"),
+            () => Find<Galvezo.UI.Post.ParcelDetail>() == null && Tap(Find<Galvezo.UI.Post.ParcelList>(), p => Scenes.Get<Galvezo.UI.Button>(p, "closeButton"), "close the post box"),
+            () => Find<Galvezo.UI.Post.ParcelList>() == null && Do("the footer's quest button", () => Scenes.Get<UnityEngine.UI.Toggle>(Galvezo.UI.Controller.Instance.GetFooter(), "questButton").isOn = true),
+            () => Tap(Find<Galvezo.UI.QuestSelect.QuestCategoryWindow>(), c => c.transform.Find("Quest_Title_Area/Quest_Title_Main").GetComponent<UnityEngine.UI.Button>(), "quest select: the main story"),
+            () => Tap(Find<Galvezo.UI.QuestSelect.Chapter.QuestChapterSelectWindow>(), c => Scenes.Get<UnityEngine.UI.ScrollRect>(c, "scrollRect").content.GetComponentInChildren<Galvezo.UI.QuestSelect.Chapter.QuestChapterItem>().GetComponent<UnityEngine.UI.Button>(), "quest select: the chapter"),
+            () => Tap(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), w => QuestCell(w), "quest select: " + Quest),
+            () => Scenes.Get<Component>(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), "battleInfo").gameObject.activeSelf
+                && Tap(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), w => w.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<UnityEngine.UI.Button>(),
+                    "quest \"" + Text(Scenes.Get<Component>(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), "battleInfo"), "questTitleLabel") + "\": start the battle"),
+        };
+        static int s_Visit;
+
+        static T Find<T>() where T : Object
+        {
+            return Object.FindObjectOfType<T>();
+        }
+
+        static string Text(object owner, string field)
+        {
+            return owner == null ? "" : Scenes.Get<SyncText>(owner, field).text;
+        }
+
+        static bool Do(string what, Action tap)
+        {
+            Debug.Log("[Host] tap: " + what);
+            tap();
+            return true;
+        }
+
+        /// <summary>A click on a window's button once the window is open and the button can take it.</summary>
+        static bool Tap<T>(T window, Func<T, UnityEngine.UI.Button> button, string what) where T : Object
+        {
+            var target = window == null ? null : button(window);
+            return target != null && Ready(target) && Do(what, () => Click(target));
+        }
+
+        static UnityEngine.UI.Button Item(Galvezo.UI.Mission.MissionWindow mission)
+        {
+            var daily = Scenes.Get<UnityEngine.UI.ScrollRect>(mission, "dailyView").content;
+            return daily.childCount == 0 ? null : Scenes.Get<UnityEngine.UI.Button>(daily.GetChild(0).GetComponent<Galvezo.UI.Mission.MissionItem>(), "recieveButton");
+        }
+
+        static UnityEngine.UI.Button Parcel(Galvezo.UI.Post.ParcelList post)
+        {
+            var parcel = Scenes.Get<Transform>(post, "contentRoot").GetComponentInChildren<Galvezo.UI.Post.ParcelButton>();
+            return parcel == null ? null : parcel.GetComponent<UnityEngine.UI.Button>();
+        }
+
+        /// <summary>The cell of the quest to start, among the chapter's quests the window lists.</summary>
+        static UnityEngine.UI.Button QuestCell(Galvezo.UI.QuestSelect.QuestSelectWindow select)
+        {
+            var quests = Scenes.Get<List<Galvezo.UI.QuestSelect.QuestSelectModel.QuestItem>>(select, "cellData");
+            foreach (var cell in select.GetComponentsInChildren<Galvezo.UI.QuestSelect.Scroll.QuestScrollViewCell>())
+                if (quests[((Galvezo.UI.QuestSelect.Scroll.IScrollViewCell)cell).DataIndex].questId.Value == Quest)
+                    return cell.GetComponent<UnityEngine.UI.Button>();
+            return null;
         }
 
         /// <summary>A short tap on the battle field: the press and release gestures recognized in one frame.</summary>

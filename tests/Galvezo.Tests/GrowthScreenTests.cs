@@ -410,7 +410,7 @@ namespace Galvezo.Tests
 			var ui = StartUi();
 
 			var window = (DeckWindow)ui.AddWindow(WindowType.Deck, Layer.Back);
-			World.Run(() => Shown<Deck>().Any() && !window.IsMoving);
+			World.Run(() => Shown<Deck>().Any() && !window.IsMoving && Get<Deck>(window, "currentDeck") != null);
 			Assert.Equal(new[] { "1", null, null }, Shown<Deck>().Single().SlotEquipmentDataList.Values.Select(x => x.characterInstanceId));
 			var sent = ApiServer.LastRequest("/update_teams");
 			Get<UnityEngine.UI.InputField>(window, "teamNameEditor").onEndEdit.Invoke("新チーム");
