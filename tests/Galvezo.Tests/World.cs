@@ -1,3 +1,4 @@
+using System.Reflection;
 using Galvezo.Server;
 using Galvezo.Utility.Config;
 using UnityEngine;
@@ -17,6 +18,11 @@ namespace Galvezo.Tests
 			Galvezo.Asset.AnimationLoader.Clear();
 			Galvezo.Asset.AvatarLoader.Clear();
 			Galvezo.Asset.EffectLoader.Clear();
+			// A request in flight when the engine was reset never answers: a new process starts with nothing in the API send queue.
+			var flags = BindingFlags.Static | BindingFlags.NonPublic;
+			((System.Collections.IDictionary)typeof(Galvezo.Api.Requester).GetField("requests", flags).GetValue(null)).Clear();
+			((System.Collections.Generic.Queue<System.Action>)typeof(Galvezo.Api.Requester).GetField("waiting", flags).GetValue(null)).Clear();
+			typeof(Galvezo.Api.Requester).GetField("sending", flags).SetValue(null, false);
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}

@@ -8,12 +8,18 @@ namespace Galvezo.Api
 {
     /// <summary>
     /// WebAPIの送信窓口
+    /// リクエストは一つずつ送った順に送信し（呼び出し側は前のリクエストの結果が先に返ることを前提にしている）、
     /// 結果はメインスレッド（フレーム）上でコールバックに返す
     /// </summary>
     public static class Requester
     {
-        // 通信中のリクエスト（AbortRequestで中断する）
+        // 通信中・送信待ちのリクエスト（AbortRequestで中断する）
         static readonly Dictionary<int, IDisposable> requests = new Dictionary<int, IDisposable>();
+
+        // 送信待ちのリクエスト
+        static readonly Queue<Action> waiting = new Queue<Action>();
+
+        static bool sending = false;
 
         static int lastRequestId = 0;
 
@@ -33,6 +39,8 @@ namespace Galvezo.Api
             }
 
             bool finished = false;
+            bool started = false;
+            IDisposable subscription = null;
             Action finish = () =>
             {
                 if (finished)
@@ -45,9 +53,30 @@ namespace Galvezo.Api
                 {
                     Darken.Instance.Pop();
                 }
+                if (started)
+                {
+                    SendNext();
+                }
             };
 
-            IDisposable subscription = request.Send().Subscribe(
+            requests[id] = Disposable.Create(() =>
+            {
+                if (subscription != null)
+                {
+                    subscription.Dispose();
+                }
+                finish();
+            });
+
+            waiting.Enqueue(() =>
+            {
+                if (finished)
+                {
+                    SendNext();
+                    return;
+                }
+                started = true;
+                subscription = request.Send().Subscribe(
                 response =>
                 {
                     finish();
@@ -69,17 +98,22 @@ namespace Galvezo.Api
                         onError(error as RpcErrorException);
                     }
                 });
-
-            if (!finished)
+            });
+            if (!sending)
             {
-                requests[id] = Disposable.Create(() =>
-                {
-                    subscription.Dispose();
-                    finish();
-                });
+                SendNext();
             }
 
             return id;
+        }
+
+        static void SendNext()
+        {
+            sending = waiting.Count > 0;
+            if (sending)
+            {
+                waiting.Dequeue()();
+            }
         }
 
         /// <summary>
