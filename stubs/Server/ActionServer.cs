@@ -45,37 +45,28 @@ namespace Galvezo.Server
 
         static readonly object s_Lock = new object();
         static readonly Dictionary<FrameConnection, Stage> s_Stages = new Dictionary<FrameConnection, Stage>();
-        static FrameServer s_Server;
+        static readonly CurrentFrameServer s_Server = new CurrentFrameServer();
 
         internal static FrameServer Start(ServerSettings settings)
         {
-            var server = new FrameServer("action", settings.Host, settings.Action, Handle);
-            lock (s_Lock) s_Server = server;
-            return server;
+            return s_Server.Server = new FrameServer("action", settings.Host, settings.Action, Handle);
         }
 
         /// <summary>The ids of the messages the clients sent, in order (heartbeat answers left out).</summary>
         public static int[] ReceivedMessageIds
         {
-            get { var server = Server(); return server == null ? new int[0] : server.Received; }
+            get { return s_Server.Received; }
         }
 
         public static void ClearReceived()
         {
-            var server = Server();
-            if (server != null) server.ClearReceived();
+            s_Server.ClearReceived();
         }
 
         /// <summary>Sends a message (the Boxers' positional array, e.g. new object[] { ... }) to every logged-in client; answers how many got it.</summary>
         public static int Send(int messageId, object[] boxed)
         {
-            var server = Server();
-            return server == null ? 0 : server.SendToLoggedIn(messageId, boxed);
-        }
-
-        static FrameServer Server()
-        {
-            lock (s_Lock) return s_Server;
+            return s_Server.SendToLoggedIn(messageId, boxed);
         }
 
         static void Handle(FrameConnection connection, int messageId, byte[] body)

@@ -185,4 +185,39 @@ namespace Galvezo.Server
             foreach (var connection in Connections) connection.Send(HeartbeatMessageId, new byte[0]);
         }
     }
+
+    /// <summary>A stand-in's running FrameServer (none before Start) and the test hooks on it: the received message ids, and
+    /// sending to the logged-in clients.</summary>
+    internal sealed class CurrentFrameServer
+    {
+        FrameServer m_Server;
+
+        public FrameServer Server
+        {
+            get { return Volatile.Read(ref m_Server); }
+            set { Volatile.Write(ref m_Server, value); }
+        }
+
+        public FrameConnection[] Connections
+        {
+            get { var server = Server; return server == null ? new FrameConnection[0] : server.Connections; }
+        }
+
+        public int[] Received
+        {
+            get { var server = Server; return server == null ? new int[0] : server.Received; }
+        }
+
+        public void ClearReceived()
+        {
+            var server = Server;
+            if (server != null) server.ClearReceived();
+        }
+
+        public int SendToLoggedIn(int messageId, object[] boxed)
+        {
+            var server = Server;
+            return server == null ? 0 : server.SendToLoggedIn(messageId, boxed);
+        }
+    }
 }

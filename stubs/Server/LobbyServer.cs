@@ -34,38 +34,28 @@ namespace Galvezo.Server
         public const string SignboardQuestId = "Quest_Sto_N_001_B_001";
         public const string ChatRoom = "lobby_1";
 
-        static readonly object s_Lock = new object();
-        static FrameServer s_Server;
+        static readonly CurrentFrameServer s_Server = new CurrentFrameServer();
 
         internal static FrameServer Start(ServerSettings settings)
         {
-            var server = new FrameServer("lobby", settings.Host, settings.Lobby, Handle);
-            lock (s_Lock) s_Server = server;
-            return server;
+            return s_Server.Server = new FrameServer("lobby", settings.Host, settings.Lobby, Handle);
         }
 
         /// <summary>The ids of the messages the clients sent, in order (heartbeat answers left out).</summary>
         public static int[] ReceivedMessageIds
         {
-            get { var server = Server(); return server == null ? new int[0] : server.Received; }
+            get { return s_Server.Received; }
         }
 
         public static void ClearReceived()
         {
-            var server = Server();
-            if (server != null) server.ClearReceived();
+            s_Server.ClearReceived();
         }
 
         /// <summary>Sends a message (the Boxers' positional array, e.g. new object[] { ... }) to every logged-in client; answers how many got it.</summary>
         public static int Send(int messageId, object[] boxed)
         {
-            var server = Server();
-            return server == null ? 0 : server.SendToLoggedIn(messageId, boxed);
-        }
-
-        static FrameServer Server()
-        {
-            lock (s_Lock) return s_Server;
+            return s_Server.SendToLoggedIn(messageId, boxed);
         }
 
         /// <summary>Withdraws the signboard: FinishingQuest for it, which the client's signboard syncronizer takes down.</summary>
@@ -76,8 +66,7 @@ namespace Galvezo.Server
 
         static IEnumerable<FrameConnection> LoggedIn()
         {
-            var server = Server();
-            return server == null ? Enumerable.Empty<FrameConnection>() : server.Connections.Where(c => c.LoggedIn);
+            return s_Server.Connections.Where(c => c.LoggedIn);
         }
 
         static void Handle(FrameConnection connection, int messageId, byte[] body)
