@@ -25,13 +25,7 @@ namespace Galvezo.Tests
 		/// <summary>From the start through the title to the lobby, then the quest started as the lobby starts it.</summary>
 		static Action.Controller StartQuest()
 		{
-			World.Start();
-			Taps.Reset();
-			Build.FreshInstall();
-			Program.Boot();
-			Assert.True(Program.RunUntilScene("Lobby", 60f), "no lobby");
-			var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
-			World.Run(() => { Taps.Step(); return lobby.MyPlayer != null; });
+			var lobby = World.EnterLobby();
 			ActionServer.ClearReceived();
 			lobby.LoadActionScene(new QuestID(QuestId));
 			Assert.True(Program.RunUntilScene("Action", 20f), "no action scene");

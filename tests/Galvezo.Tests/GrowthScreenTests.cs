@@ -92,8 +92,7 @@ namespace Galvezo.Tests
 		/// <summary>The component T on the child at path (made where missing).</summary>
 		static T Part<T>(Component parent, string path) where T : Component
 		{
-			var go = Placeholders.Path(parent.transform, path).gameObject;
-			return go.GetComponent<T>() ?? go.AddComponent<T>();
+			return Scenes.Part<T>(parent.transform, path);
 		}
 
 		static T Get<T>(object target, string field)

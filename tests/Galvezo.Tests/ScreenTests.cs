@@ -35,16 +35,10 @@ namespace Galvezo.Tests
 			World.Run(() => done, 60f);
 		}
 
-		// From the start through the title into the host's Lobby scene (its first mission window closed), with its header menu.
+		// The host's Lobby scene and its header menu.
 		static HeaderMenu Lobby()
 		{
-			World.Start();
-			Taps.Reset();
-			Build.FreshInstall();
-			Program.Boot();
-			Assert.True(Program.RunUntilScene("Lobby", 60f), "no lobby");
-			var lobby = UnityEngine.Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
-			World.Run(() => { Taps.Step(); return lobby.MyPlayer != null && UnityEngine.Object.FindObjectOfType<MissionWindow>() == null; });
+			World.EnterLobby();
 			return UnityEngine.Object.FindObjectOfType<HeaderMenu>();
 		}
 

@@ -27,6 +27,19 @@ namespace Galvezo.Tests
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}
 
+		/// <summary>From the start through the title into the host's Lobby scene, with the own player there and the first mission window closed.</summary>
+		public static Galvezo.Scene.Lobby.Controller EnterLobby()
+		{
+			Start();
+			Galvezo.Host.Taps.Reset();
+			Galvezo.Host.Build.FreshInstall();
+			Galvezo.Host.Program.Boot();
+			Xunit.Assert.True(Galvezo.Host.Program.RunUntilScene("Lobby", 60f), "no lobby");
+			var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
+			Run(() => { Galvezo.Host.Taps.Step(); return lobby.MyPlayer != null && Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>() == null; });
+			return lobby;
+		}
+
 		public static void Run(System.Func<bool> done, float seconds = 20f)
 		{
 			Xunit.Assert.True(Engine.RunUntil(done, seconds), "timed out");
