@@ -8,8 +8,21 @@ namespace Galvezo.Tests
 	// The program's surroundings for one test: a fresh engine world, the server stand-ins, and the API address the start sets.
 	static class World
 	{
+		/// <summary>What went wrong in the log since Start: exceptions, errors, and warnings of a missing prefab or a failed download.</summary>
+		public static readonly System.Collections.Generic.List<string> Problems = new System.Collections.Generic.List<string>();
+
+		static World()
+		{
+			Application.logMessageReceived += (message, stack, type) =>
+			{
+				if (type == LogType.Exception || type == LogType.Error || type == LogType.Warning && (message.Contains("KeyNotFound") || message.Contains("Retry downloading")))
+					Problems.Add(type + ": " + message + "\n" + stack);
+			};
+		}
+
 		public static void Start()
 		{
+			Problems.Clear();
 			Engine.Reset();
 			Engine.FixedDeltaTime = 0f;
 			// The reset stopped the asset-bundle loader's download coroutine; a new process would start without one.
