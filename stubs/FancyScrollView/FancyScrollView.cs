@@ -78,7 +78,10 @@ namespace FancyScrollView
 
 		void CreateCell()
 		{
-			var go = Instantiate(cellBase, cellContainer);
+			// as FancyScrollView does: the cell made active at the root (its Awake runs even while the container is hidden), then laid in the container
+			var go = Instantiate(cellBase);
+			go.SetActive(true);
+			go.transform.SetParent(cellContainer, false);
 			var cell = go.GetComponent<FancyScrollViewCell<TData, TContext>>();
 			cell.SetContext(context);
 			cell.DataIndex = -1;
