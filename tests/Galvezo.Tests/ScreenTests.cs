@@ -137,8 +137,8 @@ namespace Galvezo.Tests
 			bool progress = false;
 			Player.Instance.QuestProgress.Update().Subscribe(_ => progress = true);
 			World.Run(() => progress);
-			// Last played: the chapter's battle quest (the quest select opens on it).
-			var last = new LastPlayedQuest { dateTime = 1, chapterId = "Chapter_Sto_N_001", questId = "Quest_Sto_N_001_B_001", beforeClearCount = 1 };
+			// Last played: the chapter's skit (the quest select opens on it, the team select hidden as its cells are made).
+			var last = new LastPlayedQuest { dateTime = 1, chapterId = "Chapter_Sto_N_001", questId = "Quest_Sto_N_001_S_001", beforeClearCount = 1 };
 			ClientSaveData.SetData(ClientSaveDataKey.LastPlayedQuests, new LastPlayedQuests { quests = new List<LastPlayedQuest> { last } });
 			Scenes.Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "questButton").isOn = true;	// the footer's quest button
 			var root = Opened<QuestSelectRootWindow>();
@@ -153,7 +153,7 @@ namespace Galvezo.Tests
 			// The chapter's quests in order (a skit, then a battle), released, the last played one selected; the team from /get_teams.
 			var cells = select.GetComponentsInChildren<QuestScrollViewCell>().OrderBy(c => ((IScrollViewCell)c).DataIndex).ToArray();
 			Assert.Equal(new[] { 0, 1 }, cells.Select(c => ((IScrollViewCell)c).DataIndex));
-			Assert.Equal(new[] { false, true }, cells.Select(c => Field<GameObject>(c, "nextLabel").activeSelf));
+			Assert.Equal(new[] { true, false }, cells.Select(c => Field<GameObject>(c, "nextLabel").activeSelf));
 			Assert.True(cells.All(c => !Field<UnityEngine.UI.Image>(c, "lockIcon").enabled));
 			var team = Field<Component>(select, "teamSelect");
 			World.Run(() => Field<UnityEngine.UI.Text>(team, "teamNameLabel").text == "チーム1");
@@ -173,6 +173,7 @@ namespace Galvezo.Tests
 			Click(select.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<Button>());
 			World.Run(() => Engine.LoadedScenes.Contains("Action"));
 			Assert.Equal("Quest_Sto_N_001_B_001", SceneShared.Instance.Get<QuestID>(SceneSharedKey.SelectingQuestID).Value);
+			Assert.Empty(World.Problems);	// the chapter's banner served, the team cells made
 		}
 	}
 }
