@@ -3,7 +3,8 @@
 // what a person would tap. Usage: dotnet run --project host [until-scene [seconds [stay-seconds]]] [--server-select]
 // runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps;
 // for Lobby the person walks the own avatar once, and the stay (default 12 s) outlasts the session's 10-second delay check;
-// for Action the person receives the mission reward and a parcel in the lobby and starts a quest from its quest select, and the stay (default 60 s) ends when the battle's result shows;
+// for Action the person receives the mission reward and a parcel in the lobby and starts a quest from its quest select, and the stay (default 60 s) ends
+// back in the lobby, faded in, once the person has gone through the battle's result;
 // for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when it has loaded.
 using System;
 using System.Collections.Generic;

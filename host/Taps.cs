@@ -1,6 +1,6 @@
 // The person in front of the screen: what they enter and tap at each step (server address, login button, the
 // first-login dialogs, closing the mission window, a walk in the lobby, or the mission reward, a parcel and the quest select
-// before a battle, an attack in the battle), called once
+// before a battle, an attack in the battle, the result's panels and back to the lobby), called once
 // per frame by the host; and a log line for each window the UI opens, each character and signboard the lobby shows and the
 // battle's steps.
 using System;
@@ -38,7 +38,7 @@ namespace Galvezo.Host
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
 
-        /// <summary>Whether the run's last step has shown: the battle's result window, or the viewer's master data loaded.</summary>
+        /// <summary>Whether the run's last step has shown: back in the lobby (faded in) from the battle's result, or the viewer's master data loaded.</summary>
         public static bool Done;
 
         /// <summary>Whether Step may tap (false: only the windows are logged).</summary>
@@ -74,6 +74,8 @@ namespace Galvezo.Host
             s_Session = null;
             s_Delayed = false;
             s_Visit = 0;
+            s_After = 0;
+            s_Panel = -1;
             Quest = null;
             Walk = false;
             MapViewer = false;
@@ -137,6 +139,12 @@ namespace Galvezo.Host
                 return;
             }
 
+            if (Find<Galvezo.UI.Result.ResultWindow>() != null && s_After < After.Length)
+            {
+                if (After[s_After]()) s_After++;
+                return;
+            }
+
             var battle = Object.FindObjectOfType<Galvezo.Scene.Action.Controller>();
             var input = Galvezo.Scene.Action.Input.ActionInputManager.Instance;
             if (battle != null && battle.EnemyCharacters.Count > 0 && input != null && input.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack) && Once(battle))
@@ -170,6 +178,45 @@ namespace Galvezo.Host
                     "quest \"" + Text(Scenes.Get<Component>(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), "battleInfo"), "questTitleLabel") + "\": start the battle"),
         };
         static int s_Visit;
+
+        /// <summary>After the battle, on the result window: "next" through its panels, each once it has played (the drops fallen,
+        /// the tween over); the first clear's message closed; then back to the lobby.</summary>
+        static readonly Func<bool>[] After =
+        {
+            () => NextPanel(Find<Galvezo.UI.Result.ResultWindow>()),
+            () => Tap(Find<Galvezo.UI.Dialog.CommonDialog>(), d => Scenes.Get<UnityEngine.UI.Button>(d, "closeButton"), "close the first clear's message"),
+            () => Tap(Find<Galvezo.UI.Result.ResultWindow>(), r => Scenes.Get<UnityEngine.UI.Button>(r, "questSelectButton"), "result: back to the lobby"),
+        };
+        static int s_After;
+        static int s_Panel = -1;
+
+        /// <summary>The result's panel shown (logged once), and "next" tapped once it has played; true when the last panel shows.</summary>
+        static bool NextPanel(Galvezo.UI.Result.ResultWindow result)
+        {
+            var panels = Scenes.Get<RectTransform[]>(result, "panels");
+            var index = Scenes.Get<int>(result, "panelIndex");
+            if (index < 0 || LeanTween.isTweening(panels[index])) return false;
+            var panel = panels[index].GetComponent<MonoBehaviour>();
+            if (s_Panel < index)
+            {
+                s_Panel = index;
+                Debug.Log("[Host] result: panel " + panel.GetType().Name + PanelText(panel));
+            }
+            var next = Scenes.Get<UnityEngine.UI.Button>(result, "nextButton");
+            if (!next.gameObject.activeSelf) return true;
+            var drop = panel as Galvezo.UI.Result.ResultDropReward;
+            if (drop != null && !drop.IsFinished) return false;
+            Tap(result, r => next, "result: next");
+            return false;
+        }
+
+        static string PanelText(MonoBehaviour panel)
+        {
+            if (panel is Galvezo.UI.Result.ResultClearReward) return ", gold " + Text(panel, "obtainGoldText");
+            if (panel is Galvezo.UI.Result.ResultDropReward) return ", " + Scenes.Get<UnityEngine.UI.ScrollRect>(panel, "scrollView").content.childCount + " drops";
+            if (panel is Galvezo.UI.Result.ResultIterationReward) return ", clear " + Text(panel, "countText");
+            return "";
+        }
 
         static T Find<T>() where T : Object
         {
@@ -353,11 +400,8 @@ namespace Galvezo.Host
                 if (!enemies.ContainsKey(id) && s_Killed.Add(id))
                     Debug.Log("[Host] action: enemy " + id + " killed");
             var result = Object.FindObjectOfType<Galvezo.UI.Result.ResultWindow>();
-            if (result != null && !Done)
-            {
-                Done = true;
+            if (result != null && s_LoggedCharacters.Add(result))
                 Debug.Log("[Host] action: result window, gold " + Scenes.Get<Galvezo.Network.Rpc.GetQuestResultResponseData>(result, "reward").ObtainedGold);
-            }
         }
 
         /// <summary>A log line when the clock was synchronized with the NTP server (a UDP exchange, so not in the HTTP log).</summary>
@@ -376,6 +420,12 @@ namespace Galvezo.Host
             LogTimeSync();
             LogLobby();
             LogBattle();
+            var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
+            if (!Done && s_After == After.Length && lobby != null && lobby.MyPlayer != null && !Fader.Instance.InFadeOutOrBlack)
+            {
+                Done = true;
+                Debug.Log("[Host] lobby: back from the battle, the screen faded in");
+            }
             if (!Done && Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null && Galvezo.Viewer.ViewerController.Model.Loaded)
             {
                 Done = true;

@@ -127,7 +127,7 @@ namespace Galvezo.Server
         static void SyncMyCharacter(FrameConnection connection)
         {
             var characters = MasterData.Characters();
-            var statuses = new object[3];
+            var statuses = new object[DeckSize];
             for (var order = 0; order < statuses.Length; order++)
                 statuses[order] = new object[] { order, CharacterStatus(characters[order % characters.Length], order) };
             connection.Send(SyncMyCharacterId, new object[]
@@ -135,6 +135,14 @@ namespace Galvezo.Server
                 (int)SyncMyCharacterResult.Success, connection.PlayerId, connection.NetworkId, ApiAnswers.PlayerName, 0, 0,
                 false, new object[] { 0f, 0f, 0f }, 0f, statuses, 0, (int)IdentificationFriendOrFoe.A, (int)QuestBgmType.INITIAL,
             });
+        }
+
+        /// <summary>The own deck's characters: three, with the ids "chr_1" to "chr_3".</summary>
+        public const int DeckSize = 3;
+
+        public static string CharacterId(int order)
+        {
+            return "chr_" + (order + 1);
         }
 
         // CharacterStatus [masterId, id, level, limitBreakLevel, name, currentHP, maxHP, maxAura, waitingHpRecovery,
@@ -162,7 +170,7 @@ namespace Galvezo.Server
             };
             return new object[]
             {
-                id, "chr_" + (order + 1), (uint)MasterData.Int(status, "initialLevel", 1), 0u, (string)character["nameId"] ?? id,
+                id, CharacterId(order), (uint)MasterData.Int(status, "initialLevel", 1), 0u, (string)character["nameId"] ?? id,
                 hp, hp, (uint)MasterData.Int(status, "baseAuraPoint", 100), 0f,
                 MasterData.Float(status, "changingCooldownTime", 10f), MasterData.Float(status, "movingSpeed", 5f), usable,
             };

@@ -216,12 +216,18 @@ namespace Galvezo.Server
                     Set(response, "response.StageAuthToken", StageToken);
                 }
             },
-            // The gold of the quest that the last /join_stage played.
+            // The gold, drops and experience of the quest that the last /join_stage played (its first clear), the experience for
+            // each character of the action stand-in's deck.
             { "/get_quest_result", (request, response) =>
                 {
                     var join = ApiServer.LastRequest("/join_stage") as Galvezo.Network.Rpc.JoinStageRequest;
                     var quest = MasterData.Quests().FirstOrDefault(q => join != null && (string)q["id"] == join.QuestId);
                     Set(response, "response.ObtainedGold", quest != null ? (int)quest["gold"] : 0);
+                    Set(response, "response.ObtainedRewards", MasterData.QuestDropRewards(quest != null ? (string)quest["id"] : null)
+                        .Select(r => new Galvezo.Network.Rpc.Reward { Type = (string)r["rewardType"], Id = (string)r["rewardId"], Count = (int)r["rewardCount"] }).ToList());
+                    Set(response, "response.IterationCount", 1);
+                    Set(response, "response.CharactersChange", Enumerable.Range(0, ActionServer.DeckSize).Select(order => new Galvezo.Network.Rpc.CharacterChange
+                        { Id = ActionServer.CharacterId(order), BeforeLevel = 1, AfterLevel = 1, AfterExp = quest != null ? (int)quest["characterExperiencePoint"] : 0 }).ToList());
                 }
             },
         };

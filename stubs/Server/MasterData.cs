@@ -42,6 +42,11 @@ namespace Galvezo.Server
             return Read("quest/master_quests.json").OfType<JObject>().ToArray();
         }
 
+        public static JObject[] QuestDropRewards(string questId)
+        {
+            return Read("quest_drop_reward/master_quest_drop_rewards.json").OfType<JObject>().Where(x => (string)x["questId"] == questId).ToArray();
+        }
+
         public static JObject[] Missions()
         {
             return Read("mission/master_missions.json").OfType<JObject>().ToArray();

@@ -63,7 +63,7 @@ namespace Galvezo.Tests
 		}
 
 		[Fact]
-		public void QuestSpawnsAnEnemyThatATapKillsAndTheResultFollowsTheFinish()
+		public void QuestSpawnsAnEnemyThatATapKillsAndTheResultShowsItsPanels()
 		{
 			var controller = StartQuest();
 			World.Run(() => controller.EnemyCharacters.Count > 0, 30f);
@@ -88,6 +88,19 @@ namespace Galvezo.Tests
 			Galvezo.UI.Result.ResultWindow result = null;
 			World.Run(() => (result = Object.FindObjectOfType<Galvezo.UI.Result.ResultWindow>()) != null, 15f);
 			Assert.Equal(100, Scenes.Get<GetQuestResultResponseData>(result, "reward").ObtainedGold);
+
+			// The own character in the first of the party's rows (the others "EMPTY"); the person's "next" through the panels, each once it
+			// has played: the clear reward with the answer's gold, the quest's two drops, its first clear's iteration reward.
+			var rows = Scenes.Get<Galvezo.UI.Result.ResultCharacter[]>(Scenes.Get<Component>(result, "teamMember"), "characterObjects");
+			Assert.Equal(ApiAnswers.PlayerName, Scenes.Get<UnityEngine.UI.Text>(rows[0], "nameText").text);
+			Assert.Equal(new[] { false, true, true, true }, rows.Select(r => r.transform.Find("Text").gameObject.activeSelf));
+			var next = Scenes.Get<UnityEngine.UI.Button>(result, "nextButton");
+			World.Run(() => { Taps.Step(); return !next.gameObject.activeSelf; });
+			var panels = Scenes.Get<RectTransform[]>(result, "panels");
+			Assert.Equal("100", Scenes.Get<SyncText>(panels[0].GetComponent<Galvezo.UI.Result.ResultClearReward>(), "obtainGoldText").text);
+			Assert.Equal(2, Scenes.Get<UnityEngine.UI.ScrollRect>(panels[1].GetComponent<Galvezo.UI.Result.ResultDropReward>(), "scrollView").content.childCount);
+			Assert.Equal("1", Scenes.Get<SyncText>(panels[2].GetComponent<Galvezo.UI.Result.ResultIterationReward>(), "countText").text);
+			Assert.Empty(World.Problems);
 		}
 
 		[Fact]
@@ -111,6 +124,10 @@ namespace Galvezo.Tests
 			input.Handler.WazaInvoke(Galvezo.Utility.Input.InputType.Waza);
 			World.Run(() => ActionServer.ReceivedMessageIds.Count(id => id == -2093272351) == 2, 5f);
 			Assert.Equal(new[] { -2093272351, 1409533500, -2093272351 }, ActionServer.ReceivedMessageIds);	// PlayerWaza, SkillCancelRequest, PlayerWaza
+			// the special skill's cut-in (its bundles loaded with the character's resources) starts with its sound
+			var players = Scenes.Get<System.Collections.IDictionary>(Scenes.Get<object>(Galvezo.Sound.SoundManager.Instance, "player"), "players");
+			Assert.Equal("se_btl_common_ex_cut_in", Scenes.Get<string>(Scenes.Get<object>(players[Galvezo.Sound.PlayerCategory.GameSe], "player"), "m_CueName"));
+			Assert.Empty(World.Problems);
 			World.Run(() => !own.State.IsMoveBinding, 5f);
 
 			// a stun the server activates binds the character for its 0.5 s

@@ -25,6 +25,7 @@ namespace Galvezo.Tests
 	public class LobbyTests
 	{
 		const int SyncInvitationSignboardId = 1230088308;
+		const int EnterQuestFromSignboardId = 1215631476;	// LobbyServerSessionSender
 
 		// The program's way into the lobby: Start, Title (with the person's taps), Lobby, until the own avatar is synced.
 		static LobbyController EnterLobby()
@@ -149,6 +150,30 @@ namespace Galvezo.Tests
 			Assert.Equal(LobbyServer.SignboardQuestId, Scenes.Get<QuestID>(detail, "questId").ToString());
 			Assert.True(Scenes.Get<UnityEngine.UI.Button>(detail, "depatureButton").interactable);
 			lobby.Dispose();
+		}
+
+		[Fact]
+		public void TheSignboardsQuestDetailDepartsIntoItsBattleAndTheResultLeadsBackToTheLobby()
+		{
+			var lobby = World.EnterLobby();
+			World.Run(() => lobby.GetInvitationSignboardList().Count == 1);
+			Taps.Click(Scenes.Get<UnityEngine.UI.Button>(lobby.GetInvitationSignboardList()[0], "button"));
+			QuestDetailWindow detail = null;
+			World.Run(() => (detail = Object.FindObjectOfType<QuestDetailWindow>()) != null && Taps.Ready(Scenes.Get<UnityEngine.UI.Button>(detail, "depatureButton")));
+			var information = Scenes.Get<QuestSelectInformation>(detail, "information");
+			Assert.Equal("No.2 " + Locator.Instance.Message.GetNameOrDefault(LobbyServer.SignboardQuestId), Scenes.Get<SyncText>(information, "questTitleLabel").text);
+
+			Taps.Click(Scenes.Get<UnityEngine.UI.Button>(detail, "depatureButton"));
+			Galvezo.Scene.Action.Controller battle = null;
+			World.Run(() => (battle = Object.FindObjectOfType<Galvezo.Scene.Action.Controller>()) != null && battle.EnemyCharacters.Count > 0, 60f);
+			Assert.Contains(EnterQuestFromSignboardId, LobbyServer.ReceivedMessageIds);
+			var join = (Galvezo.Network.Rpc.JoinStageRequest)ApiServer.LastRequest("/join_stage");
+			Assert.Equal(new object[] { LobbyServer.SignboardQuestId, LobbyServer.SignboardId, true }, new object[] { join.QuestId, join.StageInstanceId, join.UsedSignboard });
+			Assert.Equal("Enemy_Ant_001", battle.EnemyCharacters[ActionServer.EnemyInstanceId].EnemyID);
+
+			// The person beats it and goes through the result back to the lobby, faded in.
+			World.Run(() => { Taps.Step(); return Taps.Done; }, 60f);
+			Assert.Empty(World.Problems);
 		}
 	}
 }
