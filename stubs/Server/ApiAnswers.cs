@@ -159,6 +159,10 @@ namespace Galvezo.Server
                     Set(response, "response.ChatGroup", ChatGroup(change.ChatGroupId, change.Name, "talk", false));
                 }
             },
+            // A group's members: the one player.
+            { "/get_chat_group_participating_players", (request, response) =>
+                    Set(response, "response.ParticipatingPlayers", new List<Galvezo.Network.Rpc.Player> { new Galvezo.Network.Rpc.Player { Id = PlayerId, Name = PlayerName, AccountCode = PlayerCode } })
+            },
             // One gasha: a single cast for jenny, picking up the first skill card of the master data; a cast draws that card.
             { "/get_gashas", (request, response) => Set(response, "response.Gashas", new List<Galvezo.Network.Rpc.Gasha> { Gasha() }) },
             { "/cast_gasha", (request, response) =>

@@ -15,28 +15,60 @@ namespace Galvezo.Tests
 {
 	public class ChatTests
 	{
-		[Fact]
-		public void AfterTheTitleLoginTheAreaChatCarriesTheOwnRemarkAndStamp()
+		static T Field<T>(object target, string name)
+		{
+			return Scenes.Get<T>(target, name);
+		}
+
+		// A tap once the button can take it (shown and interactable).
+		static void Click(Component button)
+		{
+			var target = button.GetComponent<UnityEngine.UI.Button>();
+			World.Run(() => Taps.Ready(target));
+			Taps.Click(target);
+		}
+
+		static void Click(Component window, string path)
+		{
+			Click(window.transform.Find(path));
+		}
+
+		static T Opened<T>() where T : Galvezo.UI.Window
+		{
+			T window = null;
+			World.Run(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
+			return window;
+		}
+
+		// The host's Lobby with the chat connected and the lobby's area room current; its chat footer.
+		static ChatFooter Lobby()
 		{
 			// A new process starts unconnected: drop the XMPP client an earlier test's login left connected.
 			ChatOperator.Disconnect();
-			World.Start();
-			Taps.Reset();
-			Program.Boot();
-			Assert.True(Program.RunUntilScene("Lobby", 120f));
-			var chat = ChatController.Instance;
-			var footer = chat.Window.Footer;
-			var room = LobbyServer.ChatRoom + "@muc." + ApiAnswers.ChatService;
-			World.Run(() => ChatOperator.IsConnected() && footer.getCurrentRoomAddress() == room);
+			// Nor has it a player yet: the lobby NPCs of an earlier test still listen to the last one's quest progress.
+			typeof(Galvezo.Models.Player.Player).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+			World.EnterLobby();
+			var footer = ChatController.Instance.Window.Footer;
+			World.Run(() => ChatOperator.IsConnected() && footer.getCurrentRoomAddress() == LobbyServer.ChatRoom + "@muc." + ApiAnswers.ChatService);
+			return footer;
+		}
 
+		[Fact]
+		public void InTheLobbyTheAreaChatCarriesATypedRemarkAndAStampChosenFromTheStampWindow()
+		{
+			var footer = Lobby();
+			var chat = ChatController.Instance;
 			var said = new List<string>();
 			var stamps = new List<IconID>();
 			chat.onRecvMessage += (speaker, text, ng) => said.Add(speaker + ":" + text);
 			chat.onRecvStamp += (speaker, stamp) => stamps.Add(stamp);
-			Scenes.Get<UnityEngine.UI.InputField>(footer, "inputField").text = "こんにちは";
-			Taps.Click(Scenes.Get<UnityEngine.UI.Button>(footer, "sendButton"));
-			chat.SendStamp(room, new IconID("stmp_002"));
-			World.Run(() => said.Count == 1 && stamps.Count == 1);
+			Taps.Type(Field<UnityEngine.UI.InputField>(footer, "inputField"), "こんにちは");
+			Click(Field<UnityEngine.UI.Button>(footer, "sendButton"));
+			Click(Field<UnityEngine.UI.Button>(footer, "stampButton"));
+			var items = Field<UnityEngine.UI.ScrollRect>(Opened<StampWindow>(), "scrollRect").content.GetComponentsInChildren<StampItem>();
+			Assert.Equal(Galvezo.Asset.IconLoader.NormalStamp.Length, items.Length);
+			Click(Field<UnityEngine.UI.Button>(items[0], "button"));
+			World.Run(() => said.Count == 1 && stamps.Count == 1 && UnityEngine.Object.FindObjectOfType<StampWindow>() == null);
 
 			Assert.Equal(ApiAnswers.PlayerId + ":こんにちは", said[0]);
 			Assert.Equal("stmp_002", stamps[0].Value);
@@ -47,6 +79,62 @@ namespace Galvezo.Tests
 			var stampImage = own[1].Find("stampImage").GetComponent<Galvezo.UI.IconImage>();
 			World.Run(() => stampImage.sprite != null);
 			Assert.Equal("stmp_002", stampImage.sprite.name);
+			Assert.Empty(World.Problems);
+		}
+
+		[Fact]
+		public void TheRoomListCreatesAGroupWithoutNgWordsThenItsSettingsRenameItListItsMembersAndTakeItOffTheList()
+		{
+			var footer = Lobby();
+			Click(Field<UnityEngine.UI.Button>(footer, "roomListButton"));
+			var list = Opened<ChatRoomList>();
+			Func<string[]> rooms = () => list.GetComponentsInChildren<ChatRoomItem>().Select(x => Field<UnityEngine.UI.Text>(x, "roomTitle").text).ToArray();
+			Assert.Equal(new[] { LobbyServer.ChatRoom }, rooms());
+
+			// "バカ" is an NG word of the master data: the error dialog shows, nothing is sent and the window stays open.
+			Click(list, "button_add");
+			var create = Opened<ChatRoomCreate>();
+			Taps.Type(Field<UnityEngine.UI.InputField>(create, "inputField"), "バカの部屋");
+			Click(create, "button_departure");
+			var error = Opened<Galvezo.UI.Dialog.CommonDialog>();
+			Assert.Equal("Msg_Chat_0280", Field<Galvezo.UI.SyncText>(error, "bodyText").text);
+			Click(Field<UnityEngine.UI.Button>(error, "closeButton"));
+			Assert.NotEqual("バカの部屋", (ApiServer.LastRequest("/create_chat_group") as CreateChatGroupRequest)?.Name);
+			Assert.True(create);
+			Taps.Type(Field<UnityEngine.UI.InputField>(create, "inputField"), "雑談");
+			Click(create, "button_departure");
+			World.Run(() => rooms().Contains("雑談"));
+			Assert.Equal("雑談", ((CreateChatGroupRequest)ApiServer.LastRequest("/create_chat_group")).Name);
+			Assert.Equal(new[] { LobbyServer.ChatRoom, "雑談" }, rooms());
+
+			// The group chosen, its settings: its info renames it.
+			var group = list.GetComponentsInChildren<ChatRoomItem>()[1];
+			Click(group);
+			Click(Field<GameObject>(group, "configButton").transform);
+			var setting = Opened<ChatRoomSetting>();
+			Click(setting, "Panel/button_info");
+			var edit = Opened<ChatRoomCreate>();
+			Taps.Type(Field<UnityEngine.UI.InputField>(edit, "inputField"), "クエスト");
+			Click(edit, "button_departure");
+			World.Run(() => rooms().Contains("クエスト"));
+			Assert.Equal("クエスト", Field<UnityEngine.UI.Text>(setting, "roomName").text);
+
+			// Its members: the own player.
+			Click(setting, "Panel/button_member");
+			var memberList = Opened<MemberList>();
+			var members = Field<UnityEngine.UI.ScrollRect>(memberList, "scrollView").content;
+			World.Run(() => members.childCount > 0);
+			Assert.Equal(new[] { ApiAnswers.PlayerName }, members.GetComponentsInChildren<MemberListItem>().Select(x => Field<UnityEngine.UI.Text>(x, "nameText").text));
+			memberList.OnBackKey();
+
+			// Its leader leaves it by deleting it (the leave button is for the other members).
+			Assert.False(setting.transform.Find("Panel/button_leave").GetComponent<UnityEngine.UI.Button>().interactable);
+			Click(setting, "Panel/button_delete");
+			Click(Opened<ChatCommonConfirm>(), "button_departure");
+			World.Run(() => !rooms().Contains("クエスト"));
+			Assert.Equal(new[] { LobbyServer.ChatRoom }, rooms());
+			Assert.Equal(ApiAnswers.ChatGroupId, ((DeleteChatGroupRequest)ApiServer.LastRequest("/delete_chat_group")).ChatGroupId);
+			Assert.Empty(World.Problems);
 		}
 
 		[Fact]
