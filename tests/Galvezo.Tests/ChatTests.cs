@@ -45,8 +45,6 @@ namespace Galvezo.Tests
 		{
 			// A new process starts unconnected: drop the XMPP client an earlier test's login left connected.
 			ChatOperator.Disconnect();
-			// Nor has it a player yet: the lobby NPCs of an earlier test still listen to the last one's quest progress.
-			typeof(Galvezo.Models.Player.Player).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 			World.EnterLobby();
 			var footer = ChatController.Instance.Window.Footer;
 			World.Run(() => ChatOperator.IsConnected() && footer.getCurrentRoomAddress() == LobbyServer.ChatRoom + "@muc." + ApiAnswers.ChatService);
