@@ -4,7 +4,7 @@
 // runs until the scene is loaded (default Lobby, within 60 s), then stays in it a while (default 5 s) to show its first steps;
 // for Lobby the person walks the own avatar once, and the stay (default 12 s) outlasts the session's 10-second delay check;
 // for Action the person receives the mission reward and a parcel in the lobby and starts a quest from its quest select, and the stay (default 60 s) ends when the battle's result shows;
-// for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when it has loaded.
+// for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when the viewer's person (ViewerTaps) has played a cut-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -38,7 +38,7 @@ namespace Galvezo.Host
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
 
-        /// <summary>Whether the run's last step has shown: the battle's result window, or the viewer's master data loaded.</summary>
+        /// <summary>Whether the run's last step has shown: the battle's result window, or the viewer's cut-in played (ViewerTaps).</summary>
         public static bool Done;
 
         /// <summary>Whether Step may tap (false: only the windows are logged).</summary>
@@ -77,6 +77,7 @@ namespace Galvezo.Host
             Quest = null;
             Walk = false;
             MapViewer = false;
+            ViewerTaps.Reset();
             Done = false;
         }
 
@@ -85,6 +86,11 @@ namespace Galvezo.Host
         {
             LogWindows();
             if (!Enabled) return;
+            if (Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null)	// the map viewer's person
+            {
+                Done = ViewerTaps.Step();
+                return;
+            }
 
             var development = Object.FindObjectOfType<Galvezo.Scene.ServerSelect.DevelopmentController>();
             if (development != null && Once(development))
@@ -376,11 +382,6 @@ namespace Galvezo.Host
             LogTimeSync();
             LogLobby();
             LogBattle();
-            if (!Done && Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null && Galvezo.Viewer.ViewerController.Model.Loaded)
-            {
-                Done = true;
-                Debug.Log("[Host] viewer: master data and resources loaded");
-            }
             var controller = Object.FindObjectOfType<Controller>();
             if (controller == null) return;
             foreach (Layer layer in Enum.GetValues(typeof(Layer)))

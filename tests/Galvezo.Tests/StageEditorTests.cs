@@ -5,14 +5,12 @@ using Galvezo.Scene.Action;
 using Galvezo.StageEditor.MapObject;
 using Galvezo.StageEditor.MapObject.Controller;
 using Galvezo.StageEditor.MapObject.Model;
-using Galvezo.Server;
-using Galvezo.Utility.Config;
 using Galvezo.Viewer;
 using MiniJSON;
 using SolteRex;
 using SolteRex.Action;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Galvezo.Tests
@@ -144,35 +142,51 @@ namespace Galvezo.Tests
 			Assert.Equal(camera.GetId() + "/presentation-camera-finish2", transition["event"]);
 		}
 
-		// Clicks the button named choice in the open select window.
-		static void Choose(string choice)
+		// The animator controller a character's motion plays now: the input its cross-fade mixer switched to last.
+		static string Playing(Galvezo.Character.Animation.Motion motion)
 		{
-			var window = Object.FindObjectsOfType<ParameterSelectWindow>().Last();
-			var button = Scenes.Get<Transform>(window, "buttonRoot").GetComponentsInChildren<Button>()
-				.First(b => b.transform.Find("Text").GetComponent<Text>().text == choice);
-			button.onClick.Invoke();
+			var player = Scenes.Get<object>(motion, "player");
+			var inputs = Scenes.Get<System.Collections.IList>(Scenes.Get<object>(Scenes.Get<object>(player, "mixer"), "node"), "inputs");
+			return ((Object)Scenes.Get<object>(inputs[Scenes.Get<int>(player, "currentPort")], "asset")).name;
+		}
+
+		// The cue SoundManager last started for game sounds.
+		static string GameSe()
+		{
+			var players = Scenes.Get<System.Collections.IDictionary>(Scenes.Get<object>(Galvezo.Sound.SoundManager.Instance, "player"), "players");
+			return Scenes.Get<string>(Scenes.Get<object>(players[Galvezo.Sound.PlayerCategory.GameSe], "player"), "m_CueName");
 		}
 
 		[Fact]
-		public void ViewerLoadsACharacterFromMasterDataAndPlaysItsSkill()
+		public void MapViewerThroughServerSelectChangesMapAndCharacterAndPlaysAMotionAWazaAndACutIn()
 		{
 			World.Start();
-			var s = StandIns.Settings;
-			NetworkHost.SetAddress(s.Url(s.Api), s.Url(s.Cache), s.Url(s.Assets), s.Host, s.Ntp);
-			var viewer = Scenes.BuildViewer();
-			World.Run(() => ViewerController.Model.Loaded, 60f);
+			Taps.Reset();
+			Taps.MapViewer = true;
+			Program.Boot(serverSelect: true);
+			var reached = Program.RunUntilScene("MapViewer", 60f);
+			Taps.MapViewer = false;	// the next test's server select goes on to the title
+			Assert.True(reached);
+			var model = ViewerController.Model;
 
-			Choose("stage_00010_10");
-			Choose("Chr_Gon_5010");
-			World.Run(() => ViewerController.Model.Character != null && ViewerController.Model.Character.Controller.Motion != null);
-			var character = ViewerController.Model.Character;
-			Assert.Contains(new SkillID("Skill_Gon_5010_010"), character.UsableSkills);
+			// the lists the viewer opens once loaded, then the operation window's map and character lists; the inspector's motion
+			World.Run(() => { Taps.Step(); return model.PlayMotion.Value != null; }, 60f);
+			Assert.Equal("stage_00010_10", SceneManager.GetActiveScene().name);
+			Assert.Equal("Chr_Kil_5010", model.Character.CurrentAppearanceId.Value);
+			Assert.Equal("std_0_in", Playing(model.Character.Controller.Motion));
 
-			ViewerController.Model.PlayEnemySkill.Value = new SkillID("Skill_Gon_5010_010");
-			var broadcaster = Scenes.Get<BattleBroadcaster>(viewer, "battleBroadcaster");
+			World.Run(() => { Taps.Step(); return model.PlayEnemySkill.Value != null; });
+			var broadcaster = Scenes.Get<BattleBroadcaster>(Object.FindObjectOfType<ViewerController>(), "battleBroadcaster");
 			var launched = broadcaster.SkillBroadcasterList.FindByCharacterIDList("1");
 			Assert.Single(launched);
-			Assert.Equal("Skill_Gon_5010_010", broadcaster.SkillRelationList.ToSetting(launched.Keys.First()).ID.Value);
+			Assert.Equal("Skill_Kil_5010_010", broadcaster.SkillRelationList.ToSetting(launched.Keys.First()).ID.Value);
+
+			// the victory direction, the frame rate button, and a cut-in from the cut-in list
+			World.Run(() => { Taps.Step(); return Taps.Done; }, 30f);
+			Assert.Equal(60, Application.targetFrameRate);
+			Assert.Equal("cut_gon_5010_1", ViewerTaps.CutIn);
+			Assert.Equal("se_btl_common_ex_cut_in", GameSe());
+			Assert.Empty(World.Problems);
 		}
 	}
 }
