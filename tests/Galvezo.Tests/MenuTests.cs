@@ -1,0 +1,122 @@
+using System.Linq;
+using System.Reflection;
+using Galvezo.Host;
+using Galvezo.Models.Player;
+using Galvezo.Server;
+using Galvezo.UI;
+using Galvezo.UI.AccountBackup;
+using Galvezo.UI.Menu;
+using Galvezo.UI.WebView;
+using Galvezo.Utility.Config;
+using QuateMex;
+using UnityEngine;
+using Xunit;
+using Button = UnityEngine.UI.Button;
+using Text = UnityEngine.UI.Text;
+
+namespace Galvezo.Tests
+{
+	// The footer's menu in the host's Lobby scene and the windows its entries open (each entry's button calls the menu's
+	// OnClick method, as the prefab wires it).
+	public class MenuTests
+	{
+		// The host's Lobby scene. A lobby of an earlier test was reset away without being left (the app leaves a scene through its
+		// Dispose), so its quest NPCs would still answer the player's quest progress; a new process's player has none.
+		internal static void Lobby()
+		{
+			typeof(QuestProgress).GetField("onUpdate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player.Instance.QuestProgress, null);
+			World.EnterLobby();
+		}
+
+		// The host's Lobby scene with the footer's menu button tapped.
+		static MenuWindow Menu()
+		{
+			Lobby();
+			Scenes.Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "menuButton").isOn = true;
+			return Opened<MenuWindow>();
+		}
+
+		// The window once it has opened.
+		internal static T Opened<T>() where T : Window
+		{
+			T window = null;
+			World.Run(() => (window = Object.FindObjectOfType<T>()) != null);
+			return window;
+		}
+
+		// A tap once the button can take it (shown, and its window's popup animation over).
+		static void Click(Button button)
+		{
+			World.Run(() => Taps.Ready(button));
+			Taps.Click(button);
+		}
+
+		// The web view the window shows once it is open, and its URL.
+		static string ShownUrl(WebViewWindow window)
+		{
+			World.Run(() => Object.FindObjectOfType<UniWebView>() != null);
+			var url = Scenes.Get<string>(Object.FindObjectOfType<UniWebView>(), "m_Url");
+			window.CloseWindow();
+			World.Run(() => Object.FindObjectOfType<UniWebView>() == null && Object.FindObjectOfType<WebViewWindow>() == null);
+			return url;
+		}
+
+		[Fact]
+		public void MenuEntriesOpenThePlayerInfoHelpContactAndSupportWindows()
+		{
+			var menu = Menu();
+
+			menu.OnClickPlayerInfo();
+			var profile = Opened<OwnPlayerProfile>();
+			Assert.Equal(ApiAnswers.PlayerName, Scenes.Get<Text>(profile, "nameLabel").text);
+			Assert.Equal("ID: " + ApiAnswers.PlayerCode, Scenes.Get<SyncText>(profile, "idLabel").text);
+			Click(profile.transform.Find("Common_PopWindowBg/Button_Common@button").GetComponent<Button>());
+			World.Run(() => profile == null);
+
+			var urls = Resources.Load<UrlConfig>("UrlConfig").urlSettings;
+			menu.OnClickHelp();
+			Assert.Equal(urls.Single(u => u.type == UrlType.Help).url, ShownUrl(Opened<WebViewWindow>()));
+			menu.OnClickContact();
+			Assert.Equal(urls.Single(u => u.type == UrlType.Faq).url, ShownUrl(Opened<WebViewWindow>()));
+
+			menu.OnClickOther();
+			var other = Opened<SupportOthersWindow>();
+			Click(Scenes.Get<Button>(other, "balanceButton"));
+			Assert.Equal("0", Scenes.Get<SyncText>(Opened<Galvezo.UI.Purchase.GStoneDetail>(), "totalGStoneText").text);
+
+			Assert.Empty(World.Problems);
+		}
+
+		[Fact]
+		public void AccountBackupRegistersATypedPasswordWithTheLinkServerAndRefusesAnEmptyOne()
+		{
+			var menu = Menu();
+			menu.OnClickSuccession();
+			Opened<AccountBackupCaution>().OnClickOK();
+			var input = Opened<InputAccountPassword>();
+			var field = Scenes.Get<Text>(input, "passwordText").GetComponent<UnityEngine.UI.InputField>();
+
+			input.OnDecided();
+			var refused = Opened<Galvezo.UI.Dialog.CommonDialog>();
+			Assert.Equal(WindowType.DialogError, refused.WindowType);
+			Assert.Equal("Msg_Common_2710", Scenes.Get<SyncText>(refused, "bodyText").text);
+			Click(Scenes.Get<Button>(refused, "closeButton"));
+			World.Run(() => refused == null);
+
+			Taps.Type(field, "secret42");
+			input.OnDecided();
+			var registered = Opened<RegisteredAccountBackup>();
+			Assert.True(input == null);
+			Assert.Equal("secret42", Scenes.Get<Text>(registered, "userPasswordText").text);
+			var generated = Scenes.Get<Text>(registered, "generatedPasswordText").text;
+			Assert.NotEmpty(generated);
+
+			// The Link stand-in holds the backup: the two passwords restore the account.
+			LinkRestoreAccountResult restored = null;
+			LinkAuth.RestoreWithPasswordBackup("secret42", generated, (r, device) => restored = r);
+			World.Run(() => restored != null);
+			Assert.True(restored.IsSuccess);
+			Assert.Empty(World.Problems);
+		}
+	}
+}
