@@ -11,7 +11,7 @@ namespace QuateMex.Impl
         // Android 以外で動くブリッジ。端末側の状態（デバイストークン）を持つので再初期化しても同じものを使う。
         private static readonly LinkUIBridge uiBridge = new LinkUIDummyBridge();
         private static readonly LinkAuthBridge authBridge = new LinkAuthDummyBridge();
-        private static readonly LinkPurchaseBridge purchaseBridge = new LinkPurchaseDummyBridge();
+        private static readonly LinkPurchaseBridge purchaseBridge = new LinkPurchaseStoreBridge();
         private static readonly LinkDeepLinkBridge deepLinkBridge = new LinkDeepLinkDummyBridge();
         private static readonly LinkEnvironmentBridge envBridge = new LinkEnvironmentDummyBridge();
         private static readonly LinkLoggerBridge loggerBridge = new LinkLoggerDummyBridge();

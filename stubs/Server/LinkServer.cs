@@ -1,4 +1,4 @@
-// Stand-in for the QuateMex Link server: devices, sessions, export/restore and login tokens, e-mail and password backup of accounts kept in memory; purchase is disabled (status off, every other purchase call refused).
+// Stand-in for the QuateMex Link server: devices, sessions, export/restore and login tokens, e-mail and password backup of accounts kept in memory; purchase is refused (the status is on and the buyer's birth month kept, but no order is issued).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace Galvezo.Server
             public string GeneratedPassword;
             public string Email;
             public string EmailCode;
+            public DateTime? Born;
         }
 
         sealed class Answer
@@ -105,15 +106,39 @@ namespace Galvezo.Server
                 try { param = body.Length == 0 ? new JObject() : JObject.Parse(Encoding.UTF8.GetString(body)); }
                 catch (Exception) { return Error(400, "invalid_request", "the body is not a JSON object"); }
             }
-            if (path.StartsWith("/purchase/", StringComparison.Ordinal)) return Purchase(request.HttpMethod, path);
+            if (path.StartsWith("/purchase/", StringComparison.Ordinal)) lock (s_Lock) return Purchase(request.HttpMethod + " " + path, param);
             lock (s_Lock) return Auth(request.HttpMethod + " " + path, param);
         }
 
-        // Billing stand-in: the store is closed; no setting, key or date opens it.
-        static HttpReply Purchase(string method, string path)
+        // Billing stand-in: the status is on and the buyer's birth month is kept (a child is under 20), but no order is
+        // issued (and the store stand-in cannot buy): no setting, key or date opens it.
+        static HttpReply Purchase(string call, JObject param)
         {
-            if (method == "GET" && path == "/purchase/status") return Ok(new JObject { { "enabled", false } });
+            Account account;
+            switch (call)
+            {
+                case "GET /purchase/status":
+                    return Ok(new JObject { { "enabled", true } });
+
+                case "GET /purchase/ages/child":
+                    if (!Session(param, out account)) return InvalidSession();
+                    if (account.Born == null) return Error(400, "purchase/birth_date_not_registered", "no birth date");
+                    return Child(account);
+
+                case "POST /purchase/ages":
+                    if (!Session(param, out account)) return InvalidSession();
+                    var year = param.Value<int?>("year") ?? 0;
+                    var month = param.Value<int?>("month") ?? 0;
+                    if (year < 1 || year > DateTime.Today.Year || month < 1 || month > 12) return Error(400, "invalid_request", "bad year or month");
+                    account.Born = new DateTime(year, month, 1);
+                    return Child(account);
+            }
             return Error(403, "purchase/disabled", "purchase is disabled");
+        }
+
+        static HttpReply Child(Account account)
+        {
+            return Ok(new JObject { { "child", account.Born.Value.AddYears(20) > DateTime.Today } });
         }
 
         static HttpReply Auth(string call, JObject param)

@@ -2,11 +2,15 @@ using System.Linq;
 using Galvezo.Host;
 using Galvezo.Server;
 using Galvezo.UI;
+using Galvezo.UI.Dialog;
+using Galvezo.UI.Purchase;
 using QuateMex;
 using UniRx;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using InputField = UnityEngine.UI.InputField;
+using ScrollRect = UnityEngine.UI.ScrollRect;
+using Text = UnityEngine.UI.Text;
 
 namespace Galvezo.Tests
 {
@@ -58,23 +62,51 @@ namespace Galvezo.Tests
 			Assert.Equal(account, LinkServer.PlayerIdOf(SignIn()));
 		}
 
-		[Fact]
-		public void PurchaseEndsRefused()
+		// On a new device (a new Link account, with no birth date yet), the header's purchase button, then a birth date typed
+		// into the age check and decided.
+		static void StartPurchaseBornIn(int year)
 		{
 			StartWithGuide();
-			SignIn();
-			Engine.SceneBuilder = name => new GameObject(name + "PrefabHolder").AddComponent<PrefabHolder>();
-			var ui = Scenes.BuildUi();
-			SceneManager.LoadScene("Title");
-			Engine.RunFrames(2);
+			LinkAuth.ClearLinkDeviceToken();
+			MenuTests.Lobby();
+			Object.FindObjectOfType<HeaderInformation>().OpenPurchaseWindow();
+			var age = MenuTests.Opened<PurchaseAgeChecking>();
+			foreach (var field in new[] { "yearText", "monthText", "dayText" })
+				Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
+			age.CompleteAgeInputting();
+		}
 
-			bool started = false;
-			new Purchase.Controller().StartPurchase(() => started = true);
-			World.Run(() => ui.GetCanvasChildren(Layer.Front).Any());
+		[Fact]
+		public void APurchaseFromTheHeaderListsTheStoreProductsAndEndsRefused()
+		{
+			StartPurchaseBornIn(1990);
+			var purchase = MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+			var products = Scenes.Get<ScrollRect>(purchase, "scrollView").content.GetComponentsInChildren<PurchaseProduct>();
+			Assert.Equal(new[] { "standin.gstone.100", "standin.gstone.500" }, products.Select(p => Scenes.Get<SyncText>(p, "productName").text));
+			purchase.OpenPurchaseHistory();
+			MenuTests.Opened<PurchaseHistory>().CloseWindow();
 
-			Assert.False(started);
-			Assert.Equal(WindowType.DialogError, ui.GetCanvasChildren(Layer.Front).Single().WindowType);
-			Assert.Empty(ui.GetCanvasChildren(Layer.FrontBack));
+			products[0].BuyProduct();
+			var refused = MenuTests.Opened<CommonDialog>();
+			Assert.Equal("購入を完了することができません", Scenes.Get<SyncText>(refused, "bodyText").text);
+			Assert.Equal(0, Models.Player.Player.Instance.BagInformation.GStone.Paid);
+
+			// Even an order the Link server issued (the test's own answer) is not bought: the store stand-in cannot buy.
+			LinkServer.AnswerNext("/purchase/orders/identifier", 200, "{\"link_order_id\":\"order-1\"}");
+			LinkPurchaseResult bought = null;
+			LinkPurchase.BuyProduct("standin.gstone.500", string.Empty, string.Empty, (r, id, info, world, points, balance, delivered, restrictions) => bought = r);
+			World.Run(() => bought != null);
+			Assert.Equal(LinkPurchaseResultCode.LaunchStorePurchaseFailed, bought.Code);
+			Assert.Empty(World.Problems);
+		}
+
+		[Fact]
+		public void AChildPurchasesOnlyAfterAParentConsents()
+		{
+			StartPurchaseBornIn(System.DateTime.Today.Year - 10);
+			MenuTests.Opened<PurchaseParentalConsenting>().ConsentWithParent();
+			MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+			Assert.Empty(World.Problems);
 		}
 	}
 }
