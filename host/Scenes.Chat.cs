@@ -91,17 +91,5 @@ namespace Galvezo.Host
         {
             Part<SyncText>(Part<UnityEngine.UI.Button>(parent, path).transform, "label");
         }
-
-        /// <summary>A button's onClick call that a prefab wires in the editor: the named method of the window the button is in.</summary>
-        public class OnClickCall : MonoBehaviour
-        {
-            public string method;
-
-            void Awake()
-            {
-                var window = GetComponentInParent<Window>();
-                GetComponent<UnityEngine.UI.Button>().onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), window, method));
-            }
-        }
     }
 }

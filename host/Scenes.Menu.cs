@@ -27,43 +27,37 @@ namespace Galvezo.Host
         };
 
         /// <summary>The menu's and the purchase's windows in the lobby's holder, with the named parts their code finds: the close
-        /// buttons found by path, the input fields whose typed text the windows read from a Text, and a product's G-stone icon
-        /// (a button on its background). The header's G-stone display (its purchase button) opens with the scene, beside the footer.</summary>
+        /// buttons found by path, the input fields whose typed text the windows read from their Text, a product's G-stone icon
+        /// (a button on its background), and the buttons the prefabs wire to the windows' methods. The header's G-stone display
+        /// (its purchase button) opens with the scene, beside the footer.</summary>
         static void BuildMenuScreens(PrefabHolder holder)
         {
             AddPrefabs(holder, MenuWindows);
             holder.awakeInstantiate.Add(new PrefabHolder.AwakeInstantiate { key = WindowType.Header.ToString(), layer = Layer.BackFront, createType = CreateType.DontDestroyInScene });
+            Calls(Prefab<HeaderInformation>(holder), "OpenPurchaseWindow");
+            Calls(Prefab<Galvezo.UI.Menu.MenuWindow>(holder), "OnClickPlayerInfo", "OnClickHelp", "OnClickSuccession", "OnClickOther", "OnClickContact");
             Part<UnityEngine.UI.Button>(Prefab<OwnPlayerProfile>(holder).transform, "Common_PopWindowBg/Button_Common@button");
             Part<Galvezo.UI.Button>(Prefab<SupportOthersWindow>(holder).transform, "Button_Common@button");
-            Typed(Prefab<Galvezo.UI.AccountBackup.InputAccountPassword>(holder), "passwordText");
+            Calls(Prefab<Galvezo.UI.AccountBackup.AccountBackupCaution>(holder), "OnClickOK");
+            var password = Prefab<Galvezo.UI.AccountBackup.InputAccountPassword>(holder);
+            Typed(password, "passwordText");
+            Calls(password, "OnDecided");
             var age = Prefab<Galvezo.UI.Purchase.PurchaseAgeChecking>(holder);
             foreach (var field in new[] { "yearText", "monthText", "dayText" }) Typed(age, field);
-            var product = Get<Galvezo.UI.Purchase.PurchaseProduct>(Prefab<Galvezo.UI.Purchase.Purchase>(holder), "productPrefab");
+            Calls(age, "CompleteAgeInputting");
+            Calls(Prefab<Galvezo.UI.Purchase.PurchaseParentalConsenting>(holder), "ConsentWithParent");
+            var purchase = Prefab<Galvezo.UI.Purchase.Purchase>(holder);
+            Calls(purchase, "OpenPurchaseHistory");
+            var product = Get<Galvezo.UI.Purchase.PurchaseProduct>(purchase, "productPrefab");
             Get<IconImage>(Get<Galvezo.Icon.ItemIcon>(product, "gstoneIcon"), "backgroundImage").gameObject.AddComponent<Galvezo.UI.Button>();
+            Calls(product, "BuyProduct");
         }
 
-        /// <summary>An input field on a window's Text, which shows what is typed into it.</summary>
+        /// <summary>An input field whose text component is a window's Text.</summary>
         static void Typed(Window window, string text)
         {
             var shown = Get<UnityEngine.UI.Text>(window, text);
-            var typed = shown.gameObject.AddComponent<TypedText>();
-            typed.field = shown.gameObject.AddComponent<UnityEngine.UI.InputField>();
-            typed.text = shown;
-        }
-    }
-
-    /// <summary>The text component of an input field (Unity's InputField.textComponent, which the stand-in leaves out): it shows
-    /// what the person typed once the edit ends.</summary>
-    public class TypedText : MonoBehaviour
-    {
-        [SerializeField]
-        internal UnityEngine.UI.InputField field;
-        [SerializeField]
-        internal UnityEngine.UI.Text text;
-
-        void Awake()
-        {
-            field.onEndEdit.AddListener(typed => text.text = typed);
+            shown.gameObject.AddComponent<UnityEngine.UI.InputField>().textComponent = shown;
         }
     }
 }

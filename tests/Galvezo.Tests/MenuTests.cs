@@ -1,7 +1,5 @@
 using System.Linq;
-using System.Reflection;
 using Galvezo.Host;
-using Galvezo.Models.Player;
 using Galvezo.Server;
 using Galvezo.UI;
 using Galvezo.UI.AccountBackup;
@@ -16,22 +14,13 @@ using Text = UnityEngine.UI.Text;
 
 namespace Galvezo.Tests
 {
-	// The footer's menu in the host's Lobby scene and the windows its entries open (each entry's button calls the menu's
-	// OnClick method, as the prefab wires it).
+	// The footer's menu in the host's Lobby scene and the windows its entries open.
 	public class MenuTests
 	{
-		// The host's Lobby scene. A lobby of an earlier test was reset away without being left (the app leaves a scene through its
-		// Dispose), so its quest NPCs would still answer the player's quest progress; a new process's player has none.
-		internal static void Lobby()
-		{
-			typeof(QuestProgress).GetField("onUpdate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player.Instance.QuestProgress, null);
-			World.EnterLobby();
-		}
-
 		// The host's Lobby scene with the footer's menu button tapped.
 		static MenuWindow Menu()
 		{
-			Lobby();
+			World.EnterLobby();
 			Scenes.Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "menuButton").isOn = true;
 			return Opened<MenuWindow>();
 		}
@@ -51,6 +40,12 @@ namespace Galvezo.Tests
 			Taps.Click(button);
 		}
 
+		// A tap on the window's button that calls its method (named for it).
+		internal static void Click(Component window, string method)
+		{
+			Click(window.transform.Find(method).GetComponent<Button>());
+		}
+
 		// The web view the window shows once it is open, and its URL.
 		static string ShownUrl(WebViewWindow window)
 		{
@@ -66,7 +61,7 @@ namespace Galvezo.Tests
 		{
 			var menu = Menu();
 
-			menu.OnClickPlayerInfo();
+			Click(menu, "OnClickPlayerInfo");
 			var profile = Opened<OwnPlayerProfile>();
 			Assert.Equal(ApiAnswers.PlayerName, Scenes.Get<Text>(profile, "nameLabel").text);
 			Assert.Equal("ID: " + ApiAnswers.PlayerCode, Scenes.Get<SyncText>(profile, "idLabel").text);
@@ -74,12 +69,12 @@ namespace Galvezo.Tests
 			World.Run(() => profile == null);
 
 			var urls = Resources.Load<UrlConfig>("UrlConfig").urlSettings;
-			menu.OnClickHelp();
+			Click(menu, "OnClickHelp");
 			Assert.Equal(urls.Single(u => u.type == UrlType.Help).url, ShownUrl(Opened<WebViewWindow>()));
-			menu.OnClickContact();
+			Click(menu, "OnClickContact");
 			Assert.Equal(urls.Single(u => u.type == UrlType.Faq).url, ShownUrl(Opened<WebViewWindow>()));
 
-			menu.OnClickOther();
+			Click(menu, "OnClickOther");
 			var other = Opened<SupportOthersWindow>();
 			Click(Scenes.Get<Button>(other, "balanceButton"));
 			Assert.Equal("0", Scenes.Get<SyncText>(Opened<Galvezo.UI.Purchase.GStoneDetail>(), "totalGStoneText").text);
@@ -91,12 +86,12 @@ namespace Galvezo.Tests
 		public void AccountBackupRegistersATypedPasswordWithTheLinkServerAndRefusesAnEmptyOne()
 		{
 			var menu = Menu();
-			menu.OnClickSuccession();
-			Opened<AccountBackupCaution>().OnClickOK();
+			Click(menu, "OnClickSuccession");
+			Click(Opened<AccountBackupCaution>(), "OnClickOK");
 			var input = Opened<InputAccountPassword>();
 			var field = Scenes.Get<Text>(input, "passwordText").GetComponent<UnityEngine.UI.InputField>();
 
-			input.OnDecided();
+			Click(input, "OnDecided");
 			var refused = Opened<Galvezo.UI.Dialog.CommonDialog>();
 			Assert.Equal(WindowType.DialogError, refused.WindowType);
 			Assert.Equal("Msg_Common_2710", Scenes.Get<SyncText>(refused, "bodyText").text);
@@ -104,7 +99,7 @@ namespace Galvezo.Tests
 			World.Run(() => refused == null);
 
 			Taps.Type(field, "secret42");
-			input.OnDecided();
+			Click(input, "OnDecided");
 			var registered = Opened<RegisteredAccountBackup>();
 			Assert.True(input == null);
 			Assert.Equal("secret42", Scenes.Get<Text>(registered, "userPasswordText").text);

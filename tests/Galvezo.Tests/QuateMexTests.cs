@@ -68,12 +68,12 @@ namespace Galvezo.Tests
 		{
 			StartWithGuide();
 			LinkAuth.ClearLinkDeviceToken();
-			MenuTests.Lobby();
-			Object.FindObjectOfType<HeaderInformation>().OpenPurchaseWindow();
+			World.EnterLobby();
+			MenuTests.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
 			var age = MenuTests.Opened<PurchaseAgeChecking>();
 			foreach (var field in new[] { "yearText", "monthText", "dayText" })
 				Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
-			age.CompleteAgeInputting();
+			MenuTests.Click(age, "CompleteAgeInputting");
 		}
 
 		[Fact]
@@ -83,10 +83,10 @@ namespace Galvezo.Tests
 			var purchase = MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
 			var products = Scenes.Get<ScrollRect>(purchase, "scrollView").content.GetComponentsInChildren<PurchaseProduct>();
 			Assert.Equal(new[] { "standin.gstone.100", "standin.gstone.500" }, products.Select(p => Scenes.Get<SyncText>(p, "productName").text));
-			purchase.OpenPurchaseHistory();
+			MenuTests.Click(purchase, "OpenPurchaseHistory");
 			MenuTests.Opened<PurchaseHistory>().CloseWindow();
 
-			products[0].BuyProduct();
+			MenuTests.Click(products[0], "BuyProduct");
 			var refused = MenuTests.Opened<CommonDialog>();
 			Assert.Equal("購入を完了することができません", Scenes.Get<SyncText>(refused, "bodyText").text);
 			Assert.Equal(0, Models.Player.Player.Instance.BagInformation.GStone.Paid);
@@ -104,7 +104,7 @@ namespace Galvezo.Tests
 		public void AChildPurchasesOnlyAfterAParentConsents()
 		{
 			StartPurchaseBornIn(System.DateTime.Today.Year - 10);
-			MenuTests.Opened<PurchaseParentalConsenting>().ConsentWithParent();
+			MenuTests.Click(MenuTests.Opened<PurchaseParentalConsenting>(), "ConsentWithParent");
 			MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
 			Assert.Empty(World.Problems);
 		}
