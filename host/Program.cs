@@ -5,7 +5,7 @@
 // for Lobby the person walks the own avatar once, and the stay (default 12 s) outlasts the session's 10-second delay check;
 // for Action the person receives the mission reward and a parcel in the lobby and starts a quest from its quest select, and the stay (default 60 s) ends
 // back in the lobby, faded in, once the person has gone through the battle's result;
-// for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when it has loaded.
+// for MapViewer (with --server-select) ServerSelect goes to the viewer, and the stay (default 60 s) ends when the viewer's person (ViewerTaps) has played a cut-in.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

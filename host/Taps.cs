@@ -38,7 +38,7 @@ namespace Galvezo.Host
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
 
-        /// <summary>Whether the run's last step has shown: back in the lobby (faded in) from the battle's result, or the viewer's master data loaded.</summary>
+        /// <summary>Whether the run's last step has shown: back in the lobby (faded in) from the battle's result, or the viewer's cut-in played (ViewerTaps).</summary>
         public static bool Done;
 
         /// <summary>Whether Step may tap (false: only the windows are logged).</summary>
@@ -79,6 +79,7 @@ namespace Galvezo.Host
             Quest = null;
             Walk = false;
             MapViewer = false;
+            ViewerTaps.Reset();
             Done = false;
         }
 
@@ -87,6 +88,11 @@ namespace Galvezo.Host
         {
             LogWindows();
             if (!Enabled) return;
+            if (Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null)	// the map viewer's person
+            {
+                Done = ViewerTaps.Step();
+                return;
+            }
 
             var development = Object.FindObjectOfType<Galvezo.Scene.ServerSelect.DevelopmentController>();
             if (development != null && Once(development))
@@ -425,11 +431,6 @@ namespace Galvezo.Host
             {
                 Done = true;
                 Debug.Log("[Host] lobby: back from the battle, the screen faded in");
-            }
-            if (!Done && Object.FindObjectOfType<Galvezo.Viewer.ViewerController>() != null && Galvezo.Viewer.ViewerController.Model.Loaded)
-            {
-                Done = true;
-                Debug.Log("[Host] viewer: master data and resources loaded");
             }
             var controller = Object.FindObjectOfType<Controller>();
             if (controller == null) return;
