@@ -78,7 +78,10 @@ namespace FancyScrollView
 
 		void CreateCell()
 		{
-			var go = Instantiate(cellBase, cellContainer);
+			// as v1 does: made and activated at the root (its Awake runs even where the container is inactive), then put in the container
+			var go = Instantiate(cellBase);
+			go.SetActive(true);
+			go.transform.SetParent(cellContainer, false);
 			var cell = go.GetComponent<FancyScrollViewCell<TData, TContext>>();
 			cell.SetContext(context);
 			cell.DataIndex = -1;
