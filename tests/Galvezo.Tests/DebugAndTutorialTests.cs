@@ -153,17 +153,11 @@ namespace Galvezo.Tests
 			ApiAnswers.LoginTutorialProgress = TutorialProgress.Started.ToString();
 			try
 			{
+				var finished = ApiServer.LastRequest("/finish_skit_quest");	// the stand-in keeps the last one of an earlier test's skit quest
 				Program.Boot();
-				var skitWindow = SkitTests.SkitWindowPrefab();
 				Engine.SceneBuilder = name =>
 				{
 					Scenes.Build(name);
-					if (name == "Title")
-					{
-						var prefabs = GameObject.Find("TitlePrefabHolder").GetComponent<PrefabHolder>().prefabs;
-						prefabs.RemoveAll(p => p.key == WindowType.SkitWindow.ToString());
-						prefabs.Add(new PrefabHolder.PrefabData { key = WindowType.SkitWindow.ToString(), prefab = skitWindow });
-					}
 					if (name == "Action") new GameObject("ActionPrefabHolder").AddComponent<PrefabHolder>();
 				};
 				SkitMainWindow window = null;
@@ -177,7 +171,7 @@ namespace Galvezo.Tests
 				Assert.False(TutorialSettingHoler.CheckWhetherItPassedCheckPoint(TutorialProgress.FirstSkitFinished));
 				Assert.True(Models.Player.Player.Instance.IsTutorial);
 				Assert.True(Controller.Instance.IgnoreBackKey);
-				Assert.Null(ApiServer.LastRequest("/finish_skit_quest"));
+				Assert.Same(finished, ApiServer.LastRequest("/finish_skit_quest"));
 
 				// Skip the skit (yes in the skip dialog): the quest of the skit is finished and the tutorial battle loads.
 				Taps.Click(Scenes.Get<Galvezo.UI.Button>(window, "skipButton"));
@@ -186,6 +180,7 @@ namespace Galvezo.Tests
 				Taps.Click(Scenes.Get<UnityEngine.UI.Button>(dialog, "yesButton"));
 				World.Run(() => Engine.LoadedScenes.Contains("Action"), 30f);
 
+				Assert.NotSame(finished, ApiServer.LastRequest("/finish_skit_quest"));
 				Assert.Equal(TutorialSettingHoler.IntroductionSkitQuestId.Value, ((FinishSkitQuestRequest)ApiServer.LastRequest("/finish_skit_quest")).QuestId);
 				Assert.Equal(TutorialProgress.FirstSkitFinished, TutorialSettingHoler.GetLatestCheckPoint());
 				Assert.Equal(TutorialSettingHoler.TutorialBattleQuestId, SceneShared.Instance.Get<SolteRex.QuestID>(SceneSharedKey.SelectingQuestID));
