@@ -36,6 +36,8 @@ namespace Galvezo.Tests
 			((System.Collections.IDictionary)typeof(Galvezo.Api.Requester).GetField("requests", flags).GetValue(null)).Clear();
 			((System.Collections.Generic.Queue<System.Action>)typeof(Galvezo.Api.Requester).GetField("waiting", flags).GetValue(null)).Clear();
 			typeof(Galvezo.Api.Requester).GetField("sending", flags).SetValue(null, false);
+			// Nor with the session's player of a reset world (whose quest progress still calls the handlers of that world's lobby NPCs).
+			typeof(Galvezo.Models.Player.Player).GetField("instance", flags).SetValue(null, null);
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}
