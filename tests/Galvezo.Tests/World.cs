@@ -36,6 +36,9 @@ namespace Galvezo.Tests
 			((System.Collections.IDictionary)typeof(Galvezo.Api.Requester).GetField("requests", flags).GetValue(null)).Clear();
 			((System.Collections.Generic.Queue<System.Action>)typeof(Galvezo.Api.Requester).GetField("waiting", flags).GetValue(null)).Clear();
 			typeof(Galvezo.Api.Requester).GetField("sending", flags).SetValue(null, false);
+			// The lobby's quest NPCs that the reset took away were never disposed: a new process starts with no one watching the quest progress.
+			var player = (Galvezo.Models.Player.Player)typeof(Galvezo.Models.Player.Player).GetField("instance", flags).GetValue(null);
+			if (player != null) typeof(Galvezo.Models.Player.QuestProgress).GetField("onUpdate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(player.QuestProgress, null);
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}

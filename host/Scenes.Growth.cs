@@ -1,0 +1,227 @@
+// The host's part of the Lobby scene's growth screens that the footer opens (deck, character strengthening and limit break,
+// skill cards, pieces, gasha): their window prefabs and the windows these open in turn, with the named parts their code finds
+// by path, and the named parts of the cut-in prefabs their directions load from asset bundles.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Galvezo.Asset;
+using Galvezo.Icon;
+using Galvezo.UI;
+using Galvezo.UI.Gasha;
+using Galvezo.UI.Piece;
+using Galvezo.UI.Strengthening;
+using Galvezo.UI.Strengthening.Character;
+using Galvezo.UI.Strengthening.SkillCard;
+using Galvezo.Utility;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Galvezo.Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>Window prefabs of the growth screens in the Lobby scene's "LobbyPrefabHolder": the footer's five screens, the windows
+        /// they open, and the detail windows (card, character, item, gokui) that their lists open on a long tap.</summary>
+        public static readonly Dictionary<WindowType, Type> GrowthWindows = new Dictionary<WindowType, Type>
+        {
+            { WindowType.Deck, typeof(Galvezo.UI.Deck.DeckWindow) },
+            { WindowType.DeckCharacterList, typeof(Galvezo.UI.Deck.DeckCharacterList) },
+            { WindowType.TeamSelectDialog, typeof(Galvezo.UI.Deck.TeamSelectDialog) },
+            { WindowType.SkillCardEquipment, typeof(Galvezo.UI.Deck.SkillCardEquipmentWindow) },
+            { WindowType.SortWindow, typeof(SortWindow) },
+            { WindowType.FilterDialog, typeof(FilterDialog) },
+            { WindowType.GokuiDetailWindow, typeof(Galvezo.UI.Deck.GokuiDetailWindow) },
+            { WindowType.ActiveGokuiDetailPopup, typeof(Galvezo.UI.Deck.ActiveGokuiDetailPopup) },
+            { WindowType.CharacterStrengthening, typeof(StrengtheningWindow) },
+            { WindowType.CharacterStrengthener, typeof(CharacterStrengthener) },
+            { WindowType.CharacterLimitBreaker, typeof(CharacterLimitBreaker) },
+            { WindowType.CharacterDirection, typeof(CharacterDirection) },
+            { WindowType.CharacterLimitBreakDirection, typeof(LimitBreakDirection) },
+            { WindowType.SkillCardStrengtheing, typeof(CardStrengtheningWindow) },
+            { WindowType.SkillCardStrengtheningConfirmation, typeof(CardStrengtheningConfirmation) },
+            { WindowType.SkillCardDirection, typeof(SkillCardDirection) },
+            { WindowType.PieceManageWindow, typeof(PieceManageWindow) },
+            { WindowType.PieceAwakenConfirmation, typeof(AwakenConfirmationWindow) },
+            { WindowType.PieceCharacterAwakenDirection, typeof(CharacterAwakenDirection) },
+            { WindowType.PieceCharacterReleaseDirection, typeof(CharacterReleaseDirection) },
+            { WindowType.GashaMainWindow, typeof(GashaMainWindow) },
+            { WindowType.GashaCastDialog, typeof(GashaCastDialog) },
+            { WindowType.GashaDirectionWindow, typeof(GashaDirectionWindow) },
+            { WindowType.GashaResultWindow, typeof(GashaResultWindow) },
+            { WindowType.GashaCharacterReleaseDirectionWindow, typeof(GashaCharacterReleaseDirectionWindow) },
+            { WindowType.DetailCard, typeof(SkillCardDetailWindow) },
+            { WindowType.DetailCharacter, typeof(CharacterDetail) },
+            { WindowType.DetailItem, typeof(Galvezo.UI.Common.ItemDetail) },
+        };
+
+        /// <summary>The growth screens' prefabs in the holder, shaped as the scene has them, and the cut-ins' parts.</summary>
+        static void BuildGrowthScreens(PrefabHolder holder)
+        {
+            AddPrefabs(holder, GrowthWindows);
+            BuildStrengthening(holder);
+            BuildSkillCards(holder);
+            BuildPieces(holder);
+            BuildGasha(holder);
+            BuildDeck(holder);
+            LayCutIns();
+        }
+
+        /// <summary>The character list (its sort and filter bar, a viewport that shows the icons, an icon tapped on its background),
+        /// the strengthener's and direction's status rows, the limit breaker's material row, the limit break direction's level.</summary>
+        static void BuildStrengthening(PrefabHolder holder)
+        {
+            var list = Get<StrengtheningCharacterList>(Prefab<StrengtheningWindow>(holder), "characterList");
+            Placeholders.Fill(list.GetComponent<CharacterListDecoration>(), 1);
+            var layout = Get<StrengtheningCharacterListLayout>(list, "layout");
+            Get<ScrollRect>(layout, "scrollRect").viewport.sizeDelta = new Vector2(500f, 500f);
+            var icon = Get<CharacterIcon>(Get<StrengtheningCharacterListItem>(layout, "itemPrefab"), "characterIconPrefab");
+            Placeholders.Fill(icon, 1);
+            Get<IconImage>(icon, "iconBackGround").gameObject.AddComponent<Galvezo.UI.Button>();
+
+            StatusParts(Get<Component>(Prefab<CharacterStrengthener>(holder), "strengthStatusVariation"));
+            StatusParts(Get<Component>(Prefab<CharacterDirection>(holder), "statusVariation"));
+            var breaker = Prefab<CharacterLimitBreaker>(holder);
+            var materials = Placeholders.Path(breaker.transform, "Materials");
+            for (var i = 0; i < 4; i++) Placeholders.Fill(Part<MaterialItem>(materials, "Material" + i), 1);
+            Set(breaker, "materialRoots", new[] { materials.gameObject });
+            var level = Get<LevelVariation>(Prefab<LimitBreakDirection>(holder), "levelVariation");
+            Part<SyncText>(level.transform, "before");
+            Part<SyncText>(level.transform, "after");
+        }
+
+        /// <summary>The card screen's status rows, its card list (sort bar, viewport, an item's icon root, an icon tapped on its
+        /// frame), and the direction's status rows with the skill level.</summary>
+        static void BuildSkillCards(PrefabHolder holder)
+        {
+            var window = Prefab<CardStrengtheningWindow>(holder);
+            var status = Get<SkillCardStatusView>(window, "statusView");
+            foreach (var row in new[] { "hpVariation", "apVariation", "attackVariation", "defenceVariation" }) VariationParts(Get<StatusVariation>(status, row));
+            var list = Get<StrengtheningCardList>(window, "cardList");
+            Placeholders.Fill(list.GetComponent<CardListDecoration>(), 1);
+            var layout = Get<StrengtheningCardListLayout>(list, "layout");
+            Get<ScrollRect>(layout, "scrollRect").viewport.sizeDelta = new Vector2(500f, 500f);
+            var item = Get<StrengtheningCardListItem>(layout, "itemPrefab");
+            Placeholders.Path(item.transform, "IconRoot");
+            var icon = Get<SkillCardIcon>(item, "cardIconPrefab");
+            Placeholders.Fill(icon, 1);
+            Get<IconImage>(icon, "frameImage").gameObject.AddComponent<Galvezo.UI.Button>();
+
+            var direction = Prefab<SkillCardDirection>(holder);
+            var bundle = Get<CardStatusVariationBundle>(direction, "statusResultVariation");
+            StatusParts(bundle);
+            VariationParts(Part<StatusVariation>(bundle.transform, "SkillLv"));
+            VariationParts(Get<StatusVariation>(direction, "skillLevelUpResultVariation"));
+        }
+
+        /// <summary>The piece list's filters (all on) and an item's release marks; the release direction's animations per rarity and
+        /// its name text that follows the spine; the awaken direction's status texts.</summary>
+        static void BuildPieces(PrefabHolder holder)
+        {
+            var window = Prefab<PieceManageWindow>(holder);
+            foreach (var filter in new[] { "filterReleased", "filterNotYet", "filterRarity" }) Get<UnityEngine.UI.Toggle>(window, filter).isOn = true;
+            var releaseInfo = Get<MultiSpriteImage>(Get<CharacterPieceItem>(window, "itemPrefab"), "releaseInfo").transform;
+            foreach (var info in new[] { "Unreleased", "Released", "Max" }) Placeholders.Path(releaseInfo, info);
+
+            var release = Prefab<CharacterReleaseDirection>(holder);
+            foreach (var rarity in new[] { "rarity3Parameter", "rarity4Parameter", "rarity5Parameter" })
+                Set(release, rarity, new CharacterReleaseDirection.PlayParameter { front = "front", back = "back", star = "star" });
+            var name = Part<SyncText>(release.transform, "NameText");
+            name.gameObject.AddComponent<Spine.Unity.BoneFollowerGraphic>();
+            name.gameObject.AddComponent<SpineSlotColorFollower>();
+
+            var awaken = Prefab<CharacterAwakenDirection>(holder);
+            Part<SpineSlotColorFollower>(awaken.transform, "TextRoot");
+            foreach (var root in new[] { "TextRoot/TextHPRoot", "TextRoot/TextAPRoot", "TextRoot/TextAKRoot", "TextRoot/TextDFRoot", "LevelUpRoot" })
+            {
+                Part<SyncText>(awaken.transform, root + "/Before");
+                Part<SyncText>(awaken.transform, root + "/After");
+            }
+        }
+
+        /// <summary>The gasha banner's icon, a gasha button's remaining count under "Remaining", and the direction's spine per direction type.</summary>
+        static void BuildGasha(PrefabHolder holder)
+        {
+            var window = Prefab<GashaMainWindow>(holder);
+            Get<GashaHeaderBanner>(Get<GashaHeaderBannerView>(window, "headerBannerView"), "headerBannerPrefab").gameObject.AddComponent<IconImage>();
+            var button = Get<GashaButton>(Get<GashaButtonView>(window, "gashaButtonView"), "gashaButtonPrefab");
+            Get<SyncText>(button, "remainingCountText").transform.SetParent(Placeholders.Path(button.transform, "Remaining"), false);
+
+            var direction = Prefab<GashaDirectionWindow>(holder);
+            Set(direction, "directionDataList", Enum.GetValues(typeof(GashaDirectionWindow.DirectionType)).Cast<GashaDirectionWindow.DirectionType>().Select(type => new GashaDirectionWindow.DirectionData
+            {
+                directionType = type,
+                playDataList = new List<GashaDirectionWindow.PlayData> { new GashaDirectionWindow.PlayData { controller = Part<SpineUIController>(direction.transform, "Spine" + type), animationName = "play" } },
+            }).ToList());
+        }
+
+        /// <summary>The deck window's snapping scroll view and a deck's three character slots.</summary>
+        static void BuildDeck(PrefabHolder holder)
+        {
+            var window = Prefab<Galvezo.UI.Deck.DeckWindow>(holder);
+            Placeholders.Fill(Get<ScrollRect>(window, "scrollView").gameObject.AddComponent<ScrollRectSnap>(), 1);
+            var deck = Get<Galvezo.UI.Deck.Deck>(window, "deckPrefab");
+            for (var i = 0; i < 3; i++)
+            {
+                var character = Part<Galvezo.UI.Deck.DeckCharacter>(deck.transform, "Character" + i);
+                Placeholders.Fill(character, 1);
+                Get<List<Galvezo.UI.Deck.DeckCharacter>>(deck, "characters").Add(character);
+            }
+        }
+
+        /// <summary>The parts of a status row: before, after and the arrow.</summary>
+        static void VariationParts(Component variation)
+        {
+            Part<SyncText>(variation.transform, "before");
+            Part<SyncText>(variation.transform, "after");
+            Part<Image>(variation.transform, "common_arrow");
+        }
+
+        /// <summary>The named rows of a status bundle: HP, AP, Attack, Defense and Level.</summary>
+        static void StatusParts(Component bundle)
+        {
+            foreach (var name in new[] { "HP", "AP", "Attack", "Defense" }) VariationParts(Part<StatusVariation>(bundle.transform, name));
+            var level = Part<LevelVariation>(bundle.transform, "Level").transform;
+            foreach (var name in new[] { "before", "after", "lavelText", "label_exp_next" }) Part<SyncText>(level, name);
+            foreach (var name in new[] { "common_exp_gauge", "common_exp_up_gauge", "exp_gauge_base/gauge", "common_arrow" }) Part<Image>(level, name);
+        }
+
+        /// <summary>The named parts of the growth directions' cut-in prefabs: "Back" (a spine that a tap skips), "Front", and each
+        /// cut-in's icons and roots. In the game they are children of the bundle's prefab. The asset-bundle stand-in serves a listed
+        /// asset as a blank object and its bundle JSON names assets, not their children, so the host lays them on the served prefab,
+        /// once: it loads each bundle through the game's own loader and keeps it loaded (CacheLoadAsync), so that every later load
+        /// of the asset gives this prefab with its parts.</summary>
+        static void LayCutIns()
+        {
+            CutIn("cutin/strengthchar", "StrengthChar.prefab", cutIn => Part<IconImage>(cutIn, "Icon"));
+            CutIn("cutin/limitbreak", "Gentotsu.prefab", cutIn => Part<IconImage>(cutIn, "Icon"));
+            CutIn("cutin/strengthcard", "StrengthCard.prefab", cutIn => Placeholders.Path(cutIn, "Content/IconRoot"));
+            CutIn("cutin/release", "Kaihou.prefab", cutIn =>
+            {
+                Part<IconImage>(cutIn, "CharacterIcon");
+                Placeholders.Path(cutIn, "KakeraRoot");
+                Part<SpineUIController>(cutIn, "FrontStar");
+            });
+            CutIn("cutin/awaken", "Kakusei.prefab", cutIn =>
+            {
+                foreach (var image in new[] { "Image", "Image2" })
+                {
+                    Part<IconImage>(cutIn, image);
+                    Part<Spine.Unity.BoneFollowerGraphic>(cutIn, image);
+                    Part<SpineSlotColorFollower>(cutIn, image);
+                }
+            });
+        }
+
+        static void CutIn(string bundle, string asset, Action<Transform> parts)
+        {
+            Galvezo.Asset.AssetBundle.Loader.CacheLoadAsync<GameObject>(new AssetBundlePath(bundle), new AssetPath(asset), null, null).Subscribe(prefab =>
+            {
+                Part<SpineUIController>(prefab.transform, "Back");
+                Part<Galvezo.UI.Button>(prefab.transform, "Back");
+                Part<SpineUIController>(prefab.transform, "Front");
+                parts(prefab.transform);
+            });
+        }
+    }
+}
