@@ -64,48 +64,38 @@ namespace Galvezo.Host
             BuildPieces(holder);
             BuildGasha(holder);
             BuildDeck(holder);
+            BuildDetails(holder);
+            var done = new HashSet<GameObject>();
+            foreach (var type in GrowthWindows.Keys) Complete(holder.prefabs.First(p => p.key == type.ToString()).prefab.gameObject, true, done);
             LayCutIns();
         }
 
-        /// <summary>The character list (its sort and filter bar, a viewport that shows the icons, an icon tapped on its background),
+        /// <summary>The character list (a viewport that shows the icons, an icon tapped on its background),
         /// the strengthener's and direction's status rows, the limit breaker's material row, the limit break direction's level.</summary>
         static void BuildStrengthening(PrefabHolder holder)
         {
             var list = Get<StrengtheningCharacterList>(Prefab<StrengtheningWindow>(holder), "characterList");
-            Placeholders.Fill(list.GetComponent<CharacterListDecoration>(), 1);
-            var layout = Get<StrengtheningCharacterListLayout>(list, "layout");
-            Get<ScrollRect>(layout, "scrollRect").viewport.sizeDelta = new Vector2(500f, 500f);
-            var icon = Get<CharacterIcon>(Get<StrengtheningCharacterListItem>(layout, "itemPrefab"), "characterIconPrefab");
-            Placeholders.Fill(icon, 1);
-            Get<IconImage>(icon, "iconBackGround").gameObject.AddComponent<Galvezo.UI.Button>();
+            Tappable(Get<CharacterIcon>(ListItem<StrengtheningCharacterListItem>(Get<Component>(list, "layout")), "characterIconPrefab"));
 
             StatusParts(Get<Component>(Prefab<CharacterStrengthener>(holder), "strengthStatusVariation"));
             StatusParts(Get<Component>(Prefab<CharacterDirection>(holder), "statusVariation"));
             var breaker = Prefab<CharacterLimitBreaker>(holder);
             var materials = Placeholders.Path(breaker.transform, "Materials");
-            for (var i = 0; i < 4; i++) Placeholders.Fill(Part<MaterialItem>(materials, "Material" + i), 1);
+            for (var i = 0; i < 4; i++) Part<MaterialItem>(materials, "Material" + i);
             Set(breaker, "materialRoots", new[] { materials.gameObject });
             var level = Get<LevelVariation>(Prefab<LimitBreakDirection>(holder), "levelVariation");
             Part<SyncText>(level.transform, "before");
             Part<SyncText>(level.transform, "after");
         }
 
-        /// <summary>The card screen's status rows, its card list (sort bar, viewport, an item's icon root, an icon tapped on its
-        /// frame), and the direction's status rows with the skill level.</summary>
+        /// <summary>The card screen's status rows, its card list (viewport, an item's icon root, an icon tapped on its frame), and
+        /// the direction's status rows with the skill level.</summary>
         static void BuildSkillCards(PrefabHolder holder)
         {
             var window = Prefab<CardStrengtheningWindow>(holder);
             var status = Get<SkillCardStatusView>(window, "statusView");
             foreach (var row in new[] { "hpVariation", "apVariation", "attackVariation", "defenceVariation" }) VariationParts(Get<StatusVariation>(status, row));
-            var list = Get<StrengtheningCardList>(window, "cardList");
-            Placeholders.Fill(list.GetComponent<CardListDecoration>(), 1);
-            var layout = Get<StrengtheningCardListLayout>(list, "layout");
-            Get<ScrollRect>(layout, "scrollRect").viewport.sizeDelta = new Vector2(500f, 500f);
-            var item = Get<StrengtheningCardListItem>(layout, "itemPrefab");
-            Placeholders.Path(item.transform, "IconRoot");
-            var icon = Get<SkillCardIcon>(item, "cardIconPrefab");
-            Placeholders.Fill(icon, 1);
-            Get<IconImage>(icon, "frameImage").gameObject.AddComponent<Galvezo.UI.Button>();
+            Tappable(Get<SkillCardIcon>(ListItem<StrengtheningCardListItem>(Get<Component>(Get<Component>(window, "cardList"), "layout")), "cardIconPrefab"));
 
             var direction = Prefab<SkillCardDirection>(holder);
             var bundle = Get<CardStatusVariationBundle>(direction, "statusResultVariation");
@@ -155,7 +145,8 @@ namespace Galvezo.Host
             }).ToList());
         }
 
-        /// <summary>The deck window's snapping scroll view and a deck's three character slots.</summary>
+        /// <summary>The deck window's snapping scroll view and a deck's three character slots (their card icons tapped), the
+        /// character list to choose from, and the card equipment's list, icons, OK and return buttons and status values.</summary>
         static void BuildDeck(PrefabHolder holder)
         {
             var window = Prefab<Galvezo.UI.Deck.DeckWindow>(holder);
@@ -164,9 +155,59 @@ namespace Galvezo.Host
             for (var i = 0; i < 3; i++)
             {
                 var character = Part<Galvezo.UI.Deck.DeckCharacter>(deck.transform, "Character" + i);
-                Placeholders.Fill(character, 1);
+                Tappable(Get<SkillCardIcon>(character, "cardIconPrefab"));
                 Get<List<Galvezo.UI.Deck.DeckCharacter>>(deck, "characters").Add(character);
             }
+            var list = Get<Component>(Prefab<Galvezo.UI.Deck.DeckCharacterList>(holder), "layout");
+            Tappable(Get<CharacterIcon>(ListItem<Galvezo.UI.Deck.DeckCharacterListItem>(list), "characterIconPrefab"));
+            var equipment = Prefab<Galvezo.UI.Deck.SkillCardEquipmentWindow>(holder);
+            Tappable(Get<SkillCardIcon>(ListItem<Galvezo.UI.Deck.EquipmentCardListItem>(Get<Component>(Get<Component>(equipment, "cardList"), "layout")), "cardIconPrefab"));
+            var view = Get<Galvezo.UI.Deck.SkillCardEquipmentView>(equipment, "equipmentView");
+            Tappable(Get<CharacterIcon>(view, "characterIconPrefab"));
+            Tappable(Get<SkillCardIcon>(view, "cardIconPrefab"));
+            Part<Galvezo.UI.Button>(equipment.transform, "button_decision_ok");
+            Part<Galvezo.UI.Button>(equipment.transform, "button_return");
+            foreach (var value in equipment.GetComponentsInChildren<Galvezo.UI.Deck.StatusComparison>(true)) Part<SyncText>(value.transform, "label_value");
+        }
+
+        /// <summary>A list's item prefab with its "IconRoot", the list's viewport given room for rows (the recycling layout makes
+        /// the rows that show).</summary>
+        static T ListItem<T>(Component layout) where T : Component
+        {
+            Get<ScrollRect>(layout, "scrollRect").viewport.sizeDelta = new Vector2(500f, 500f);
+            var item = Get<T>(layout, "itemPrefab");
+            Placeholders.Path(item.transform, "IconRoot");
+            return item;
+        }
+
+        /// <summary>An icon prefab that takes taps and long taps: the button on a character icon's background or a card icon's frame.</summary>
+        static void Tappable(Component icon)
+        {
+            Placeholders.Fill(icon, 1);
+            var image = Get<IconImage>(icon, icon is CharacterIcon ? "iconBackGround" : "frameImage");
+            if (image.GetComponent<Galvezo.UI.Button>() == null) image.gameObject.AddComponent<Galvezo.UI.Button>();
+        }
+
+        /// <summary>The named parts of the windows the lists open: the sort window's rows (a button with its label and toggle) and
+        /// cancel button, the character and card details' close buttons and gokui points (a card's each in a row that hides when
+        /// unused), and the item detail's scroll bar.</summary>
+        static void BuildDetails(PrefabHolder holder)
+        {
+            var sort = Prefab<SortWindow>(holder);
+            var row = Get<GameObject>(sort, "sortListItemPrefab");
+            row.AddComponent<Galvezo.UI.Button>();
+            Part<SyncText>(row.transform, "label");
+            Part<Galvezo.UI.Toggle>(row.transform, "Toggle");
+            Part<Galvezo.UI.Button>(sort.transform, "Button_Cancel");
+
+            var character = Prefab<CharacterDetail>(holder);
+            Part<Galvezo.UI.Button>(character.transform, "Button_Common@button");
+            foreach (var gokui in new[] { "gokui1Root", "gokui2Root", "gokui3Root" }) Part<SyncText>(Get<GameObject>(character, gokui).transform, "label_Gokui_Pt");
+            var card = Prefab<SkillCardDetailWindow>(holder);
+            Part<Galvezo.UI.Button>(card.transform, "Button_Agree@button");
+            Set(card, "gokuiLabels", new[] { 1, 2, 3 }.Select(i => Part<SyncText>(card.transform, "Gokui" + i + "/label")).ToArray());
+            var item = Get<ScrollRect>(Prefab<Galvezo.UI.Common.ItemDetail>(holder), "scrollRect");
+            item.verticalScrollbar = Part<Scrollbar>(item.transform, "Scrollbar Vertical");
         }
 
         /// <summary>The parts of a status row: before, after and the arrow.</summary>

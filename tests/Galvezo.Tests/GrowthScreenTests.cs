@@ -28,6 +28,12 @@ namespace Galvezo.Tests
 			World.EnterLobby();
 			var footer = Controller.Instance.GetFooter();
 			foreach (var button in buttons) Get<UnityEngine.UI.Toggle>(footer, button).isOn = true;
+			return Opened<T>();
+		}
+
+		/// <summary>The window of a type once it has opened.</summary>
+		static T Opened<T>() where T : Component
+		{
 			T window = null;
 			World.Run(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
 			return window;
@@ -229,6 +235,42 @@ namespace Galvezo.Tests
 			var team = ((UpdateTeamsRequest)ApiServer.LastRequest("/update_teams")).Teams.Single();
 			Assert.Equal("1 新チーム", team.Id + " " + team.Name);
 			Assert.Equal(new[] { "0:1", "1:2" }, team.Slots.Select(x => x.Order + ":" + x.CharacterId));
+			Assert.Empty(World.Problems);
+		}
+	
+		[Fact]
+		public void DeckSlotTakesACharacterFromTheListAndACardFromTheEquipment()
+		{
+			var window = Open<DeckWindow>("charaButton", "organizationButton");
+			World.Run(() => Get<Deck>(window, "currentDeck") != null && !window.IsMoving);
+			var slot = Get<List<DeckCharacter>>(Get<Deck>(window, "currentDeck"), "characters")[0];
+			slot.OnSelect();	// the slot's button, whose click the prefab wires to it
+			var list = Opened<DeckCharacterList>();
+			Func<string, Button> character = id => Get<IconImage>(list.GetComponentsInChildren<Icon.CharacterIcon>().First(x => Get<string>(x, "characterId") == id), "iconBackGround").GetComponent<Button>();
+			World.Run(() => list.GetComponentsInChildren<Icon.CharacterIcon>().Length == 2);
+			Engine.RunFrames(2);
+			character("2").onLongTap.Invoke();
+			Click(Opened<CharacterDetail>().transform.Find("Button_Common@button").GetComponent<Button>());
+			var bar = list.GetComponent<CharacterListDecoration>();
+			Click(bar, "sortButton");
+			Click(Get<Transform>(Opened<SortWindow>(), "contentRoot").GetChild(1).GetComponent<Button>());
+			Click(bar, "filterButton");
+			Click(Opened<FilterDialog>(), "okButton");
+			Click(character("2"));
+			World.Run(() => !list);
+
+			slot.OnSelectSkillCard();
+			var equipment = Opened<SkillCardEquipmentWindow>();
+			World.Run(() => equipment.GetComponentsInChildren<Icon.SkillCardIcon>().Any(x => x.Id == "c1"));
+			Click(Get<IconImage>(equipment.GetComponentsInChildren<Icon.SkillCardIcon>().First(x => x.Id == "c1"), "frameImage").GetComponent<Button>());
+			Click(equipment.transform.Find("button_decision_ok").GetComponent<Button>());
+			World.Run(() => !equipment);
+			var sent = ApiServer.LastRequest("/update_teams");
+			Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "homeButton").isOn = true;
+			World.Run(() => ApiServer.LastRequest("/update_teams") != sent);
+
+			var team = ((UpdateTeamsRequest)ApiServer.LastRequest("/update_teams")).Teams.Single();
+			Assert.Equal(new[] { "0:2 c1" }, team.Slots.Select(x => x.Order + ":" + x.CharacterId + " " + string.Join(",", x.SkillCards.Select(c => c.Id))));
 			Assert.Empty(World.Problems);
 		}
 	}
