@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Galvezo.Host;
 using Galvezo.Server;
 using Galvezo.UI;
@@ -63,50 +64,65 @@ namespace Galvezo.Tests
 		}
 
 		// On a new device (a new Link account, with no birth date yet), the header's purchase button, then a birth date typed
-		// into the age check and decided.
-		static void StartPurchaseBornIn(int year)
+		// into the age check and decided; the test, then the device back (the other tests play account 1001).
+		static void PurchaseBornIn(int year, System.Action test)
 		{
 			StartWithGuide();
+			var device = (QuateMex.Impl.LinkAuthBridge)typeof(QuateMex.Impl.LinkWrapper).GetField("authBridge", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			var token = device.GetLinkDeviceToken();
 			LinkAuth.ClearLinkDeviceToken();
-			World.EnterLobby();
-			MenuTests.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
-			var age = MenuTests.Opened<PurchaseAgeChecking>();
-			foreach (var field in new[] { "yearText", "monthText", "dayText" })
-				Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
-			MenuTests.Click(age, "CompleteAgeInputting");
+			try
+			{
+				World.EnterLobby();
+				MenuTests.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
+				var age = MenuTests.Opened<PurchaseAgeChecking>();
+				foreach (var field in new[] { "yearText", "monthText", "dayText" })
+					Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
+				MenuTests.Click(age, "CompleteAgeInputting");
+				test();
+			}
+			finally
+			{
+				device.SetLinkDeviceToken(token);
+				LinkAuth.ClearLinkSessionToken();
+			}
 		}
 
 		[Fact]
 		public void APurchaseFromTheHeaderListsTheStoreProductsAndEndsRefused()
 		{
-			StartPurchaseBornIn(1990);
-			var purchase = MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
-			var products = Scenes.Get<ScrollRect>(purchase, "scrollView").content.GetComponentsInChildren<PurchaseProduct>();
-			Assert.Equal(new[] { "standin.gstone.100", "standin.gstone.500" }, products.Select(p => Scenes.Get<SyncText>(p, "productName").text));
-			MenuTests.Click(purchase, "OpenPurchaseHistory");
-			MenuTests.Opened<PurchaseHistory>().CloseWindow();
+			PurchaseBornIn(1990, () =>
+			{
+				var purchase = MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+				var products = Scenes.Get<ScrollRect>(purchase, "scrollView").content.GetComponentsInChildren<PurchaseProduct>();
+				Assert.Equal(new[] { "standin.gstone.100", "standin.gstone.500" }, products.Select(p => Scenes.Get<SyncText>(p, "productName").text));
+				MenuTests.Click(purchase, "OpenPurchaseHistory");
+				MenuTests.Opened<PurchaseHistory>().CloseWindow();
 
-			MenuTests.Click(products[0], "BuyProduct");
-			var refused = MenuTests.Opened<CommonDialog>();
-			Assert.Equal("購入を完了することができません", Scenes.Get<SyncText>(refused, "bodyText").text);
-			Assert.Equal(0, Models.Player.Player.Instance.BagInformation.GStone.Paid);
+				MenuTests.Click(products[0], "BuyProduct");
+				var refused = MenuTests.Opened<CommonDialog>();
+				Assert.Equal("購入を完了することができません", Scenes.Get<SyncText>(refused, "bodyText").text);
+				Assert.Equal(0, Models.Player.Player.Instance.BagInformation.GStone.Paid);
 
-			// Even an order the Link server issued (the test's own answer) is not bought: the store stand-in cannot buy.
-			LinkServer.AnswerNext("/purchase/orders/identifier", 200, "{\"link_order_id\":\"order-1\"}");
-			LinkPurchaseResult bought = null;
-			LinkPurchase.BuyProduct("standin.gstone.500", string.Empty, string.Empty, (r, id, info, world, points, balance, delivered, restrictions) => bought = r);
-			World.Run(() => bought != null);
-			Assert.Equal(LinkPurchaseResultCode.LaunchStorePurchaseFailed, bought.Code);
-			Assert.Empty(World.Problems);
+				// Even an order the Link server issued (the test's own answer) is not bought: the store stand-in cannot buy.
+				LinkServer.AnswerNext("/purchase/orders/identifier", 200, "{\"link_order_id\":\"order-1\"}");
+				LinkPurchaseResult bought = null;
+				LinkPurchase.BuyProduct("standin.gstone.500", string.Empty, string.Empty, (r, id, info, world, points, balance, delivered, restrictions) => bought = r);
+				World.Run(() => bought != null);
+				Assert.Equal(LinkPurchaseResultCode.LaunchStorePurchaseFailed, bought.Code);
+				Assert.Empty(World.Problems);
+			});
 		}
 
 		[Fact]
 		public void AChildPurchasesOnlyAfterAParentConsents()
 		{
-			StartPurchaseBornIn(System.DateTime.Today.Year - 10);
-			MenuTests.Click(MenuTests.Opened<PurchaseParentalConsenting>(), "ConsentWithParent");
-			MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
-			Assert.Empty(World.Problems);
+			PurchaseBornIn(System.DateTime.Today.Year - 10, () =>
+			{
+				MenuTests.Click(MenuTests.Opened<PurchaseParentalConsenting>(), "ConsentWithParent");
+				MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+				Assert.Empty(World.Problems);
+			});
 		}
 	}
 }
