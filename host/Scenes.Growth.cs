@@ -145,7 +145,8 @@ namespace Galvezo.Host
             }).ToList());
         }
 
-        /// <summary>The deck window's snapping scroll view and a deck's three character slots (their card icons tapped), the
+        /// <summary>The deck window's snapping scroll view and a deck's three character slots (their card icons tapped, their buttons
+        /// choosing the character and the cards), the
         /// character list to choose from, and the card equipment's list, icons, OK and return buttons and status values.</summary>
         static void BuildDeck(PrefabHolder holder)
         {
@@ -156,6 +157,7 @@ namespace Galvezo.Host
             {
                 var character = Part<Galvezo.UI.Deck.DeckCharacter>(deck.transform, "Character" + i);
                 Tappable(Get<SkillCardIcon>(character, "cardIconPrefab"));
+                Calls(character, "OnSelect", "OnSelectSkillCard");
                 Get<List<Galvezo.UI.Deck.DeckCharacter>>(deck, "characters").Add(character);
             }
             var list = Get<Component>(Prefab<Galvezo.UI.Deck.DeckCharacterList>(holder), "layout");

@@ -244,7 +244,7 @@ namespace Galvezo.Tests
 			var window = Open<DeckWindow>("charaButton", "organizationButton");
 			World.Run(() => Get<Deck>(window, "currentDeck") != null && !window.IsMoving);
 			var slot = Get<List<DeckCharacter>>(Get<Deck>(window, "currentDeck"), "characters")[0];
-			slot.OnSelect();	// the slot's button, whose click the prefab wires to it
+			MenuTests.Click(slot, "OnSelect");
 			var list = Opened<DeckCharacterList>();
 			Func<string, Button> character = id => Get<IconImage>(list.GetComponentsInChildren<Icon.CharacterIcon>().First(x => Get<string>(x, "characterId") == id), "iconBackGround").GetComponent<Button>();
 			World.Run(() => list.GetComponentsInChildren<Icon.CharacterIcon>().Length == 2);
@@ -259,7 +259,7 @@ namespace Galvezo.Tests
 			Click(character("2"));
 			World.Run(() => !list);
 
-			slot.OnSelectSkillCard();
+			MenuTests.Click(slot, "OnSelectSkillCard");
 			var equipment = Opened<SkillCardEquipmentWindow>();
 			World.Run(() => equipment.GetComponentsInChildren<Icon.SkillCardIcon>().Any(x => x.Id == "c1"));
 			Click(Get<IconImage>(equipment.GetComponentsInChildren<Icon.SkillCardIcon>().First(x => x.Id == "c1"), "frameImage").GetComponent<Button>());
