@@ -78,7 +78,7 @@ namespace FancyScrollView
 
 		void CreateCell()
 		{
-			// as FancyScrollView does: the cell made active at the root (its Awake runs even while the container is hidden), then laid in the container
+			// made and activated at the root (its Awake runs even where the container is inactive), then put in the container
 			var go = Instantiate(cellBase);
 			go.SetActive(true);
 			go.transform.SetParent(cellContainer, false);
