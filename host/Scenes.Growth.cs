@@ -1,10 +1,9 @@
 // The host's part of the Lobby scene's growth screens that the footer opens (deck, character strengthening and limit break,
 // skill cards, pieces, gasha): their window prefabs and the windows these open in turn, with the named parts their code finds
-// by path, and the named parts of the cut-in prefabs their directions load from asset bundles.
+// by path.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galvezo.Asset;
 using Galvezo.Icon;
 using Galvezo.UI;
 using Galvezo.UI.Gasha;
@@ -13,7 +12,6 @@ using Galvezo.UI.Strengthening;
 using Galvezo.UI.Strengthening.Character;
 using Galvezo.UI.Strengthening.SkillCard;
 using Galvezo.Utility;
-using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -55,7 +53,7 @@ namespace Galvezo.Host
             { WindowType.DetailItem, typeof(Galvezo.UI.Common.ItemDetail) },
         };
 
-        /// <summary>The growth screens' prefabs in the holder, shaped as the scene has them, and the cut-ins' parts.</summary>
+        /// <summary>The growth screens' prefabs in the holder, shaped as the scene has them.</summary>
         static void BuildGrowthScreens(PrefabHolder holder)
         {
             AddPrefabs(holder, GrowthWindows);
@@ -67,7 +65,6 @@ namespace Galvezo.Host
             BuildDetails(holder);
             var done = new HashSet<GameObject>();
             foreach (var type in GrowthWindows.Keys) Complete(holder.prefabs.First(p => p.key == type.ToString()).prefab.gameObject, true, done);
-            LayCutIns();
         }
 
         /// <summary>The character list (a viewport that shows the icons, an icon tapped on its background),
@@ -227,44 +224,6 @@ namespace Galvezo.Host
             var level = Part<LevelVariation>(bundle.transform, "Level").transform;
             foreach (var name in new[] { "before", "after", "lavelText", "label_exp_next" }) Part<SyncText>(level, name);
             foreach (var name in new[] { "common_exp_gauge", "common_exp_up_gauge", "exp_gauge_base/gauge", "common_arrow" }) Part<Image>(level, name);
-        }
-
-        /// <summary>The named parts of the growth directions' cut-in prefabs: "Back" (a spine that a tap skips), "Front", and each
-        /// cut-in's icons and roots. In the game they are children of the bundle's prefab. The asset-bundle stand-in serves a listed
-        /// asset as a blank object and its bundle JSON names assets, not their children, so the host lays them on the served prefab,
-        /// once: it loads each bundle through the game's own loader and keeps it loaded (CacheLoadAsync), so that every later load
-        /// of the asset gives this prefab with its parts.</summary>
-        static void LayCutIns()
-        {
-            CutIn("cutin/strengthchar", "StrengthChar.prefab", cutIn => Part<IconImage>(cutIn, "Icon"));
-            CutIn("cutin/limitbreak", "Gentotsu.prefab", cutIn => Part<IconImage>(cutIn, "Icon"));
-            CutIn("cutin/strengthcard", "StrengthCard.prefab", cutIn => Placeholders.Path(cutIn, "Content/IconRoot"));
-            CutIn("cutin/release", "Kaihou.prefab", cutIn =>
-            {
-                Part<IconImage>(cutIn, "CharacterIcon");
-                Placeholders.Path(cutIn, "KakeraRoot");
-                Part<SpineUIController>(cutIn, "FrontStar");
-            });
-            CutIn("cutin/awaken", "Kakusei.prefab", cutIn =>
-            {
-                foreach (var image in new[] { "Image", "Image2" })
-                {
-                    Part<IconImage>(cutIn, image);
-                    Part<Spine.Unity.BoneFollowerGraphic>(cutIn, image);
-                    Part<SpineSlotColorFollower>(cutIn, image);
-                }
-            });
-        }
-
-        static void CutIn(string bundle, string asset, Action<Transform> parts)
-        {
-            Galvezo.Asset.AssetBundle.Loader.CacheLoadAsync<GameObject>(new AssetBundlePath(bundle), new AssetPath(asset), null, null).Subscribe(prefab =>
-            {
-                Part<SpineUIController>(prefab.transform, "Back");
-                Part<Galvezo.UI.Button>(prefab.transform, "Back");
-                Part<SpineUIController>(prefab.transform, "Front");
-                parts(prefab.transform);
-            });
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Galvezo.Host
             () => Tap("ToggleDisplay"),
             () => Tap("OpenCutInWindow"),
             () => Choose(CutIn = Galvezo.Viewer.Loader.CutInNames.First()),
-            () => CutInLoaded() && Log("cut-in " + CutIn + " played (its sound; its blank placeholder prefabs hold no spine to lay on the canvas)"),
+            () => CutInShown() && Log("cut-in " + CutIn + " played on the canvas"),
         };
 
         /// <summary>The character's special attack (its waza).</summary>
@@ -108,10 +108,10 @@ namespace Galvezo.Host
             return true;
         }
 
-        /// <summary>Whether the chosen cut-in's bundles are loaded (CutInPlayer plays it right then).</summary>
-        static bool CutInLoaded()
+        /// <summary>Whether the chosen cut-in's spines lie on the canvas (CutInPlayer plays its background, character and letters).</summary>
+        static bool CutInShown()
         {
-            return new[] { "foregroundCache", "characterCache", "backgroundCache" }.All(cache => Scenes.Get<System.Collections.IDictionary>(Galvezo.Asset.CutInLoader.Instance, cache).Contains(CutIn));
+            return Object.FindObjectsOfType<Spine.Unity.SkeletonGraphic>().Count(x => x.name.StartsWith("Cut_", StringComparison.Ordinal) && x.transform.parent != null) == 3;
         }
     }
 }

@@ -124,9 +124,9 @@ namespace Galvezo.Tests
 			input.Handler.WazaInvoke(Galvezo.Utility.Input.InputType.Waza);
 			World.Run(() => ActionServer.ReceivedMessageIds.Count(id => id == -2093272351) == 2, 5f);
 			Assert.Equal(new[] { -2093272351, 1409533500, -2093272351 }, ActionServer.ReceivedMessageIds);	// PlayerWaza, SkillCancelRequest, PlayerWaza
-			// the special skill's cut-in (its bundles loaded with the character's resources) starts with its sound
-			var players = Scenes.Get<System.Collections.IDictionary>(Scenes.Get<object>(Galvezo.Sound.SoundManager.Instance, "player"), "players");
-			Assert.Equal("se_btl_common_ex_cut_in", Scenes.Get<string>(Scenes.Get<object>(players[Galvezo.Sound.PlayerCategory.GameSe], "player"), "m_CueName"));
+			// the special skill's cut-in (its bundles loaded with the character's resources): background, character and letters on the canvas
+			var canvas = GameObject.Find("ActionCanvas").transform;
+			World.Run(() => canvas.GetComponentsInChildren<Spine.Unity.SkeletonGraphic>().Length == 3, 5f);
 			Assert.Empty(World.Problems);
 			World.Run(() => !own.State.IsMoveBinding, 5f);
 

@@ -38,6 +38,8 @@ namespace Galvezo.Tests
 			typeof(Galvezo.Api.Requester).GetField("sending", flags).SetValue(null, false);
 			// Nor has it a player yet: the lobby NPCs of an earlier test still listen to the last one's quest progress.
 			typeof(Galvezo.Models.Player.Player).GetField("instance", flags).SetValue(null, null);
+			// Nor cut-ins that an earlier test loaded (the game keeps their backgrounds for the whole run).
+			typeof(Galvezo.Asset.CutInLoader).GetField("instance", flags).SetValue(null, null);
 			StandIns.Start();
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}

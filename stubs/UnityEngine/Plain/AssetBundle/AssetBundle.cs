@@ -2,7 +2,8 @@
 //
 // Bundle file format (there are no real bundles): UTF-8 JSON (a leading BOM is allowed)
 //   {"name": "<bundle name, optional>",
-//    "assets": [{"name": "<asset name>", "text": "<optional text, or a JSON object/array kept as JSON>", "type": "<optional .NET type>"}, ...],
+//    "assets": [{"name": "<asset name>", "text": "<optional text, or a JSON object/array kept as JSON>", "type": "<optional .NET type>",
+//                "parts": {"<optional child path, '' for the object itself>": ["<component type>", ...], ...}}, ...],
 //    "manifest": [{"name": "<bundle name>", "hash": "<32 hex digits>", "dependencies": ["<bundle name>", ...]}, ...]}
 // "assets" or "manifest" must be there; "manifest" only in the manifest bundle, which then also holds an asset named
 // "AssetBundleManifest" (listed or not) giving the AssetBundleManifest; "dependencies" are the direct ones.
@@ -16,6 +17,7 @@
 //   given, else GameObject. The object's name is the file name without extension.
 // "type" (a full type name such as "Galvezo.MapSettings", or a UnityEngine type's short name) says what the asset really is,
 // for callers that ask for a base type (Object, ScriptableObject); asking for a type it is not gives null, as Unity does.
+// "parts" are what a prefab asset (GameObject or Component) holds: its own components and its named children with theirs.
 // Unlisted names give null.
 using System;
 using System.Collections.Generic;
@@ -34,6 +36,7 @@ namespace UnityEngine
 			public string name;
 			public string text;
 			public string type;
+			public JObject parts;
 		}
 
 		static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
@@ -65,7 +68,7 @@ namespace UnityEngine
 				foreach (var item in assets)
 				{
 					if (!(item is JObject) || item["name"] == null) continue;
-					bundle.m_Assets.Add(new Entry { name = (string)item["name"], text = Text(item["text"]), type = (string)item["type"] });
+					bundle.m_Assets.Add(new Entry { name = (string)item["name"], text = Text(item["text"]), type = (string)item["type"], parts = item["parts"] as JObject });
 				}
 			}
 			var manifest = json["manifest"] as JArray;
@@ -228,6 +231,32 @@ namespace UnityEngine
 			return type;
 		}
 
+		// The prefab's parts: each child path made (an asset as well, so nothing wakes up), then the components of each.
+		static void LayParts(GameObject go, JObject parts)
+		{
+			foreach (var part in parts)
+			{
+				var target = go.transform;
+				foreach (var step in part.Key.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					var child = target.Find(step);
+					if (child == null)
+					{
+						var made = new GameObject(step);
+						made.m_IsAsset = true;
+						child = made.transform;
+						child.SetParent(target, false);
+					}
+					target = child;
+				}
+				foreach (var typeName in part.Value)
+				{
+					var component = FindType((string)typeName);
+					if (component != null && target.gameObject.GetComponent(component) == null) target.gameObject.AddComponent(component);
+				}
+			}
+		}
+
 		static Object CreatePlaceholder(Entry entry, Type type)
 		{
 			string name = Stem(entry.name);
@@ -237,6 +266,7 @@ namespace UnityEngine
 			{
 				var go = new GameObject(name, type == typeof(RectTransform) ? typeof(RectTransform) : typeof(Transform));
 				go.m_IsAsset = true;
+				if (entry.parts != null) LayParts(go, entry.parts);
 				if (type == typeof(GameObject)) return go;
 				if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
 				return go.AddComponent(type);
