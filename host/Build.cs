@@ -59,6 +59,26 @@ namespace Galvezo.Host
             return asset;
         }
 
+        /// <summary>The tutorial's guide plates in Resources ("Tutorial/" and the name, one for each guide the tutorial settings name):
+        /// blank placeholders with what the tutorial's player window uses, the guide's TutorialGuide and image, and a first child (the
+        /// hand and text it moves onto the button it copies).</summary>
+        public static void RegisterTutorialGuides()
+        {
+            var tutorials = (List<Galvezo.Models.Tutorial.TutorialData>)typeof(Galvezo.Models.Tutorial.TutorialSettingHoler)
+                .GetField("tutorialDataList", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+            foreach (var guide in tutorials.SelectMany(t => t.playDataList).SelectMany(p => p.guideDataList))
+            {
+                var plate = new GameObject(guide.guidePlatePrefabName);
+                plate.SetActive(false);
+                plate.AddComponent<RectTransform>();
+                plate.AddComponent<UnityEngine.UI.Image>();
+                plate.AddComponent<Galvezo.UI.Tutorial.TutorialGuide>();
+                Placeholders.Path(plate.transform, "TapGuide").gameObject.AddComponent<RectTransform>();
+                Engine.RegisterResource("Tutorial/" + plate.name, plate);
+                plate.SetActive(true);
+            }
+        }
+
         /// <summary>A fresh install: the app's cache (downloaded bundles, sound files, save data) emptied.</summary>
         public static void FreshInstall()
         {

@@ -38,6 +38,9 @@ namespace Galvezo.Host
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
 
+        /// <summary>Whether the person starts anew at ServerSelect ("reset the character" on) and plays the tutorial.</summary>
+        public static bool NewPlayer;
+
         /// <summary>Whether the run's last step has shown: back in the lobby (faded in) from the battle's result, or the viewer's cut-in played (ViewerTaps).</summary>
         public static bool Done;
 
@@ -79,7 +82,9 @@ namespace Galvezo.Host
             Quest = null;
             Walk = false;
             MapViewer = false;
+            NewPlayer = false;
             ViewerTaps.Reset();
+            TutorialTaps.Reset();
             Done = false;
         }
 
@@ -124,6 +129,8 @@ namespace Galvezo.Host
                 notes.Confirm();
                 return;
             }
+
+            if (NewPlayer && TutorialTaps.Step()) return;
 
             var mission = Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>();
             if (Quest == null && mission != null && Ready(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton")) && Once(mission))
@@ -333,7 +340,8 @@ namespace Galvezo.Host
                 development.TransitionMapViewer();
                 return;
             }
-            Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + "; login");
+            Scenes.Get<UnityEngine.UI.Toggle>(development, "dataReset").isOn = NewPlayer;
+            Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + (NewPlayer ? "; reset the character" : "") + "; login");
             development.Login();
         }
 

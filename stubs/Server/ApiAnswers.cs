@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Galvezo.Network.MsgPack;
+using Galvezo.Network.Rpc;
 
 namespace Galvezo.Server
 {
@@ -22,8 +23,30 @@ namespace Galvezo.Server
         public const string LinkBearerToken = "standin-link-bearer-token";
         public const string ChatService = "standin";
 
-        /// <summary>The tutorial checkpoint that /login answers (a TutorialProgress name); "Finished" skips the tutorial.</summary>
-        public static string LoginTutorialProgress = "Finished";
+        /// <summary>Each player's tutorial checkpoints, the last of which /login answers: a player with none here has finished the
+        /// tutorial; /debug_delete_account makes the account's player new (Started), and the request by which the client records the
+        /// next checkpoint (TutorialSteps), sent as the player of the last /login, moves it on.</summary>
+        static readonly Dictionary<int, List<TutorialProgress>> s_Tutorials = new Dictionary<int, List<TutorialProgress>>();
+        static int s_LoggedIn = PlayerId;
+
+        /// <summary>The request that records the checkpoint after each: the introduction skit finished, the tutorial battle's result,
+        /// the second skit finished, the gasha cast, the team saved, the first quest joined.</summary>
+        static readonly Dictionary<TutorialProgress, string> TutorialSteps = new Dictionary<TutorialProgress, string>
+        {
+            { TutorialProgress.Started, "/finish_skit_quest" },
+            { TutorialProgress.FirstSkitFinished, "/get_quest_result" },
+            { TutorialProgress.TutorialBattleFinished, "/finish_skit_quest" },
+            { TutorialProgress.SecondSkitFinished, "/cast_gasha" },
+            { TutorialProgress.GashaCasted, "/update_teams" },
+            { TutorialProgress.TeamUpdateFinished, "/join_stage" },
+        };
+
+        /// <summary>The tutorial checkpoints the player has reached since the account was made new (empty: none recorded, finished).</summary>
+        public static TutorialProgress[] TutorialCheckpoints(int playerId)
+        {
+            List<TutorialProgress> checkpoints;
+            lock (s_Tutorials) return s_Tutorials.TryGetValue(playerId, out checkpoints) ? checkpoints.ToArray() : new TutorialProgress[0];
+        }
 
         // Values set by property path (response classes are reached by name: some are not compiled in yet).
         static readonly Dictionary<string, Action<object, object>> s_Answers = new Dictionary<string, Action<object, object>>
@@ -57,7 +80,26 @@ namespace Galvezo.Server
                     Set(response, "response.Chat.UserName", playerId.ToString());
                     Set(response, "response.Chat.Password", SessionToken);
                     Set(response, "response.Location.IsLobby", true);
-                    Set(response, "response.TutorialProgress", LoginTutorialProgress);
+                    List<TutorialProgress> checkpoints;
+                    lock (s_Tutorials)
+                    {
+                        s_LoggedIn = playerId;
+                        Set(response, "response.TutorialProgress", s_Tutorials.TryGetValue(playerId, out checkpoints) ? checkpoints.Last() : TutorialProgress.Finished);
+                    }
+                }
+            },
+            // The account of the last /login with the name asked for (answered back, not kept).
+            { "/change_account_name", (request, response) =>
+                {
+                    Set(response, "response.Account.ID", s_LoggedIn);
+                    Set(response, "response.Account.Name", ((Galvezo.Network.Rpc.ChangeAccountNameRequest)request).Name);
+                    Set(response, "response.Account.Code", PlayerCode);
+                }
+            },
+            { "/debug_delete_account", (request, response) =>
+                {
+                    var playerId = LinkServer.PlayerIdOf(((Galvezo.Network.Rpc.DebugDeleteAccountRequest)request).LinkSessionToken);
+                    lock (s_Tutorials) s_Tutorials[playerId == 0 ? PlayerId : playerId] = new List<TutorialProgress> { TutorialProgress.Started };
                 }
             },
             { "/get_lobby", (request, response) =>
@@ -366,6 +408,14 @@ namespace Galvezo.Server
         {
             Action<object, object> answer;
             if (s_Answers.TryGetValue(path, out answer)) answer(request, response);
+            lock (s_Tutorials)
+            {
+                List<TutorialProgress> checkpoints;
+                string step;
+                if (!s_Tutorials.TryGetValue(s_LoggedIn, out checkpoints) || !TutorialSteps.TryGetValue(checkpoints.Last(), out step) || step != path) return;
+                checkpoints.Add(checkpoints.Last() + 1);
+                Console.WriteLine("[api] player " + s_LoggedIn + ": tutorial checkpoint " + checkpoints.Last() + " (" + path + ")");
+            }
         }
 
         /// <summary>A new instance with plain defaults in every serialized property: strings "", lists and maps empty,

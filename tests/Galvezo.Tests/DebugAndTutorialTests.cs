@@ -145,54 +145,6 @@ namespace Galvezo.Tests
 			}
 		}
 
-		[Fact]
-		public void LoginWithTheTutorialUnfinishedPlaysTheIntroductionSkitThenTheTutorialBattle()
-		{
-			World.Start();
-			Taps.Reset();
-			ApiAnswers.LoginTutorialProgress = TutorialProgress.Started.ToString();
-			try
-			{
-				var finished = ApiServer.LastRequest("/finish_skit_quest");	// the stand-in keeps the last one of an earlier test's skit quest
-				Program.Boot();
-				Engine.SceneBuilder = name =>
-				{
-					Scenes.Build(name);
-					if (name == "Action") new GameObject("ActionPrefabHolder").AddComponent<PrefabHolder>();
-				};
-				SkitMainWindow window = null;
-				World.Run(() =>
-				{
-					Taps.Step();
-					window = Object.FindObjectOfType<SkitMainWindow>();
-					return window != null && SkitTests.NextIconShown(window);
-				}, 90f);
-
-				Assert.False(TutorialSettingHoler.CheckWhetherItPassedCheckPoint(TutorialProgress.FirstSkitFinished));
-				Assert.True(Models.Player.Player.Instance.IsTutorial);
-				Assert.True(Controller.Instance.IgnoreBackKey);
-				Assert.Same(finished, ApiServer.LastRequest("/finish_skit_quest"));
-
-				// Skip the skit (yes in the skip dialog): the quest of the skit is finished and the tutorial battle loads.
-				Taps.Click(Scenes.Get<Galvezo.UI.Button>(window, "skipButton"));
-				CommonDialog dialog = null;
-				World.Run(() => (dialog = Object.FindObjectOfType<CommonDialog>()) != null && Taps.Ready(Scenes.Get<UnityEngine.UI.Button>(dialog, "yesButton")));
-				Taps.Click(Scenes.Get<UnityEngine.UI.Button>(dialog, "yesButton"));
-				World.Run(() => Engine.LoadedScenes.Contains("Action"), 30f);
-
-				Assert.NotSame(finished, ApiServer.LastRequest("/finish_skit_quest"));
-				Assert.Equal(TutorialSettingHoler.IntroductionSkitQuestId.Value, ((FinishSkitQuestRequest)ApiServer.LastRequest("/finish_skit_quest")).QuestId);
-				Assert.Equal(TutorialProgress.FirstSkitFinished, TutorialSettingHoler.GetLatestCheckPoint());
-				Assert.Equal(TutorialSettingHoler.TutorialBattleQuestId, SceneShared.Instance.Get<SolteRex.QuestID>(SceneSharedKey.SelectingQuestID));
-				// The first tutorial still to play is the one of the battle result.
-				Assert.Equal("Tutorial_001_BattleResult", TutorialSettingHoler.GetPlayableTutorialDataList().First().tutorialId);
-			}
-			finally
-			{
-				ApiAnswers.LoginTutorialProgress = TutorialProgress.Finished.ToString();
-			}
-		}
-
 		// The counter tutorial as the stage lays it out: the foreground canvas, the description with its "ButtonOn", the telop with its messages.
 		static CounterTutorialController CounterTutorial(Sprite sprite)
 		{

@@ -146,14 +146,14 @@ namespace Galvezo.Tests
 			World.Run(() => Field<List<ResponseTeam>>(root, "teams") != null);
 			Click(category.transform.Find("Quest_Title_Area/Quest_Title_Main").GetComponent<Button>());
 			var chapters = Opened<QuestChapterSelectWindow>();
-			var chapter = Field<UnityEngine.UI.ScrollRect>(chapters, "scrollRect").content.GetComponentsInChildren<QuestChapterItem>().Single();
+			var chapter = Field<UnityEngine.UI.ScrollRect>(chapters, "scrollRect").content.GetComponentsInChildren<QuestChapterItem>().First();
 			Click(chapter.GetComponent<Button>());
 			var select = Opened<QuestSelectWindow>();
 
-			// The chapter's quests in order (a skit, then a battle), released, the last played one selected; the team from /get_teams.
+			// The chapter's quests in order (two skits, then a battle), released, the last played one selected; the team from /get_teams.
 			var cells = select.GetComponentsInChildren<QuestScrollViewCell>().OrderBy(c => ((IScrollViewCell)c).DataIndex).ToArray();
-			Assert.Equal(new[] { 0, 1 }, cells.Select(c => ((IScrollViewCell)c).DataIndex));
-			Assert.Equal(new[] { true, false }, cells.Select(c => Field<GameObject>(c, "nextLabel").activeSelf));
+			Assert.Equal(new[] { 0, 1, 2 }, cells.Select(c => ((IScrollViewCell)c).DataIndex));
+			Assert.Equal(new[] { true, false, false }, cells.Select(c => Field<GameObject>(c, "nextLabel").activeSelf));
 			Assert.True(cells.All(c => !Field<UnityEngine.UI.Image>(c, "lockIcon").enabled));
 			var team = Field<Component>(select, "teamSelect");
 			World.Run(() => Field<UnityEngine.UI.Text>(team, "teamNameLabel").text == "チーム1");
@@ -164,11 +164,11 @@ namespace Galvezo.Tests
 			World.Run(() => skit.gameObject.activeSelf);
 			Assert.False(battle.gameObject.activeSelf);
 
-			Click(cells[1].GetComponent<Button>());
+			Click(cells[2].GetComponent<Button>());
 			World.Run(() => battle.gameObject.activeSelf);
 			Assert.False(skit.gameObject.activeSelf);
 			Assert.Equal("1000", Field<SyncText>(battle, "recommendedCombatPowerLabel").text);
-			Assert.Equal("No.2 " + Locator.Instance.Message.GetNameOrDefault("Quest_Sto_N_001_B_001"), Field<SyncText>(battle, "questTitleLabel").text);
+			Assert.Equal("No.3 " + Locator.Instance.Message.GetNameOrDefault("Quest_Sto_N_001_B_001"), Field<SyncText>(battle, "questTitleLabel").text);
 
 			Click(select.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<Button>());
 			World.Run(() => Engine.LoadedScenes.Contains("Action"));

@@ -60,7 +60,7 @@ namespace Galvezo.Tests
 			var dialog = ui.ShowYesNoDialog("Sure?", yes => selected = yes);
 			Engine.RunFrames(10);
 
-			Field<UnityEngine.UI.Button>(dialog, "yesButton").OnPointerClick(new PointerEventData(EventSystem.current));
+			Taps.Click(Field<UnityEngine.UI.Button>(dialog, "yesButton"));
 			Engine.RunFrames(10);
 
 			Assert.True(selected);
