@@ -22,8 +22,8 @@ namespace Galvezo.Tests
 
 		public static void Start()
 		{
-			Problems.Clear();
 			Engine.Reset();
+			Problems.Clear();	// after the reset: what an earlier test's objects log as they are destroyed is not this test's
 			Engine.FixedDeltaTime = 0f;
 			// The reset stopped the asset-bundle loader's download coroutine; a new process would start without one.
 			Galvezo.Asset.AssetBundle.Loader.Restart();
