@@ -1,8 +1,8 @@
 // The person in front of the screen: what they enter and tap at each step (server address, login button, the
 // first-login dialogs, closing the mission window, a walk in the lobby, or the mission reward, a parcel and the quest select
 // before a battle, an attack in the battle, the result's panels and back to the lobby; as a new player, the character reset
-// and the tutorial, TutorialTaps), called once per frame by the host; and a log line for each window the UI opens, each character and signboard the lobby shows and the
-// battle's steps.
+// and the tutorial, TutorialTaps), called once per frame by the host; and a log line for each window the UI opens, each
+// character and signboard the lobby shows and the battle's steps.
 using System;
 using System.Collections.Generic;
 using Galvezo.UI;

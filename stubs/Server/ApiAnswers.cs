@@ -25,13 +25,13 @@ namespace Galvezo.Server
 
         /// <summary>Each player's tutorial checkpoints, the last of which /login answers: a player with none here has finished the
         /// tutorial; /debug_delete_account makes the account's player new (Started), and the request by which the client records the
-        /// next checkpoint (TutorialSteps), sent as the player of the last /login, moves it on.</summary>
+        /// next checkpoint (s_TutorialSteps), sent as the player of the last /login, moves it on.</summary>
         static readonly Dictionary<int, List<TutorialProgress>> s_Tutorials = new Dictionary<int, List<TutorialProgress>>();
         static int s_LoggedIn = PlayerId;
 
         /// <summary>The request that records the checkpoint after each: the introduction skit finished, the tutorial battle's result,
         /// the second skit finished, the gasha cast, the team saved, the first quest joined.</summary>
-        static readonly Dictionary<TutorialProgress, string> TutorialSteps = new Dictionary<TutorialProgress, string>
+        static readonly Dictionary<TutorialProgress, string> s_TutorialSteps = new Dictionary<TutorialProgress, string>
         {
             { TutorialProgress.Started, "/finish_skit_quest" },
             { TutorialProgress.FirstSkitFinished, "/get_quest_result" },
@@ -412,7 +412,7 @@ namespace Galvezo.Server
             {
                 List<TutorialProgress> checkpoints;
                 string step;
-                if (!s_Tutorials.TryGetValue(s_LoggedIn, out checkpoints) || !TutorialSteps.TryGetValue(checkpoints.Last(), out step) || step != path) return;
+                if (!s_Tutorials.TryGetValue(s_LoggedIn, out checkpoints) || !s_TutorialSteps.TryGetValue(checkpoints.Last(), out step) || step != path) return;
                 checkpoints.Add(checkpoints.Last() + 1);
                 Console.WriteLine("[api] player " + s_LoggedIn + ": tutorial checkpoint " + checkpoints.Last() + " (" + path + ")");
             }

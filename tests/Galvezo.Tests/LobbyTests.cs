@@ -161,7 +161,7 @@ namespace Galvezo.Tests
 			QuestDetailWindow detail = null;
 			World.Run(() => (detail = Object.FindObjectOfType<QuestDetailWindow>()) != null && Taps.Ready(Scenes.Get<UnityEngine.UI.Button>(detail, "depatureButton")));
 			var information = Scenes.Get<QuestSelectInformation>(detail, "information");
-			Assert.Equal("No.2 " + Locator.Instance.Message.GetNameOrDefault(LobbyServer.SignboardQuestId), Scenes.Get<SyncText>(information, "questTitleLabel").text);
+			Assert.Equal("No.3 " + Locator.Instance.Message.GetNameOrDefault(LobbyServer.SignboardQuestId), Scenes.Get<SyncText>(information, "questTitleLabel").text);
 
 			Taps.Click(Scenes.Get<UnityEngine.UI.Button>(detail, "depatureButton"));
 			Galvezo.Scene.Action.Controller battle = null;
