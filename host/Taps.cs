@@ -1,8 +1,8 @@
 // The person in front of the screen: what they enter and tap at each step (server address, login button, the
 // first-login dialogs, closing the mission window, a walk in the lobby, or the mission reward, a parcel and the quest select
-// before a battle, an attack in the battle, the result's panels and back to the lobby), called once
-// per frame by the host; and a log line for each window the UI opens, each character and signboard the lobby shows and the
-// battle's steps.
+// before a battle, an attack in the battle, the result's panels and back to the lobby; as a new player, the character reset
+// and the tutorial, TutorialTaps), called once per frame by the host; and a log line for each window the UI opens, each
+// character and signboard the lobby shows and the battle's steps.
 using System;
 using System.Collections.Generic;
 using Galvezo.UI;
@@ -37,6 +37,9 @@ namespace Galvezo.Host
 
         /// <summary>Whether ServerSelect goes to the map viewer instead of logging in.</summary>
         public static bool MapViewer;
+
+        /// <summary>Whether the person starts anew at ServerSelect ("reset the character" on) and plays the tutorial.</summary>
+        public static bool NewPlayer;
 
         /// <summary>Whether the run's last step has shown: back in the lobby (faded in) from the battle's result, or the viewer's cut-in played (ViewerTaps).</summary>
         public static bool Done;
@@ -79,7 +82,9 @@ namespace Galvezo.Host
             Quest = null;
             Walk = false;
             MapViewer = false;
+            NewPlayer = false;
             ViewerTaps.Reset();
+            TutorialTaps.Reset();
             Done = false;
         }
 
@@ -124,6 +129,8 @@ namespace Galvezo.Host
                 notes.Confirm();
                 return;
             }
+
+            if (NewPlayer && TutorialTaps.Step()) return;
 
             var mission = Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>();
             if (Quest == null && mission != null && Ready(Scenes.Get<Galvezo.UI.Button>(mission, "closeButton")) && Once(mission))
@@ -333,7 +340,8 @@ namespace Galvezo.Host
                 development.TransitionMapViewer();
                 return;
             }
-            Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + "; login");
+            Scenes.Get<UnityEngine.UI.Toggle>(development, "dataReset").isOn = NewPlayer;
+            Debug.Log("[Host] entered server address " + settings.Host + " api " + settings.Api + " assets " + settings.Assets + " cache " + settings.Cache + (NewPlayer ? "; reset the character" : "") + "; login");
             development.Login();
         }
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
+using System.Reflection;
 using Galvezo.DebugCommand;
 using Galvezo.Host;
 using Galvezo.Models.Tutorial;
@@ -10,9 +10,6 @@ using Galvezo.Server;
 using Galvezo.Tutorial.Counter;
 using Galvezo.Tutorial.UI.Telop;
 using Galvezo.UI;
-using Galvezo.UI.Dialog;
-using Galvezo.UI.Skit;
-using Galvezo.Utility;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -145,51 +142,43 @@ namespace Galvezo.Tests
 			}
 		}
 
+		// A new player as a person starts anew: a new device, server select with "reset the character" on, then the run's person
+		// plays the tutorial through to the normal lobby after the first quest; the device given back after (the other tests play
+		// account 1001).
 		[Fact]
-		public void LoginWithTheTutorialUnfinishedPlaysTheIntroductionSkitThenTheTutorialBattle()
+		public void ANewPlayerPlaysTheTutorialThroughToTheNormalLobby()
 		{
 			World.Start();
 			Taps.Reset();
-			ApiAnswers.LoginTutorialProgress = TutorialProgress.Started.ToString();
+			Taps.NewPlayer = true;
+			var device = (QuateMex.Impl.LinkAuthBridge)typeof(QuateMex.Impl.LinkWrapper).GetField("authBridge", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			var token = device.GetLinkDeviceToken();
+			device.SetLinkDeviceToken(null);
 			try
 			{
-				var finished = ApiServer.LastRequest("/finish_skit_quest");	// the stand-in keeps the last one of an earlier test's skit quest
-				Program.Boot();
-				Engine.SceneBuilder = name =>
+				Build.FreshInstall();
+				Program.Boot(true);
+				World.Run(() => { Taps.Step(); return Taps.Done; }, 300f);
+
+				var player = Models.Player.Player.Instance;
+				Assert.Equal(new[]
 				{
-					Scenes.Build(name);
-					if (name == "Action") new GameObject("ActionPrefabHolder").AddComponent<PrefabHolder>();
-				};
-				SkitMainWindow window = null;
-				World.Run(() =>
-				{
-					Taps.Step();
-					window = Object.FindObjectOfType<SkitMainWindow>();
-					return window != null && SkitTests.NextIconShown(window);
-				}, 90f);
-
-				Assert.False(TutorialSettingHoler.CheckWhetherItPassedCheckPoint(TutorialProgress.FirstSkitFinished));
-				Assert.True(Models.Player.Player.Instance.IsTutorial);
-				Assert.True(Controller.Instance.IgnoreBackKey);
-				Assert.Same(finished, ApiServer.LastRequest("/finish_skit_quest"));
-
-				// Skip the skit (yes in the skip dialog): the quest of the skit is finished and the tutorial battle loads.
-				Taps.Click(Scenes.Get<Galvezo.UI.Button>(window, "skipButton"));
-				CommonDialog dialog = null;
-				World.Run(() => (dialog = Object.FindObjectOfType<CommonDialog>()) != null && Taps.Ready(Scenes.Get<UnityEngine.UI.Button>(dialog, "yesButton")));
-				Taps.Click(Scenes.Get<UnityEngine.UI.Button>(dialog, "yesButton"));
-				World.Run(() => Engine.LoadedScenes.Contains("Action"), 30f);
-
-				Assert.NotSame(finished, ApiServer.LastRequest("/finish_skit_quest"));
-				Assert.Equal(TutorialSettingHoler.IntroductionSkitQuestId.Value, ((FinishSkitQuestRequest)ApiServer.LastRequest("/finish_skit_quest")).QuestId);
-				Assert.Equal(TutorialProgress.FirstSkitFinished, TutorialSettingHoler.GetLatestCheckPoint());
-				Assert.Equal(TutorialSettingHoler.TutorialBattleQuestId, SceneShared.Instance.Get<SolteRex.QuestID>(SceneSharedKey.SelectingQuestID));
-				// The first tutorial still to play is the one of the battle result.
-				Assert.Equal("Tutorial_001_BattleResult", TutorialSettingHoler.GetPlayableTutorialDataList().First().tutorialId);
+					TutorialProgress.Started, TutorialProgress.FirstSkitFinished, TutorialProgress.TutorialBattleFinished, TutorialProgress.SecondSkitFinished,
+					TutorialProgress.GashaCasted, TutorialProgress.TeamUpdateFinished, TutorialProgress.Finished,
+				}, ApiAnswers.TutorialCheckpoints(player.PlayerID));
+				Assert.Equal(TutorialProgress.Finished, TutorialSettingHoler.GetLatestCheckPoint());
+				Assert.False(player.IsTutorial);
+				Assert.Equal(TutorialTaps.PlayerName, ((ChangeAccountNameRequest)ApiServer.LastRequest("/change_account_name")).Name);
+				Assert.Equal(TutorialTaps.PlayerName, player.PlayerName.Value);
+				Assert.Equal("Quest_Sto_N_002_B_001", ((JoinStageRequest)ApiServer.LastRequest("/join_stage")).QuestId);
+				Assert.NotNull(Object.FindObjectOfType<HeaderMenu>());	// shown once the tutorial is over
+				Assert.Empty(World.Problems);
 			}
 			finally
 			{
-				ApiAnswers.LoginTutorialProgress = TutorialProgress.Finished.ToString();
+				device.SetLinkDeviceToken(token);
+				QuateMex.LinkAuth.ClearLinkSessionToken();
+				Taps.Reset();
 			}
 		}
 
