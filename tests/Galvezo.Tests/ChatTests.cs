@@ -20,26 +20,6 @@ namespace Galvezo.Tests
 			return Scenes.Get<T>(target, name);
 		}
 
-		// A tap once the button can take it (shown and interactable).
-		static void Click(Component button)
-		{
-			var target = button.GetComponent<UnityEngine.UI.Button>();
-			World.Run(() => Taps.Ready(target));
-			Taps.Click(target);
-		}
-
-		static void Click(Component window, string path)
-		{
-			Click(window.transform.Find(path));
-		}
-
-		static T Opened<T>() where T : Galvezo.UI.Window
-		{
-			T window = null;
-			World.Run(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
-			return window;
-		}
-
 		// The host's Lobby with the chat connected and the lobby's area room current; its chat footer.
 		static ChatFooter Lobby()
 		{
@@ -61,11 +41,11 @@ namespace Galvezo.Tests
 			chat.onRecvMessage += (speaker, text, ng) => said.Add(speaker + ":" + text);
 			chat.onRecvStamp += (speaker, stamp) => stamps.Add(stamp);
 			Taps.Type(Field<UnityEngine.UI.InputField>(footer, "inputField"), "こんにちは");
-			Click(Field<UnityEngine.UI.Button>(footer, "sendButton"));
-			Click(Field<UnityEngine.UI.Button>(footer, "stampButton"));
-			var items = Field<UnityEngine.UI.ScrollRect>(Opened<StampWindow>(), "scrollRect").content.GetComponentsInChildren<StampItem>();
+			World.Click(Field<UnityEngine.UI.Button>(footer, "sendButton"));
+			World.Click(Field<UnityEngine.UI.Button>(footer, "stampButton"));
+			var items = Field<UnityEngine.UI.ScrollRect>(World.Opened<StampWindow>(), "scrollRect").content.GetComponentsInChildren<StampItem>();
 			Assert.Equal(Galvezo.Asset.IconLoader.NormalStamp.Length, items.Length);
-			Click(Field<UnityEngine.UI.Button>(items[0], "button"));
+			World.Click(Field<UnityEngine.UI.Button>(items[0], "button"));
 			World.Run(() => said.Count == 1 && stamps.Count == 1 && UnityEngine.Object.FindObjectOfType<StampWindow>() == null);
 
 			Assert.Equal(ApiAnswers.PlayerId + ":こんにちは", said[0]);
@@ -84,42 +64,42 @@ namespace Galvezo.Tests
 		public void TheRoomListCreatesAGroupWithoutNgWordsThenItsSettingsRenameItListItsMembersAndTakeItOffTheList()
 		{
 			var footer = Lobby();
-			Click(Field<UnityEngine.UI.Button>(footer, "roomListButton"));
-			var list = Opened<ChatRoomList>();
+			World.Click(Field<UnityEngine.UI.Button>(footer, "roomListButton"));
+			var list = World.Opened<ChatRoomList>();
 			Func<string[]> rooms = () => list.GetComponentsInChildren<ChatRoomItem>().Select(x => Field<UnityEngine.UI.Text>(x, "roomTitle").text).ToArray();
 			Assert.Equal(new[] { LobbyServer.ChatRoom }, rooms());
 
 			// "バカ" is an NG word of the master data: the error dialog shows, nothing is sent and the window stays open.
-			Click(list, "button_add");
-			var create = Opened<ChatRoomCreate>();
+			World.Click(list, "button_add");
+			var create = World.Opened<ChatRoomCreate>();
 			Taps.Type(Field<UnityEngine.UI.InputField>(create, "inputField"), "バカの部屋");
-			Click(create, "button_departure");
-			var error = Opened<Galvezo.UI.Dialog.CommonDialog>();
+			World.Click(create, "button_departure");
+			var error = World.Opened<Galvezo.UI.Dialog.CommonDialog>();
 			Assert.Equal("Msg_Chat_0280", Field<Galvezo.UI.SyncText>(error, "bodyText").text);
-			Click(Field<UnityEngine.UI.Button>(error, "closeButton"));
+			World.Click(Field<UnityEngine.UI.Button>(error, "closeButton"));
 			Assert.NotEqual("バカの部屋", (ApiServer.LastRequest("/create_chat_group") as CreateChatGroupRequest)?.Name);
 			Assert.True(create);
 			Taps.Type(Field<UnityEngine.UI.InputField>(create, "inputField"), "雑談");
-			Click(create, "button_departure");
+			World.Click(create, "button_departure");
 			World.Run(() => rooms().Contains("雑談"));
 			Assert.Equal("雑談", ((CreateChatGroupRequest)ApiServer.LastRequest("/create_chat_group")).Name);
 			Assert.Equal(new[] { LobbyServer.ChatRoom, "雑談" }, rooms());
 
 			// The group chosen, its settings: its info renames it.
 			var group = list.GetComponentsInChildren<ChatRoomItem>()[1];
-			Click(group);
-			Click(Field<GameObject>(group, "configButton").transform);
-			var setting = Opened<ChatRoomSetting>();
-			Click(setting, "Panel/button_info");
-			var edit = Opened<ChatRoomCreate>();
+			World.Click(group);
+			World.Click(Field<GameObject>(group, "configButton").transform);
+			var setting = World.Opened<ChatRoomSetting>();
+			World.Click(setting, "Panel/button_info");
+			var edit = World.Opened<ChatRoomCreate>();
 			Taps.Type(Field<UnityEngine.UI.InputField>(edit, "inputField"), "クエスト");
-			Click(edit, "button_departure");
+			World.Click(edit, "button_departure");
 			World.Run(() => rooms().Contains("クエスト"));
 			Assert.Equal("クエスト", Field<UnityEngine.UI.Text>(setting, "roomName").text);
 
 			// Its members: the own player.
-			Click(setting, "Panel/button_member");
-			var memberList = Opened<MemberList>();
+			World.Click(setting, "Panel/button_member");
+			var memberList = World.Opened<MemberList>();
 			var members = Field<UnityEngine.UI.ScrollRect>(memberList, "scrollView").content;
 			World.Run(() => members.childCount > 0);
 			Assert.Equal(new[] { ApiAnswers.PlayerName }, members.GetComponentsInChildren<MemberListItem>().Select(x => Field<UnityEngine.UI.Text>(x, "nameText").text));
@@ -127,8 +107,8 @@ namespace Galvezo.Tests
 
 			// Its leader leaves it by deleting it (the leave button is for the other members).
 			Assert.False(setting.transform.Find("Panel/button_leave").GetComponent<UnityEngine.UI.Button>().interactable);
-			Click(setting, "Panel/button_delete");
-			Click(Opened<ChatCommonConfirm>(), "button_departure");
+			World.Click(setting, "Panel/button_delete");
+			World.Click(World.Opened<ChatCommonConfirm>(), "button_departure");
 			World.Run(() => !rooms().Contains("クエスト"));
 			Assert.Equal(new[] { LobbyServer.ChatRoom }, rooms());
 			Assert.Equal(ApiAnswers.ChatGroupId, ((DeleteChatGroupRequest)ApiServer.LastRequest("/delete_chat_group")).ChatGroupId);

@@ -28,15 +28,7 @@ namespace Galvezo.Tests
 			World.EnterLobby();
 			var footer = Controller.Instance.GetFooter();
 			foreach (var button in buttons) Get<UnityEngine.UI.Toggle>(footer, button).isOn = true;
-			return Opened<T>();
-		}
-
-		/// <summary>The window of a type once it has opened.</summary>
-		static T Opened<T>() where T : Component
-		{
-			T window = null;
-			World.Run(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
-			return window;
+			return World.Opened<T>();
 		}
 
 		public void Dispose()
@@ -244,23 +236,23 @@ namespace Galvezo.Tests
 			var window = Open<DeckWindow>("charaButton", "organizationButton");
 			World.Run(() => Get<Deck>(window, "currentDeck") != null && !window.IsMoving);
 			var slot = Get<List<DeckCharacter>>(Get<Deck>(window, "currentDeck"), "characters")[0];
-			MenuTests.Click(slot, "OnSelect");
-			var list = Opened<DeckCharacterList>();
+			World.Click(slot, "OnSelect");
+			var list = World.Opened<DeckCharacterList>();
 			Func<string, Button> character = id => Get<IconImage>(list.GetComponentsInChildren<Icon.CharacterIcon>().First(x => Get<string>(x, "characterId") == id), "iconBackGround").GetComponent<Button>();
 			World.Run(() => list.GetComponentsInChildren<Icon.CharacterIcon>().Length == 2);
 			Engine.RunFrames(2);
 			character("2").onLongTap.Invoke();
-			Click(Opened<CharacterDetail>().transform.Find("Button_Common@button").GetComponent<Button>());
+			Click(World.Opened<CharacterDetail>().transform.Find("Button_Common@button").GetComponent<Button>());
 			var bar = list.GetComponent<CharacterListDecoration>();
 			Click(bar, "sortButton");
-			Click(Get<Transform>(Opened<SortWindow>(), "contentRoot").GetChild(1).GetComponent<Button>());
+			Click(Get<Transform>(World.Opened<SortWindow>(), "contentRoot").GetChild(1).GetComponent<Button>());
 			Click(bar, "filterButton");
-			Click(Opened<FilterDialog>(), "okButton");
+			Click(World.Opened<FilterDialog>(), "okButton");
 			Click(character("2"));
 			World.Run(() => !list);
 
-			MenuTests.Click(slot, "OnSelectSkillCard");
-			var equipment = Opened<SkillCardEquipmentWindow>();
+			World.Click(slot, "OnSelectSkillCard");
+			var equipment = World.Opened<SkillCardEquipmentWindow>();
 			World.Run(() => equipment.GetComponentsInChildren<Icon.SkillCardIcon>().Any(x => x.Id == "c1"));
 			Click(Get<IconImage>(equipment.GetComponentsInChildren<Icon.SkillCardIcon>().First(x => x.Id == "c1"), "frameImage").GetComponent<Button>());
 			Click(equipment.transform.Find("button_decision_ok").GetComponent<Button>());

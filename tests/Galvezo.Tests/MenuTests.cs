@@ -22,28 +22,7 @@ namespace Galvezo.Tests
 		{
 			World.EnterLobby();
 			Scenes.Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "menuButton").isOn = true;
-			return Opened<MenuWindow>();
-		}
-
-		// The window once it has opened.
-		internal static T Opened<T>() where T : Window
-		{
-			T window = null;
-			World.Run(() => (window = Object.FindObjectOfType<T>()) != null);
-			return window;
-		}
-
-		// A tap once the button can take it (shown, and its window's popup animation over).
-		static void Click(Button button)
-		{
-			World.Run(() => Taps.Ready(button));
-			Taps.Click(button);
-		}
-
-		// A tap on the window's button that calls its method (named for it).
-		internal static void Click(Component window, string method)
-		{
-			Click(window.transform.Find(method).GetComponent<Button>());
+			return World.Opened<MenuWindow>();
 		}
 
 		// The web view the window shows once it is open, and its URL.
@@ -61,23 +40,23 @@ namespace Galvezo.Tests
 		{
 			var menu = Menu();
 
-			Click(menu, "OnClickPlayerInfo");
-			var profile = Opened<OwnPlayerProfile>();
+			World.Click(menu, "OnClickPlayerInfo");
+			var profile = World.Opened<OwnPlayerProfile>();
 			Assert.Equal(ApiAnswers.PlayerName, Scenes.Get<Text>(profile, "nameLabel").text);
 			Assert.Equal("ID: " + ApiAnswers.PlayerCode, Scenes.Get<SyncText>(profile, "idLabel").text);
-			Click(profile.transform.Find("Common_PopWindowBg/Button_Common@button").GetComponent<Button>());
+			World.Click(profile.transform.Find("Common_PopWindowBg/Button_Common@button").GetComponent<Button>());
 			World.Run(() => profile == null);
 
 			var urls = Resources.Load<UrlConfig>("UrlConfig").urlSettings;
-			Click(menu, "OnClickHelp");
-			Assert.Equal(urls.Single(u => u.type == UrlType.Help).url, ShownUrl(Opened<WebViewWindow>()));
-			Click(menu, "OnClickContact");
-			Assert.Equal(urls.Single(u => u.type == UrlType.Faq).url, ShownUrl(Opened<WebViewWindow>()));
+			World.Click(menu, "OnClickHelp");
+			Assert.Equal(urls.Single(u => u.type == UrlType.Help).url, ShownUrl(World.Opened<WebViewWindow>()));
+			World.Click(menu, "OnClickContact");
+			Assert.Equal(urls.Single(u => u.type == UrlType.Faq).url, ShownUrl(World.Opened<WebViewWindow>()));
 
-			Click(menu, "OnClickOther");
-			var other = Opened<SupportOthersWindow>();
-			Click(Scenes.Get<Button>(other, "balanceButton"));
-			Assert.Equal("0", Scenes.Get<SyncText>(Opened<Galvezo.UI.Purchase.GStoneDetail>(), "totalGStoneText").text);
+			World.Click(menu, "OnClickOther");
+			var other = World.Opened<SupportOthersWindow>();
+			World.Click(Scenes.Get<Button>(other, "balanceButton"));
+			Assert.Equal("0", Scenes.Get<SyncText>(World.Opened<Galvezo.UI.Purchase.GStoneDetail>(), "totalGStoneText").text);
 
 			Assert.Empty(World.Problems);
 		}
@@ -86,21 +65,21 @@ namespace Galvezo.Tests
 		public void AccountBackupRegistersATypedPasswordWithTheLinkServerAndRefusesAnEmptyOne()
 		{
 			var menu = Menu();
-			Click(menu, "OnClickSuccession");
-			Click(Opened<AccountBackupCaution>(), "OnClickOK");
-			var input = Opened<InputAccountPassword>();
+			World.Click(menu, "OnClickSuccession");
+			World.Click(World.Opened<AccountBackupCaution>(), "OnClickOK");
+			var input = World.Opened<InputAccountPassword>();
 			var field = Scenes.Get<Text>(input, "passwordText").GetComponent<UnityEngine.UI.InputField>();
 
-			Click(input, "OnDecided");
-			var refused = Opened<Galvezo.UI.Dialog.CommonDialog>();
+			World.Click(input, "OnDecided");
+			var refused = World.Opened<Galvezo.UI.Dialog.CommonDialog>();
 			Assert.Equal(WindowType.DialogError, refused.WindowType);
 			Assert.Equal("Msg_Common_2710", Scenes.Get<SyncText>(refused, "bodyText").text);
-			Click(Scenes.Get<Button>(refused, "closeButton"));
+			World.Click(Scenes.Get<Button>(refused, "closeButton"));
 			World.Run(() => refused == null);
 
 			Taps.Type(field, "secret42");
-			Click(input, "OnDecided");
-			var registered = Opened<RegisteredAccountBackup>();
+			World.Click(input, "OnDecided");
+			var registered = World.Opened<RegisteredAccountBackup>();
 			Assert.True(input == null);
 			Assert.Equal("secret42", Scenes.Get<Text>(registered, "userPasswordText").text);
 			var generated = Scenes.Get<Text>(registered, "generatedPasswordText").text;

@@ -74,11 +74,11 @@ namespace Galvezo.Tests
 			try
 			{
 				World.EnterLobby();
-				MenuTests.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
-				var age = MenuTests.Opened<PurchaseAgeChecking>();
+				World.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
+				var age = World.Opened<PurchaseAgeChecking>();
 				foreach (var field in new[] { "yearText", "monthText", "dayText" })
 					Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
-				MenuTests.Click(age, "CompleteAgeInputting");
+				World.Click(age, "CompleteAgeInputting");
 				test();
 			}
 			finally
@@ -93,14 +93,14 @@ namespace Galvezo.Tests
 		{
 			PurchaseBornIn(1990, () =>
 			{
-				var purchase = MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+				var purchase = World.Opened<Galvezo.UI.Purchase.Purchase>();
 				var products = Scenes.Get<ScrollRect>(purchase, "scrollView").content.GetComponentsInChildren<PurchaseProduct>();
 				Assert.Equal(new[] { "standin.gstone.100", "standin.gstone.500" }, products.Select(p => Scenes.Get<SyncText>(p, "productName").text));
-				MenuTests.Click(purchase, "OpenPurchaseHistory");
-				MenuTests.Opened<PurchaseHistory>().CloseWindow();
+				World.Click(purchase, "OpenPurchaseHistory");
+				World.Opened<PurchaseHistory>().CloseWindow();
 
-				MenuTests.Click(products[0], "BuyProduct");
-				var refused = MenuTests.Opened<CommonDialog>();
+				World.Click(products[0], "BuyProduct");
+				var refused = World.Opened<CommonDialog>();
 				Assert.Equal("購入を完了することができません", Scenes.Get<SyncText>(refused, "bodyText").text);
 				Assert.Equal(0, Models.Player.Player.Instance.BagInformation.GStone.Paid);
 
@@ -119,8 +119,8 @@ namespace Galvezo.Tests
 		{
 			PurchaseBornIn(System.DateTime.Today.Year - 10, () =>
 			{
-				MenuTests.Click(MenuTests.Opened<PurchaseParentalConsenting>(), "ConsentWithParent");
-				MenuTests.Opened<Galvezo.UI.Purchase.Purchase>();
+				World.Click(World.Opened<PurchaseParentalConsenting>(), "ConsentWithParent");
+				World.Opened<Galvezo.UI.Purchase.Purchase>();
 				Assert.Empty(World.Problems);
 			});
 		}

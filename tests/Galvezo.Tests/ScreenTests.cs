@@ -47,26 +47,12 @@ namespace Galvezo.Tests
 			return Scenes.Get<T>(target, name);
 		}
 
-		// A tap once the button can take it (shown, and its window's popup animation over).
-		static void Click(Button button)
-		{
-			World.Run(() => Taps.Ready(button));
-			Taps.Click(button);
-		}
-
-		static T Opened<T>() where T : Window
-		{
-			T window = null;
-			World.Run(() => (window = UnityEngine.Object.FindObjectOfType<T>()) != null);
-			return window;
-		}
-
 		[Fact]
 		public void MissionWindowListsTheProgressesAndReceivesAReward()
 		{
 			var header = Lobby();
 			header.OnClickMission();
-			var mission = Opened<MissionWindow>();
+			var mission = World.Opened<MissionWindow>();
 			var daily = Field<UnityEngine.UI.ScrollRect>(mission, "dailyView");
 			World.Run(() => daily.content.childCount > 0);
 
@@ -78,10 +64,10 @@ namespace Galvezo.Tests
 
 			var receive = Field<Button>(item, "recieveButton");
 			Assert.True(receive.gameObject.activeSelf);
-			Click(receive);
+			World.Click(receive);
 			World.Run(() => ApiServer.LastRequest("/receive_mission_rewards") != null);
 			Assert.Equal(new[] { "Mission_Daily_Login" }, ((ReceiveMissionRewardsRequest)ApiServer.LastRequest("/receive_mission_rewards")).MissionIds);
-			Opened<ReceiveRewardPopup>();
+			World.Opened<ReceiveRewardPopup>();
 			Assert.Equal(0, daily.content.childCount);
 			Assert.False(Field<GameObject>(header, "missionCountBadge").activeSelf);
 		}
@@ -91,7 +77,7 @@ namespace Galvezo.Tests
 		{
 			var header = Lobby();
 			header.OnClickPost();
-			var post = Opened<ParcelList>();
+			var post = World.Opened<ParcelList>();
 			var button = Field<Transform>(post, "contentRoot").GetComponentsInChildren<ParcelButton>(true)[0];
 			World.Run(() => button.gameObject.activeSelf);
 
@@ -100,13 +86,13 @@ namespace Galvezo.Tests
 			Assert.Equal("1", Field<SyncText>(header, "parcelCountText").text);
 			Assert.True(Field<Button>(post, "receiveAllButton").interactable);
 
-			Click(button.GetComponent<Button>());
-			var detail = Opened<ParcelDetail>();
+			World.Click(button.GetComponent<Button>());
+			var detail = World.Opened<ParcelDetail>();
 			Assert.Equal(ApiAnswers.ParcelId, ((ReadParcelRequest)ApiServer.LastRequest("/read_parcel")).Id);
 			Assert.Equal("メンテナンスのお詫びです。", Field<SyncText>(detail, "message").text);
 			Assert.False(Field<BooleanMultiSpriteImage>(button, "notification").Flag);
 
-			Click(Field<Button>(detail, "receiveButton"));
+			World.Click(Field<Button>(detail, "receiveButton"));
 			World.Run(() => Field<SyncText>(post, "emptyMessage").gameObject.activeSelf);
 			Assert.Equal(ApiAnswers.ParcelId, ((ReceiveParcelRequest)ApiServer.LastRequest("/receive_parcel")).Id);
 			Assert.False(button.gameObject.activeSelf);
@@ -120,13 +106,13 @@ namespace Galvezo.Tests
 			var header = Lobby();
 			ApiServer.FailNext("/get_mission_progresses", "service_unavailable");
 			header.OnClickMission();
-			var dialog = Opened<Galvezo.UI.Dialog.CommonDialog>();
+			var dialog = World.Opened<Galvezo.UI.Dialog.CommonDialog>();
 
 			Assert.Equal(WindowType.DialogError, dialog.WindowType);
 			Assert.Equal(Locator.Instance.Message.GetOrDefault(new MessageId("Msg_Common_4190")), Field<SyncText>(dialog, "bodyText").text);
 			Assert.Equal(0, Field<UnityEngine.UI.ScrollRect>(UnityEngine.Object.FindObjectOfType<MissionWindow>(), "dailyView").content.childCount);
 
-			Click(Field<Button>(dialog, "closeButton"));
+			World.Click(Field<Button>(dialog, "closeButton"));
 			World.Run(() => dialog == null);
 		}
 
@@ -141,14 +127,14 @@ namespace Galvezo.Tests
 			var last = new LastPlayedQuest { dateTime = 1, chapterId = "Chapter_Sto_N_001", questId = "Quest_Sto_N_001_S_001", beforeClearCount = 1 };
 			ClientSaveData.SetData(ClientSaveDataKey.LastPlayedQuests, new LastPlayedQuests { quests = new List<LastPlayedQuest> { last } });
 			Scenes.Get<UnityEngine.UI.Toggle>(Controller.Instance.GetFooter(), "questButton").isOn = true;	// the footer's quest button
-			var root = Opened<QuestSelectRootWindow>();
-			var category = Opened<QuestCategoryWindow>();
+			var root = World.Opened<QuestSelectRootWindow>();
+			var category = World.Opened<QuestCategoryWindow>();
 			World.Run(() => Field<List<ResponseTeam>>(root, "teams") != null);
-			Click(category.transform.Find("Quest_Title_Area/Quest_Title_Main").GetComponent<Button>());
-			var chapters = Opened<QuestChapterSelectWindow>();
+			World.Click(category.transform.Find("Quest_Title_Area/Quest_Title_Main").GetComponent<Button>());
+			var chapters = World.Opened<QuestChapterSelectWindow>();
 			var chapter = Field<UnityEngine.UI.ScrollRect>(chapters, "scrollRect").content.GetComponentsInChildren<QuestChapterItem>().First();
-			Click(chapter.GetComponent<Button>());
-			var select = Opened<QuestSelectWindow>();
+			World.Click(chapter.GetComponent<Button>());
+			var select = World.Opened<QuestSelectWindow>();
 
 			// The chapter's quests in order (two skits, then a battle), released, the last played one selected; the team from /get_teams.
 			var cells = select.GetComponentsInChildren<QuestScrollViewCell>().OrderBy(c => ((IScrollViewCell)c).DataIndex).ToArray();
@@ -160,17 +146,17 @@ namespace Galvezo.Tests
 
 			var battle = Field<Component>(select, "battleInfo");
 			var skit = Field<Component>(select, "skitInfo");
-			Click(cells[0].GetComponent<Button>());
+			World.Click(cells[0].GetComponent<Button>());
 			World.Run(() => skit.gameObject.activeSelf);
 			Assert.False(battle.gameObject.activeSelf);
 
-			Click(cells[2].GetComponent<Button>());
+			World.Click(cells[2].GetComponent<Button>());
 			World.Run(() => battle.gameObject.activeSelf);
 			Assert.False(skit.gameObject.activeSelf);
 			Assert.Equal("1000", Field<SyncText>(battle, "recommendedCombatPowerLabel").text);
 			Assert.Equal("No.3 " + Locator.Instance.Message.GetNameOrDefault("Quest_Sto_N_001_B_001"), Field<SyncText>(battle, "questTitleLabel").text);
 
-			Click(select.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<Button>());
+			World.Click(select.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<Button>());
 			World.Run(() => Engine.LoadedScenes.Contains("Action"));
 			Assert.Equal("Quest_Sto_N_001_B_001", SceneShared.Instance.Get<QuestID>(SceneSharedKey.SelectingQuestID).Value);
 			Assert.Empty(World.Problems);	// the chapter's banner served, the team cells made

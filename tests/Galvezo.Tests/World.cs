@@ -57,6 +57,28 @@ namespace Galvezo.Tests
 			return lobby;
 		}
 
+		/// <summary>The window (or part) once it is shown.</summary>
+		public static T Opened<T>() where T : Component
+		{
+			T found = null;
+			Run(() => (found = Object.FindObjectOfType<T>()) != null);
+			return found;
+		}
+
+		/// <summary>A tap on a button (or the button on a part) once it can take it: shown, and its window's popup animation over.</summary>
+		public static void Click(Component part)
+		{
+			var button = part as UnityEngine.UI.Button ?? part.GetComponent<UnityEngine.UI.Button>();
+			Run(() => Galvezo.Host.Taps.Ready(button));
+			Galvezo.Host.Taps.Click(button);
+		}
+
+		/// <summary>A tap on the button at a path under a window (such as the one named for the method its prefab wires it to).</summary>
+		public static void Click(Component window, string path)
+		{
+			Click(window.transform.Find(path));
+		}
+
 		public static void Run(System.Func<bool> done, float seconds = 20f)
 		{
 			Xunit.Assert.True(Engine.RunUntil(done, seconds), "timed out");
