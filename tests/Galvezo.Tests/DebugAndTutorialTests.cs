@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Galvezo.DebugCommand;
 using Galvezo.Host;
 using Galvezo.Models.Tutorial;
@@ -143,41 +142,38 @@ namespace Galvezo.Tests
 		}
 
 		// A new player as a person starts anew: a new device, server select with "reset the character" on, then the run's person
-		// plays the tutorial through to the normal lobby after the first quest; the device given back after (the other tests play
-		// account 1001).
+		// plays the tutorial through to the normal lobby after the first quest.
 		[Fact]
 		public void ANewPlayerPlaysTheTutorialThroughToTheNormalLobby()
 		{
 			World.Start();
 			Taps.Reset();
 			Taps.NewPlayer = true;
-			var device = (QuateMex.Impl.LinkAuthBridge)typeof(QuateMex.Impl.LinkWrapper).GetField("authBridge", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			var token = device.GetLinkDeviceToken();
-			device.SetLinkDeviceToken(null);
 			try
 			{
-				Build.FreshInstall();
-				Program.Boot(true);
-				World.Run(() => { Taps.Step(); return Taps.Done; }, 300f);
-
-				var player = Models.Player.Player.Instance;
-				Assert.Equal(new[]
+				World.OnANewDevice(() =>
 				{
-					TutorialProgress.Started, TutorialProgress.FirstSkitFinished, TutorialProgress.TutorialBattleFinished, TutorialProgress.SecondSkitFinished,
-					TutorialProgress.GashaCasted, TutorialProgress.TeamUpdateFinished, TutorialProgress.Finished,
-				}, ApiAnswers.TutorialCheckpoints(player.PlayerID));
-				Assert.Equal(TutorialProgress.Finished, TutorialSettingHoler.GetLatestCheckPoint());
-				Assert.False(player.IsTutorial);
-				Assert.Equal(TutorialTaps.PlayerName, ((ChangeAccountNameRequest)ApiServer.LastRequest("/change_account_name")).Name);
-				Assert.Equal(TutorialTaps.PlayerName, player.PlayerName.Value);
-				Assert.Equal("Quest_Sto_N_002_B_001", ((JoinStageRequest)ApiServer.LastRequest("/join_stage")).QuestId);
-				Assert.NotNull(Object.FindObjectOfType<HeaderMenu>());	// shown once the tutorial is over
-				Assert.Empty(World.Problems);
+					Build.FreshInstall();
+					Program.Boot(true);
+					World.Run(() => { Taps.Step(); return Taps.Done; }, 300f);
+
+					var player = Models.Player.Player.Instance;
+					Assert.Equal(new[]
+					{
+						TutorialProgress.Started, TutorialProgress.FirstSkitFinished, TutorialProgress.TutorialBattleFinished, TutorialProgress.SecondSkitFinished,
+						TutorialProgress.GashaCasted, TutorialProgress.TeamUpdateFinished, TutorialProgress.Finished,
+					}, ApiAnswers.TutorialCheckpoints(player.PlayerID));
+					Assert.Equal(TutorialProgress.Finished, TutorialSettingHoler.GetLatestCheckPoint());
+					Assert.False(player.IsTutorial);
+					Assert.Equal(TutorialTaps.PlayerName, ((ChangeAccountNameRequest)ApiServer.LastRequest("/change_account_name")).Name);
+					Assert.Equal(TutorialTaps.PlayerName, player.PlayerName.Value);
+					Assert.Equal("Quest_Sto_N_002_B_001", ((JoinStageRequest)ApiServer.LastRequest("/join_stage")).QuestId);
+					Assert.NotNull(Object.FindObjectOfType<HeaderMenu>());	// shown once the tutorial is over
+					Assert.Empty(World.Problems);
+				});
 			}
 			finally
 			{
-				device.SetLinkDeviceToken(token);
-				QuateMex.LinkAuth.ClearLinkSessionToken();
 				Taps.Reset();
 			}
 		}

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Galvezo.Host;
 using Galvezo.Server;
 using Galvezo.UI;
@@ -64,14 +63,11 @@ namespace Galvezo.Tests
 		}
 
 		// On a new device (a new Link account, with no birth date yet), the header's purchase button, then a birth date typed
-		// into the age check and decided; the test, then the device back (the other tests play account 1001).
+		// into the age check and decided; then the test.
 		static void PurchaseBornIn(int year, System.Action test)
 		{
-			StartWithGuide();
-			var device = (QuateMex.Impl.LinkAuthBridge)typeof(QuateMex.Impl.LinkWrapper).GetField("authBridge", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			var token = device.GetLinkDeviceToken();
-			LinkAuth.ClearLinkDeviceToken();
-			try
+			World.Start();
+			World.OnANewDevice(() =>
 			{
 				World.EnterLobby();
 				World.Click(Object.FindObjectOfType<HeaderInformation>(), "OpenPurchaseWindow");
@@ -80,12 +76,7 @@ namespace Galvezo.Tests
 					Taps.Type(Scenes.Get<Text>(age, field).GetComponent<InputField>(), field == "yearText" ? year.ToString() : "1");
 				World.Click(age, "CompleteAgeInputting");
 				test();
-			}
-			finally
-			{
-				device.SetLinkDeviceToken(token);
-				LinkAuth.ClearLinkSessionToken();
-			}
+			});
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 using System.Reflection;
 using Galvezo.Server;
 using Galvezo.Utility.Config;
+using UniRx;
 using UnityEngine;
 
 namespace Galvezo.Tests
@@ -77,6 +78,34 @@ namespace Galvezo.Tests
 		public static void Click(Component window, string path)
 		{
 			Click(window.transform.Find(path));
+		}
+
+		/// <summary>The test on a new device (a new Link account), then the first device back: the other tests play its account, 1001
+		/// (signed in first when no test has yet, so that it is the first account whatever order the tests run in).</summary>
+		public static void OnANewDevice(System.Action test)
+		{
+			var guide = false;
+			new Galvezo.Api.GetSystemGuideRequest().Send().Subscribe(_ => guide = true);	// the Link settings
+			Run(() => guide);
+			var device = (QuateMex.Impl.LinkAuthBridge)typeof(QuateMex.Impl.LinkWrapper).GetField("authBridge", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			if (device.GetLinkDeviceToken() == null)
+			{
+				QuateMex.LinkLoginResult signedIn = null;
+				QuateMex.LinkAuth.LoginToLinkServer((result, session) => signedIn = result);
+				Run(() => signedIn != null);
+			}
+			var token = device.GetLinkDeviceToken();
+			device.SetLinkDeviceToken(null);
+			QuateMex.LinkAuth.ClearLinkSessionToken();
+			try
+			{
+				test();
+			}
+			finally
+			{
+				device.SetLinkDeviceToken(token);
+				QuateMex.LinkAuth.ClearLinkSessionToken();
+			}
 		}
 
 		public static void Run(System.Func<bool> done, float seconds = 20f)
