@@ -34,10 +34,10 @@ namespace Galvezo.Host
         static void BuildChat(PrefabHolder holder)
         {
             AddPrefabs(holder, ChatWindows);
-            var stamps = Get<UnityEngine.UI.ScrollRect>(ChatPrefab(holder, WindowType.StampWindow), "scrollRect");
+            var stamps = Get<UnityEngine.UI.ScrollRect>(Prefab(holder, WindowType.StampWindow), "scrollRect");
             stamps.horizontalScrollbar = Part<UnityEngine.UI.Scrollbar>(stamps.transform, "Scrollbar Horizontal");
 
-            var list = ChatPrefab(holder, WindowType.ChatRoomList);
+            var list = Prefab(holder, WindowType.ChatRoomList);
             Part<UnityEngine.UI.Button>(list.transform, "group_search");
             Part<UnityEngine.UI.Button>(list.transform, "button_add");
             var rooms = Get<UnityEngine.UI.ScrollRect>(list, "scrollView");
@@ -48,14 +48,14 @@ namespace Galvezo.Host
             Set(room, "spriteStates", new List<UnityEngine.UI.SpriteState> { new UnityEngine.UI.SpriteState(), new UnityEngine.UI.SpriteState() });
 
             foreach (var type in new[] { WindowType.ChatRoomCreate, WindowType.ChatMemberAddList, WindowType.ChatCommonConfirm, WindowType.ChatCommonConfirmNegative })
-                LabelledButton(ChatPrefab(holder, type).transform, "button_departure");
+                LabelledButton(Prefab(holder, type).transform, "button_departure");
             foreach (var type in new[] { WindowType.ChatCommonConfirm, WindowType.ChatCommonConfirmNegative })
-                LabelledButton(ChatPrefab(holder, type).transform, "button_cancel");
-            var search = ChatPrefab(holder, WindowType.ChatRoomSearch);
+                LabelledButton(Prefab(holder, type).transform, "button_cancel");
+            var search = Prefab(holder, WindowType.ChatRoomSearch);
             Get<Galvezo.UI.Toggle>(search, "questTab").transform.SetParent(Placeholders.Path(search.transform, "Tabs/Quest"), false);
             Get<Galvezo.UI.Toggle>(search, "chatTab").transform.SetParent(Placeholders.Path(search.transform, "Tabs/Chat"), false);
 
-            var setting = ChatPrefab(holder, WindowType.ChatRoomSetting);
+            var setting = Prefab(holder, WindowType.ChatRoomSetting);
             var calls = new[]
             {
                 new KeyValuePair<string, string>("button_member", "OnClickMemberList"),
@@ -67,23 +67,17 @@ namespace Galvezo.Host
             };
             foreach (var call in calls)
                 Part<MultiFontSyncText>(Part<Galvezo.UI.Button>(setting.transform, "Panel/" + call.Key).transform, "label");
-            var information = ChatPrefab(holder, WindowType.ChatMemberInformation);
+            var information = Prefab(holder, WindowType.ChatMemberInformation);
             foreach (var name in new[] { "button_info", "button_transfer", "button_kick" })
                 Part<Galvezo.UI.Button>(information.transform, "Panel/" + name);
 
-            var members = Get<UnityEngine.UI.ScrollRect>(ChatPrefab(holder, WindowType.MemberList), "scrollView");
+            var members = Get<UnityEngine.UI.ScrollRect>(Prefab(holder, WindowType.MemberList), "scrollView");
             Part<MemberListItem>(members.transform, "Item").gameObject.AddComponent<UnityEngine.UI.Button>();
-            Part<ChatMemberAddItem>(Get<UnityEngine.UI.ScrollRect>(ChatPrefab(holder, WindowType.ChatMemberAddList), "scrollView").content, "Item");
+            Part<ChatMemberAddItem>(Get<UnityEngine.UI.ScrollRect>(Prefab(holder, WindowType.ChatMemberAddList), "scrollView").content, "Item");
 
-            var done = new HashSet<GameObject>();
-            foreach (var type in ChatWindows.Keys) Complete(ChatPrefab(holder, type).gameObject, true, done);
+            Complete(holder, ChatWindows.Keys);
             // added to the prefab (an asset now, so it does not wake up): each clone's call wakes up with its window
             foreach (var call in calls) setting.transform.Find("Panel/" + call.Key).gameObject.AddComponent<OnClickCall>().method = call.Value;
-        }
-
-        static Window ChatPrefab(PrefabHolder holder, WindowType type)
-        {
-            return holder.prefabs.Find(x => x.key == type.ToString()).prefab;
         }
 
         /// <summary>A button at a path with the "label" its code captions.</summary>

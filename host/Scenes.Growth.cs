@@ -63,8 +63,7 @@ namespace Galvezo.Host
             BuildGasha(holder);
             BuildDeck(holder);
             BuildDetails(holder);
-            var done = new HashSet<GameObject>();
-            foreach (var type in GrowthWindows.Keys) Complete(holder.prefabs.First(p => p.key == type.ToString()).prefab.gameObject, true, done);
+            Complete(holder, GrowthWindows.Keys);
         }
 
         /// <summary>The character list (a viewport that shows the icons, an icon tapped on its background),

@@ -27,31 +27,30 @@ namespace Galvezo.Host
         static void BuildTutorial(PrefabHolder holder)
         {
             AddPrefabs(holder, TutorialWindows);
-            var done = new HashSet<GameObject>();
-            foreach (var type in TutorialWindows.Keys) Complete(holder.prefabs.First(p => p.key == type.ToString()).prefab.gameObject, true, done);
-            var skit = Held<Galvezo.UI.Skit.Lobby.LobbySkit>(holder);	// its character and text frames fade (their canvas groups), the text in the frame's "Label"
+            Complete(holder, TutorialWindows.Keys);
+            var skit = Prefab<Galvezo.UI.Skit.Lobby.LobbySkit>(holder);	// its character and text frames fade (their canvas groups), the text in the frame's "Label"
             Get<Component>(skit, "characterPrefab").gameObject.AddComponent<CanvasGroup>();
             var frame = Get<Component>(skit, "textFramePrefab");
             frame.gameObject.AddComponent<CanvasGroup>();
             Part<SyncText>(Get<Component>(frame, "frame").transform, "Label");
 
-            var result = Held<Galvezo.UI.Result.ResultWindow>(holder);
+            var result = Prefab<Galvezo.UI.Result.ResultWindow>(holder);
             if (result != null)
             {
                 Target(result, "nextButton", "button");
                 Target(result, "questSelectButton", "end/button_questlist");
             }
-            var footer = Held<FooterMenu>(holder);
+            var footer = Prefab<FooterMenu>(holder);
             if (footer != null)
             {
                 Group(footer, "BaseButtons", "homeButton home", "charaButton chara", "questButton quest", "gasyaButton gashya", "menuButton menu");
                 Group(footer, "CharacterButtons", "organizationButton organization", "trainingButton training", "sceneButton scene", "pieceButton piece");
             }
-            var category = Held<Galvezo.UI.QuestSelect.QuestCategoryWindow>(holder);
+            var category = Prefab<Galvezo.UI.QuestSelect.QuestCategoryWindow>(holder);
             if (category != null) Rect(category.transform.Find("Quest_Title_Area/Quest_Title_Main"));
-            var select = Held<Galvezo.UI.QuestSelect.QuestSelectWindow>(holder);
+            var select = Prefab<Galvezo.UI.QuestSelect.QuestSelectWindow>(holder);
             if (select != null) Rect(select.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n"));
-            var chapter = Held<Galvezo.UI.QuestSelect.Chapter.QuestChapterSelectWindow>(holder);
+            var chapter = Prefab<Galvezo.UI.QuestSelect.Chapter.QuestChapterSelectWindow>(holder);
             if (chapter != null)
             {
                 Get<Component>(chapter, "scrollRect").name = "ScrollArea";
@@ -59,7 +58,7 @@ namespace Galvezo.Host
                 item.name = "QuestChapterItem";
                 Swap<Galvezo.UI.Button>(item.GetComponent<UnityEngine.UI.Button>());
             }
-            var gasha = Held<Galvezo.UI.Gasha.GashaMainWindow>(holder);
+            var gasha = Prefab<Galvezo.UI.Gasha.GashaMainWindow>(holder);
             if (gasha != null)
             {
                 var view = Target(gasha, "gashaButtonView", "GashaButtonView");
@@ -67,9 +66,9 @@ namespace Galvezo.Host
                 var button = Get<Component>(view, "gashaButtonPrefab");
                 button.name = "GashaButton";
                 Target(button, "tapField", "Button");
-                Target(Held<Galvezo.UI.Gasha.GashaCastDialog>(holder), "castButton", "Button/OKButton");
+                Target(Prefab<Galvezo.UI.Gasha.GashaCastDialog>(holder), "castButton", "Button/OKButton");
             }
-            var deck = Held<Galvezo.UI.Deck.DeckWindow>(holder);
+            var deck = Prefab<Galvezo.UI.Deck.DeckWindow>(holder);
             if (deck != null) Target(deck, "omakaseButton", "Button_Omakase");
         }
 
@@ -77,12 +76,6 @@ namespace Galvezo.Host
         static void BuildTutorialDialog(Galvezo.UI.Dialog.CommonDialog dialog)
         {
             Set(dialog, "yesButton", Swap<Galvezo.UI.Button>((UnityEngine.UI.Selectable)Target(dialog, "yesButton", "Common_window_2/button_common_ok")));
-        }
-
-        /// <summary>The window prefab of a type in a holder, or null.</summary>
-        static T Held<T>(PrefabHolder holder) where T : Window
-        {
-            return (T)holder.prefabs.Select(x => x.prefab).FirstOrDefault(x => x is T);
         }
 
         /// <summary>The part a field holds, moved to a path under its owner (the parents made where missing) and named for it.</summary>
