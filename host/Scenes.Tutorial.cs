@@ -21,8 +21,8 @@ namespace Galvezo.Host
         };
 
         /// <summary>The tutorial's windows in a scene's holder, and the guides' target names on the holder's windows that have them:
-        /// the result's "next" and quest-list buttons, the footer's buttons (sprite-swap toggles, the base ones and the character
-        /// ones each in their group), the quest select's main story and start buttons (with their rects), the chapter list's scroll
+        /// the result's "next" and quest-list buttons, the footer's buttons (sprite-swap toggles, all in one group, so that each
+        /// opens its window again after another footer button), the quest select's main story and start buttons (with their rects), the chapter list's scroll
         /// area and item, the gasha button and the cast dialog's OK, the team's "omakase".</summary>
         static void BuildTutorial(PrefabHolder holder)
         {
@@ -43,8 +43,8 @@ namespace Galvezo.Host
             var footer = Prefab<FooterMenu>(holder);
             if (footer != null)
             {
-                Group(footer, "BaseButtons", "homeButton home", "charaButton chara", "questButton quest", "gasyaButton gashya", "menuButton menu");
-                Group(footer, "CharacterButtons", "organizationButton organization", "trainingButton training", "sceneButton scene", "pieceButton piece");
+                Group(footer, "Buttons", "homeButton home", "charaButton chara", "questButton quest", "gasyaButton gashya", "menuButton menu",
+                    "organizationButton organization", "trainingButton training", "sceneButton scene", "pieceButton piece");
             }
             var category = Prefab<Galvezo.UI.QuestSelect.QuestCategoryWindow>(holder);
             if (category != null) Rect(category.transform.Find("Quest_Title_Area/Quest_Title_Main"));
@@ -94,7 +94,7 @@ namespace Galvezo.Host
             if (!(part is RectTransform)) part.gameObject.AddComponent<RectTransform>();
         }
 
-        /// <summary>The footer's toggles of a group ("field name" each) as the scene has them: sprite-swap toggles (the guides tap
+        /// <summary>The footer's toggles ("field name" each) as the scene has them: sprite-swap toggles (the guides tap
         /// those) named for the guides, in one toggle group.</summary>
         static void Group(FooterMenu footer, string name, params string[] toggles)
         {

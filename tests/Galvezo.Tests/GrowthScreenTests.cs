@@ -54,6 +54,30 @@ namespace Galvezo.Tests
 		}
 
 		[Fact]
+		public void TheFootersCharacterButtonsOpenTheirScreenAgainAfterHome()
+		{
+			World.EnterLobby();
+			var footer = Controller.Instance.GetFooter();
+			Action<string> tap = button => Get<UnityEngine.UI.Toggle>(footer, button).isOn = true;
+			foreach (var button in new[] { "trainingButton", "trainingButton", "organizationButton", "organizationButton" })
+			{
+				tap("charaButton");
+				tap(button);
+				Window window;
+				if (button == "trainingButton") window = World.Opened<StrengtheningWindow>();
+				else
+				{
+					var deck = World.Opened<DeckWindow>();
+					World.Run(() => Get<Deck>(deck, "currentDeck") != null && !deck.IsMoving);
+					window = deck;
+				}
+				tap("homeButton");
+				World.Run(() => !window);
+			}
+			Assert.Empty(World.Problems);
+		}
+
+		[Fact]
 		public void MaterialSelectorKeepsToStockCapAndGold()
 		{
 			World.EnterLobby();
