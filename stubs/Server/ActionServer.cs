@@ -1,12 +1,15 @@
-// Stand-in for the game's action (battle) server: SolteRex.Action messages over CTcpClientMgr frames for the quest the client joined (login, own deck, quest start, one enemy that one hit kills, quest finish).
+// Stand-in for the game's action (battle) server: SolteRex.Action messages over CTcpClientMgr frames for the quest the client joined (login, own deck, quest start, one enemy that a normal attack kills, the enchants a waza's skill lists, quest finish).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Galvezo.Network.Rpc;
 using Newtonsoft.Json.Linq;
 using SolteRex;
 using SolteRex.Action;
 using Boxers = SolteRex.Action.Boxers;
+using EnchantCategory = SolteRex.EnchantCategory;
 
 namespace Galvezo.Server
 {
@@ -29,6 +32,8 @@ namespace Galvezo.Server
         public const int QuestFinishNotificationId = 1357786916;
         public const int CompleteToCalculateQuestResultId = 1480283382;
         public const int ReplyDebugCommandId = 1404027717;
+        public const int ActivateEnchantId = -296949535;
+        public const int InactivateEnchantId = 1362423125;
 
         /// <summary>The map bundle models/map/&lt;MapName&gt; the action LoginResult names.</summary>
         public const string MapName = "stage_00010_10";
@@ -46,6 +51,7 @@ namespace Galvezo.Server
         static readonly object s_Lock = new object();
         static readonly Dictionary<FrameConnection, Stage> s_Stages = new Dictionary<FrameConnection, Stage>();
         static readonly CurrentFrameServer s_Server = new CurrentFrameServer();
+        static int s_EnchantCount;
 
         internal static FrameServer Start(ServerSettings settings)
         {
@@ -78,7 +84,8 @@ namespace Galvezo.Server
             else if (stage == null) return;
             else if (messageId == MyCharacterId) SyncMyCharacter(connection);
             else if (messageId == LoadCompleteNotificationId) StartQuest(connection, stage);
-            else if (messageId == PlayerAttackId || messageId == PlayerWazaId) Attack(connection, stage);
+            else if (messageId == PlayerAttackId) Attack(connection, stage);
+            else if (messageId == PlayerWazaId) Waza(connection, stage, MsgPackDecoder.Decode(body).UnboxArray());
             else if (messageId == LogoutRequestId)
             {
                 lock (s_Lock) s_Stages.Remove(connection);
@@ -201,7 +208,7 @@ namespace Galvezo.Server
             connection.Send(EnemySpawnedId, new object[] { EnemyInstanceId, stage.EnemyId, transform, EnemyHp, EnemyHp, false });
         }
 
-        // PlayerAttack (or PlayerWaza) while the enemy lives -> EnemyKilled [killedEnemyID, killedEnemyMasterID, attackedPlayerID],
+        // PlayerAttack while the enemy lives -> EnemyKilled [killedEnemyID, killedEnemyMasterID, attackedPlayerID],
         // QuestFinishNotification [cleared, skitID, killedEnemy, clearTime, playerDamageRanking], CompleteToCalculateQuestResult.
         static void Attack(FrameConnection connection, Stage stage)
         {
@@ -216,6 +223,55 @@ namespace Galvezo.Server
             connection.Send(EnemyKilledId, killed);
             connection.Send(QuestFinishNotificationId, new object[] { true, "", killed, clearTime, new object[] { connection.PlayerId } });
             connection.Send(CompleteToCalculateQuestResultId, new object[0]);
+        }
+
+        // Enchants that the skill puts on the enemy it hits; the others go on the waza's own character.
+        static readonly EnchantCategory[] s_OnTheEnemy = { EnchantCategory.Flinch, EnchantCategory.Stun, EnchantCategory.Stiffness, EnchantCategory.Paralysis, EnchantCategory.Blow };
+
+        // PlayerWaza [playerID, skillInstanceID, skillId, ...] -> for each enchant the skill's actions list: ActivateEnchant [id, characterId,
+        // enchantInstanceID, enchantID, hasRange, category, elapsed] on the own character, or on the enemy while it lives; then, once the
+        // enchant's time (its master record's seconds, else 3 s) is over, InactivateEnchant [id, characterId, enchantInstanceID, effectId, effectTime].
+        static void Waza(FrameConnection connection, Stage stage, IDecoded[] request)
+        {
+            string skillId;
+            Boxers.Unbox_string(out skillId, request[2]);
+            var actions = MasterData.Skill(skillId)["skillActions"] as JArray ?? new JArray();
+            foreach (var enchantId in actions.SelectMany(a => a["enchants"] as JArray ?? new JArray()).Select(e => (string)e["id"]))
+            {
+                var enchant = MasterData.Enchant(enchantId);
+                if (enchant == null) continue;
+                var category = (EnchantCategory)Enum.Parse(typeof(EnchantCategory), (string)enchant["enchantCategory"]);
+                var onTheEnemy = s_OnTheEnemy.Contains(category);
+                bool enemyAlive;
+                lock (s_Lock) enemyAlive = stage.EnemyAlive;
+                if (onTheEnemy && !enemyAlive) continue;
+                var target = onTheEnemy ? EnemyInstanceId : connection.PlayerId;
+                var character = onTheEnemy ? "" : CharacterOfSkill(skillId);
+                var instance = "server_enchant_" + Interlocked.Increment(ref s_EnchantCount);
+                connection.Send(ActivateEnchantId, new object[] { target, character, instance, enchantId, false, (int)category, 0L });
+
+                // Stun and Growth give their time first, the others after their value and whether it is a percentage (as the client's Launcher reads them).
+                var values = enchant["values"] as JArray ?? new JArray();
+                var index = category == EnchantCategory.Stun || category == EnchantCategory.Growth ? 0 : 2;
+                var seconds = values.Count > index && (values[index].Type == JTokenType.Float || values[index].Type == JTokenType.Integer) ? (float)values[index] : 3f;
+                var inactivate = new object[] { target, character, instance, (string)enchant["disappearResourceId"] ?? "", (long)(MasterData.Float(enchant, "disappearPlayTime", 0f) * 1000f) };
+                Task.Delay(TimeSpan.FromSeconds(seconds)).ContinueWith(_ =>
+                {
+                    if (!connection.Closed) connection.Send(InactivateEnchantId, inactivate);
+                });
+            }
+        }
+
+        /// <summary>The deck character ("chr_N") whose skill it is ("Skill_Gon_5010_..." for "Chr_Gon_5010"), or the first.</summary>
+        static string CharacterOfSkill(string skillId)
+        {
+            var characters = MasterData.Characters();
+            for (var order = 0; order < Math.Min(DeckSize, characters.Length); order++)
+            {
+                var id = (string)characters[order]["id"];
+                if (skillId.StartsWith("Skill_" + id.Substring(id.IndexOf('_') + 1) + "_", StringComparison.Ordinal)) return CharacterId(order);
+            }
+            return CharacterId(0);
         }
     }
 }

@@ -77,6 +77,12 @@ namespace Galvezo.Server
             return Read("skill/master_skills_" + skillId + ".json").OfType<JObject>().FirstOrDefault() ?? new JObject();
         }
 
+        /// <summary>The enchant's record (Data/settings/enchant), or null.</summary>
+        public static JObject Enchant(string enchantId)
+        {
+            return ReadAll("enchant").FirstOrDefault(x => (string)x["id"] == enchantId);
+        }
+
         public static string StageIdOfQuest(string questId)
         {
             var quest = Quests().FirstOrDefault(x => (string)x["id"] == questId);

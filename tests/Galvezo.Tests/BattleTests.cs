@@ -154,6 +154,41 @@ namespace Galvezo.Tests
 		}
 
 		[Fact]
+		public void AWazaWhoseSkillListsDefenseUpPutsItOnTheOwnCharacterForItsTime()
+		{
+			// the host's person from the start through the lobby's quest select to the battle quest's start
+			World.Start();
+			Taps.Reset();
+			Taps.Quest = QuestId;
+			Build.FreshInstall();
+			Program.Boot();
+			Assert.True(Program.RunUntilScene("Action", 90f), "no action scene");
+			var controller = Object.FindObjectOfType<Action.Controller>();
+			var input = Action.Input.ActionInputManager.Instance;
+			World.Run(() => controller.EnemyCharacters.Count > 0 && input.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack), 30f);
+			controller.MyCharacter.ChangeAutoState(Action.AutoBattle.AutoBattle.Type.None);
+			var activated = new List<ActivateEnchant>();
+			Session.Instance.Receiver.OnRecvActivateEnchant += activated.Add;
+
+			// the skill card's waza (Skill_Gon_5010_100 lists Enchant_Skill_DefenseUp): the server puts it on the own character
+			input.Handler.WazaInvoke(Galvezo.Utility.Input.InputType.Card1);
+			World.Run(() => activated.Count == 1, 5f);
+			var started = Time.time;
+			Assert.Equal("1001 chr_1 Enchant_Skill_DefenseUp", activated[0].id + " " + activated[0].characterId.Value + " " + activated[0].enchantID.Value);
+			var enchants = Scenes.Get<Galvezo.Scene.Action.BattleController>(controller, "battleController").Broadcaster.EnchantBroadcasterList;
+			Galvezo.Battle.Broadcaster broadcaster;
+			Assert.True(enchants.TryGetValue(activated[0].enchantInstanceID, out broadcaster));
+			World.Run(() => GameObject.Find("fx_buff_def_00") != null, 5f);	// its effect, on the character
+
+			// its 5 s over, the server inactivates it: the effect is gone, and the enchant with it
+			World.Run(() => !enchants.TryGetValue(activated[0].enchantInstanceID, out broadcaster), 10f);
+			Assert.InRange(Time.time - started, 4.5f, 6f);
+			Assert.Null(GameObject.Find("fx_buff_def_00"));
+			Assert.Equal(1, controller.EnemyCharacters.Count);	// a waza leaves the enemy standing; a normal attack kills it
+			Assert.Empty(World.Problems);
+		}
+
+		[Fact]
 		public void AutoBattleGoesToTheEnemyAndAttacksThroughTheInputPath()
 		{
 			var controller = StartQuest();
