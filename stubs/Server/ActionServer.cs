@@ -262,15 +262,12 @@ namespace Galvezo.Server
             }
         }
 
-        /// <summary>The deck character ("chr_N") whose skill it is ("Skill_Gon_5010_..." for "Chr_Gon_5010"), or the first.</summary>
+        /// <summary>The deck character ("chr_N") whose skill it is, or the first.</summary>
         static string CharacterOfSkill(string skillId)
         {
             var characters = MasterData.Characters();
             for (var order = 0; order < Math.Min(DeckSize, characters.Length); order++)
-            {
-                var id = (string)characters[order]["id"];
-                if (skillId.StartsWith("Skill_" + id.Substring(id.IndexOf('_') + 1) + "_", StringComparison.Ordinal)) return CharacterId(order);
-            }
+                if (MasterData.IsSkillOf(skillId, (string)characters[order]["id"])) return CharacterId(order);
             return CharacterId(0);
         }
     }

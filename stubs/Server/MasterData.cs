@@ -58,11 +58,16 @@ namespace Galvezo.Server
             return record != null && record["skill"] is JArray ? record["skill"].Select(x => (string)x).ToArray() : new string[0];
         }
 
-        /// <summary>The first skill card of master data whose skill belongs to the character ("Skill_Gon_5010_..." for "Chr_Gon_5010"), or null.</summary>
+        /// <summary>Whether the skill belongs to the character ("Skill_Gon_5010_..." for "Chr_Gon_5010").</summary>
+        public static bool IsSkillOf(string skillId, string characterId)
+        {
+            return (skillId ?? "").StartsWith("Skill_" + characterId.Substring(characterId.IndexOf('_') + 1) + "_", StringComparison.Ordinal);
+        }
+
+        /// <summary>The first skill card of master data whose skill belongs to the character, or null.</summary>
         public static JObject SkillCardOf(string characterId)
         {
-            var stem = "Skill_" + characterId.Substring(characterId.IndexOf('_') + 1) + "_";
-            return ReadAll("skill_card").FirstOrDefault(x => ((string)x["skillId"] ?? "").StartsWith(stem, StringComparison.Ordinal));
+            return ReadAll("skill_card").FirstOrDefault(x => IsSkillOf((string)x["skillId"], characterId));
         }
 
         /// <summary>Every skill card of the master data (Data/settings/skill_card), in file-name order.</summary>

@@ -157,12 +157,7 @@ namespace Galvezo.Tests
 		public void AWazaWhoseSkillListsDefenseUpPutsItOnTheOwnCharacterForItsTime()
 		{
 			// the host's person from the start through the lobby's quest select to the battle quest's start
-			World.Start();
-			Taps.Reset();
-			Taps.Quest = QuestId;
-			Build.FreshInstall();
-			Program.Boot();
-			Assert.True(Program.RunUntilScene("Action", 90f), "no action scene");
+			World.RunToScene("Action", 90f, QuestId);
 			var controller = Object.FindObjectOfType<Action.Controller>();
 			var input = Action.Input.ActionInputManager.Instance;
 			World.Run(() => controller.EnemyCharacters.Count > 0 && input.Handler.ButtonEnable(Galvezo.Utility.Input.InputType.Attack), 30f);

@@ -45,14 +45,22 @@ namespace Galvezo.Tests
 			NetworkHost.SetAddress(StandIns.Settings.Url(StandIns.Settings.Api), string.Empty, string.Empty, string.Empty, 0);
 		}
 
-		/// <summary>From the start through the title into the host's Lobby scene, with the own player there and the first mission window closed.</summary>
-		public static Galvezo.Scene.Lobby.Controller EnterLobby()
+		/// <summary>A fresh install from the program's start, the host's person tapping (on to the quest's start from the lobby, if one is
+		/// given) until the scene is loaded.</summary>
+		public static void RunToScene(string scene, float seconds, string quest = null)
 		{
 			Start();
 			Galvezo.Host.Taps.Reset();
+			Galvezo.Host.Taps.Quest = quest;
 			Galvezo.Host.Build.FreshInstall();
 			Galvezo.Host.Program.Boot();
-			Xunit.Assert.True(Galvezo.Host.Program.RunUntilScene("Lobby", 60f), "no lobby");
+			Xunit.Assert.True(Galvezo.Host.Program.RunUntilScene(scene, seconds), "no " + scene + " scene");
+		}
+
+		/// <summary>From the start through the title into the host's Lobby scene, with the own player there and the first mission window closed.</summary>
+		public static Galvezo.Scene.Lobby.Controller EnterLobby()
+		{
+			RunToScene("Lobby", 60f);
 			var lobby = Object.FindObjectOfType<Galvezo.Scene.Lobby.Controller>();
 			Run(() => { Galvezo.Host.Taps.Step(); return lobby.MyPlayer != null && Object.FindObjectOfType<Galvezo.UI.Mission.MissionWindow>() == null; });
 			return lobby;
