@@ -23,7 +23,7 @@ namespace SolteRex
 
 		public override string ToString()
 		{
-			return Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public Int32 CompareTo(BattleSkitId o)
@@ -32,7 +32,7 @@ namespace SolteRex
 				return 1;
 			}
 
-			return this.Value.CompareTo(o.Value);
+			return string.Compare(this.Value, o.Value);
 		}
 
 		public override int GetHashCode()
