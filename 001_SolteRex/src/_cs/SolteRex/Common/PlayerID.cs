@@ -31,7 +31,7 @@ namespace SolteRex {
 		}
 
 		public override int GetHashCode() {
-			return Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 
 		public override bool Equals(object o) {
@@ -41,7 +41,7 @@ namespace SolteRex {
 		public bool Equals(PlayerID o) {
 			if (object.ReferenceEquals(o, null))
 				return false;
-			return Value.Equals(o.Value);
+			return string.Equals(Value, o.Value);
 		}
 
 		public static bool operator ==(PlayerID x, PlayerID y) {
