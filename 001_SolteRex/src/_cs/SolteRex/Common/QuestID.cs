@@ -40,7 +40,7 @@ namespace SolteRex {
 		public bool Equals(QuestID o) {
 			if (object.ReferenceEquals(o, null))
 				return false;
-			return Value.Equals(o.Value);
+			return string.Equals(Value, o.Value);
 		}
 
 		public static bool operator ==(QuestID x, QuestID y) {
