@@ -20,7 +20,7 @@ namespace SolteRex {
 		}
 
 		public override string ToString() {
-			return Value.ToString();
+			return Value == null ? string.Empty : Value.ToString();
 		}
 
 		public int CompareTo(RewardID o) {
