@@ -73,17 +73,17 @@ namespace Galvezo.Battle.Skill
                 return;
             }
             
-            float deltaTime = (float)time.TotalSeconds - RotationControl.StartTime - elapsedSeconds;
-            deltaTime = (elapsedSeconds + deltaTime > RotationControl.DurationTime) ?
-                RotationControl.DurationTime - elapsedSeconds : deltaTime;
+            float deltaTime = (float)time.TotalSeconds - (float)StartTime.TotalSeconds - elapsedSeconds;
+            deltaTime = (elapsedSeconds + deltaTime > (float)DurationTime.TotalSeconds) ?
+                (float)DurationTime.TotalSeconds - elapsedSeconds : deltaTime;
 
-            float angle = RotationControl.RotationAngle / RotationControl.DurationTime * deltaTime;
+            float angle = RotationControl.RotationAngle / (float)DurationTime.TotalSeconds * deltaTime;
             Mover.TurnRotation *= Quaternion.Euler(0, angle, 0);
             Mover.ReangleImmediate();
             
             elapsedSeconds += deltaTime;
 
-            if (elapsedSeconds >= RotationControl.DurationTime)
+            if (elapsedSeconds >= (float)DurationTime.TotalSeconds)
             {
                 Finish();
                 return;
