@@ -45,6 +45,12 @@ namespace Galvezo.Battle.Skill
 
         public void Cancel()
         {
+            if (isPause)
+            {
+                var elapsed = TimeSpan.FromSeconds(Time.time - pauseStartTime);
+                if (elapsed < pauseDuration)
+                    totalPauseDuration -= pauseDuration - elapsed;
+            }
             Resume();
         }
 
