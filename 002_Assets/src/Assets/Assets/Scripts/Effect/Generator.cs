@@ -147,7 +147,7 @@ namespace Galvezo.Effect
                         Observable.Timer(span)
                             .Subscribe(y =>
                             {
-                                GameObject.Destroy(generator);
+                                GameObject.Destroy(generator.gameObject);
                             })
                             .AddTo(generator);
                     }
