@@ -79,8 +79,14 @@ namespace Galvezo.Viewer.Character
 
         public void Dispose()
         {
-            Controller.Model.DestroyBaseModel();
-            Controller.Motion.Dispose();
+            if (Controller.Model != null)
+            {
+                Controller.Model.DestroyBaseModel();
+            }
+            if (Controller.Motion != null)
+            {
+                Controller.Motion.Dispose();
+            }
         }
 
         private void UpdateMovingMotion(Vector3 velocity)
