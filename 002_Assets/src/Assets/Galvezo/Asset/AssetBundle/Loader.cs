@@ -118,7 +118,7 @@ namespace Galvezo.Asset.AssetBundle
 				        loadedDownloaders[abs[i].AssetBundleName] = abs[i];
                         if (cache) cacheAssetBundles.Add(abs[i].AssetBundleName);
                     }
-                    return abs.FirstOrDefault(x => x.AssetBundleName == assetBundlePath.Name);
+                    return abs.FirstOrDefault();
                 });
 		}
         
@@ -188,7 +188,7 @@ namespace Galvezo.Asset.AssetBundle
 					ReleaseDownloaders(downloaders);
 
 					if (downloaders.Count(d => d.Error != null) > 1) {
-						error = new AggregateException(downloaders.Select(x => x.Error)).Flatten();
+						error = new AggregateException(downloaders.Where(x => x.Error != null).Select(x => x.Error)).Flatten();
 					} else {
 						error = downloaders.Find(d => d.Error != null).Error;
 					}
@@ -228,7 +228,7 @@ namespace Galvezo.Asset.AssetBundle
 			var bundlesWithVariant = Manifest.GetAllAssetBundlesWithVariant();
 
 			//バリエーション化されていないアセットバンドルの場合は、名前を返す
-			if (Array.IndexOf(bundlesWithVariant, assetBundleName) < 0) {
+			if (Array.FindIndex(bundlesWithVariant, b => b.Split('.')[0] == assetBundleName) < 0) {
 				return assetBundleName;
 			}
 
@@ -264,7 +264,7 @@ namespace Galvezo.Asset.AssetBundle
 
 			while(ManifestLoader != null && !ManifestLoader.IsFinished) {
 				yield return null;
-				if (ManifestLoader.IsTimeout) {
+				if (ManifestLoader != null && ManifestLoader.IsTimeout) {
 					yield break;
 				}
 			}
@@ -312,8 +312,15 @@ namespace Galvezo.Asset.AssetBundle
 
 		//AssetBundleアンロード
 		static void UnloadDownloaders(AssetBundlePath assetBundlePath) {
-			var list = new List<string>(){assetBundlePath.Name.ToLower()};
-			list.AddRange(Manifest.GetAllDependencies(assetBundlePath.Name.ToLower()));
+			string name = assetBundlePath.Name.ToLower();
+			string[] variants = assetBundlePath.Variants.Select(x => x.ToLower()).ToArray();
+			if (Manifest != null && variants.Any()) {
+				name = RemapVariantName(name, variants);
+			}
+			var list = new List<string>(){name};
+			if (Manifest != null) {
+				list.AddRange(Manifest.GetAllDependencies(name));
+			}
 
 			UnloadDownloaders(list);
 		}
