@@ -28,6 +28,12 @@ namespace UnityEngine
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
+		// t wrapped into [0, length), also for negative t.
+		public static float Repeat(float t, float length)
+		{
+			return Clamp(t - Floor(t / length) * length, 0f, length);
+		}
+
 		public static float Clamp(float value, float min, float max)
 		{
 			if (value < min) return min;

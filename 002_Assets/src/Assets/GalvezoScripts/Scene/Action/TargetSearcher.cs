@@ -75,7 +75,7 @@ namespace Galvezo.Scene.Action
                           .Where(target =>
                           {
                               var angle = Mathf.Atan2(self.position.z - target.position.z, self.position.x - target.position.x);
-                              var angleOrder = (angle * Mathf.Rad2Deg + 90 + (self.eulerAngles.y + correctionAngle)) % 360;
+                              var angleOrder = Mathf.Repeat(angle * Mathf.Rad2Deg + 90 + (self.eulerAngles.y + correctionAngle), 360f);
                               return angleOrder <= (effectiveAngle / 2) || angleOrder >= (360 - effectiveAngle / 2);
                           })
                           .OrderBy(target => Vector3.Distance(target.position, self.position))
