@@ -100,7 +100,6 @@ namespace Galvezo.UI.Result
             if (getReward != null && nextReward == null)
             {
                 this.getRewardIcon.Set(getReward.reward);
-                this.getRewardIcon.OnLongTap += OpenItemDetail;
 
                 var trans = this.getRewardIcon.GetComponent<RectTransform>();
                 trans.anchoredPosition = new Vector2(0, trans.anchoredPosition.y);
@@ -110,7 +109,6 @@ namespace Galvezo.UI.Result
             else if (getReward == null && nextReward != null)
             {
                 this.nextRewardIcon.Set(nextReward.reward);
-                this.nextRewardIcon.OnLongTap += OpenItemDetail;
 
                 var trans = this.nextRewardIcon.GetComponent<RectTransform>();
                 trans.anchoredPosition = new Vector2(0, trans.anchoredPosition.y);
