@@ -68,6 +68,7 @@ namespace Galvezo.UI.Result
                     // 開放に失敗したものは除外しておく
                     releases = releases.Where(x => !errorList.Contains(x));
                     if(!releases.Any()) {
+                        Darken.Instance.Pop();
                         this.onFinish();
                         return;
                     }
