@@ -19,6 +19,8 @@ namespace Galvezo.Chat
         int playerId;
 
         ChatModel model;
+
+        Action onKicked;
         
 
         public ChatMemberInformation()
@@ -36,6 +38,7 @@ namespace Galvezo.Chat
             this.playerId = playerId;
             this.playerName.text = playerName;
             this.model = model;
+            this.onKicked = onKicked;
 
             transform.Find("Panel/button_info").GetComponent<Button>().onClick.AddListener(() =>
             {
@@ -46,7 +49,6 @@ namespace Galvezo.Chat
             transform.Find("Panel/button_kick").GetComponent<Button>().onClick.AddListener(() =>
             {
                 OnClickKick();
-                onKicked();
             });
         }
 
@@ -77,6 +79,7 @@ namespace Galvezo.Chat
                 () =>
                 {
                     model.SendKickRequest(new KickUserFromChatGroupRequest { ChatGroupId = model.CurrentInformation.Group.Id.Value, PlayerId = playerId });
+                    onKicked();
                     CloseWindow();
                     SingletonMonoBehaviour<Controller>.Instance.CloseWindow(Layer.FrontBack);
                 });
