@@ -46,7 +46,16 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(CharacterSkillSet characterSkillSet)
             {
-                return characterSkillSet.GetHashCode();
+                EqualityComparer<string> c = EqualityComparer<string>.Default;
+                unchecked {
+                    int hash = 17;
+                    hash = hash * 31 + c.GetHashCode(characterSkillSet.NormalAttackSkillId);
+                    hash = hash * 31 + c.GetHashCode(characterSkillSet.SpecialAttackSkillId);
+                    hash = hash * 31 + c.GetHashCode(characterSkillSet.FlickSkillId);
+                    hash = hash * 31 + c.GetHashCode(characterSkillSet.PvPFlickSkillId);
+                    hash = hash * 31 + c.GetHashCode(characterSkillSet.ChangingAttackSkillId);
+                    return hash;
+                }
             }
         }
     }
