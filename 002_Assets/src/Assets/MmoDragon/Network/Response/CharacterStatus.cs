@@ -66,7 +66,16 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(CharacterStatus characterStatus)
             {
-                return characterStatus.GetHashCode();
+                unchecked {
+                    int hash = 17;
+                    hash = hash * 31 + characterStatus.Hp;
+                    hash = hash * 31 + characterStatus.Attack;
+                    hash = hash * 31 + characterStatus.Defense;
+                    hash = hash * 31 + characterStatus.MaxAuraPoint;
+                    hash = hash * 31 + characterStatus.AuraRecoveryAmountByAttack;
+                    hash = hash * 31 + characterStatus.HpRecoveryAmountByWaiting;
+                    return hash;
+                }
             }
         }
     }
