@@ -41,7 +41,14 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(Chat chat)
             {
-                return chat.GetHashCode();
+                unchecked {
+                    int hash = 17;
+                    hash = hash * 31 + (chat.UserName == null ? 0 : chat.UserName.GetHashCode());
+                    hash = hash * 31 + (chat.ServiceName == null ? 0 : chat.ServiceName.GetHashCode());
+                    hash = hash * 31 + (chat.Password == null ? 0 : chat.Password.GetHashCode());
+                    hash = hash * 31 + (chat.Address == null ? 0 : chat.Address.GetHashCode());
+                    return hash;
+                }
             }
         }
     }
