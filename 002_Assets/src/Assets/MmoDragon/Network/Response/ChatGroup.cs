@@ -56,7 +56,7 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(ChatGroup chatGroup)
             {
-                return chatGroup.GetHashCode();
+                return chatGroup.Id.GetValueOrDefault() ^ chatGroup.LeaderId;
             }
         }
     }
