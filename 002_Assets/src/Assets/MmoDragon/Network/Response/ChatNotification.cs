@@ -36,7 +36,11 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(ChatNotification chatNotification)
             {
-                return chatNotification.GetHashCode();
+                int hash = 17;
+                hash = hash * 31 + chatNotification.ChatId.GetHashCode();
+                hash = hash * 31 + (chatNotification.ChatType == null ? 0 : chatNotification.ChatType.GetHashCode());
+                hash = hash * 31 + chatNotification.Notify.GetHashCode();
+                return hash;
             }
         }
     }
