@@ -11,6 +11,7 @@ namespace Galvezo.Battle.Enchant
         private Broadcaster broadcaster;
         private CharacterState state;
         private CompositeDisposable disposable = new CompositeDisposable();
+        private bool isBinding;
 
         public Paralysis(Broadcaster broadcaster, CharacterState state, IObservable<TimeSpan> updatable, TimeSpan duration)
         {
@@ -21,13 +22,18 @@ namespace Galvezo.Battle.Enchant
             if (duration != TimeSpan.Zero)
             {
                 state.AttackBinderCount.Value++;
+                isBinding = true;
                 updatable.ToTimer(duration).Subscribe(_ => Cancel()).AddTo(disposable);
             }
         }
 
         public void Cancel()
         {
-            state.AttackBinderCount.Value--;
+            if (isBinding)
+            {
+                isBinding = false;
+                state.AttackBinderCount.Value--;
+            }
             broadcaster.Unsubscribe(this);
 
             if ((disposable != null) && (!disposable.IsDisposed))
