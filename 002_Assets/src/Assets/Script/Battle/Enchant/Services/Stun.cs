@@ -20,6 +20,7 @@ namespace Galvezo.Battle.Enchant
         IObservable<TimeSpan> updatable;
 
         CompositeDisposable disposable = new CompositeDisposable();
+        bool isBound;
 
         public Stun(Broadcaster broadcaster, IController controller, String ownerId, CharacterInstanceId characterId, CharacterState state, IObservable<TimeSpan> updatable, TimeSpan duration)
         {
@@ -43,6 +44,7 @@ namespace Galvezo.Battle.Enchant
             if (state != null)
             {
                 state.IncrementAllBind();
+                isBound = true;
 
                 if (!state.IsBlow.Value)
                 {
@@ -55,9 +57,10 @@ namespace Galvezo.Battle.Enchant
         public void Cancel()
         {
             broadcaster.Unsubscribe(this);
-            if (state != null)
+            if (state != null && isBound)
             {
                 state.DecrementAllBind();
+                isBound = false;
             }
 
             if ((disposable != null) && (!disposable.IsDisposed))
@@ -70,9 +73,10 @@ namespace Galvezo.Battle.Enchant
         {
             if (state == null) return;
 
-            if (playerId.Value == ownerId && from == characterId)
+            if (playerId.Value == ownerId && from == characterId && isBound)
             {
                 state.DecrementAllBind();
+                isBound = false;
             }
         }
 
@@ -83,6 +87,7 @@ namespace Galvezo.Battle.Enchant
             if (playerId.Value == ownerId && to == characterId)
             {
                 state.IncrementAllBind();
+                isBound = true;
 
                 if (!state.IsBlow.Value)
                 {
