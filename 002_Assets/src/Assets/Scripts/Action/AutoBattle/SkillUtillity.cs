@@ -127,7 +127,7 @@ namespace Galvezo.Scene.Action.AutoBattle
                     vectors.Add(new Tuple<Vector2, Vector2, float>(points[i], points[j], (points[i] - points[j]).magnitude));
                 }
             }
-            vectors = vectors.OrderByDescending(x => x.Item3).Take(vectors.Count - 2).ToList();
+            vectors = vectors.OrderByDescending(x => x.Item3).ToList();
             var min = float.MaxValue;
             var v = new Tuple<Vector2, Vector2>(vectors[0].Item1, vectors[0].Item2);
 
@@ -140,7 +140,7 @@ namespace Galvezo.Scene.Action.AutoBattle
                 }
             }
 
-            foreach (var vector in vectors)
+            foreach (var vector in vectors.Skip(2))
             {
                 var from = vector.Item1;
                 var to = vector.Item2;
