@@ -83,6 +83,7 @@ namespace Galvezo.Battle.Skill
 
 			if (Moving.DurationTime <= 0f)
 			{
+				Finish();
 				return;
 			}
 
@@ -98,7 +99,7 @@ namespace Galvezo.Battle.Skill
 			{
 				InitialAngle += 360f;
 			}
-			AngularVelocity = Moving.CentralAngle / Moving.DurationTime;
+			AngularVelocity = Moving.CentralAngle / (float)DurationTime.TotalSeconds;
 			CharacterState.IsCurveMoving.Value = true;
 
 			elapsedSeconds = 0.0f;
@@ -112,7 +113,7 @@ namespace Galvezo.Battle.Skill
 
 		void UpdateToMove(TimeSpan time)
 		{
-			var seconds = (float)time.TotalSeconds - Moving.StartTime;
+			var seconds = (float)(time.TotalSeconds - StartTime.TotalSeconds);
 
 			var beforeAngle = InitialAngle + AngularVelocity * elapsedSeconds;
 			var angle = InitialAngle + AngularVelocity * seconds;
