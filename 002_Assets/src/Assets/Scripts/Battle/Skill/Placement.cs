@@ -53,7 +53,7 @@ namespace Galvezo.Battle.Skill
 			this.skillType = skillType;
 
 			updatable
-				.ToTimer(TimeSpan.FromSeconds(startTime))
+				.ToTimer(TimeSpan.FromSeconds(this.startTime))
 				.Subscribe(_ =>
 				{
 					this.Place();
