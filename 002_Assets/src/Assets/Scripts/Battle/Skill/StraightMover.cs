@@ -120,12 +120,12 @@ namespace Galvezo.Battle.Skill
                 return;
             }
             
-            var deltaTime = (float)time.TotalSeconds - StraightMove.StartTime - elapsedSeconds;
+            var deltaTime = (float)time.TotalSeconds - (float)StartTime.TotalSeconds - elapsedSeconds;
 
             if (!isCollided)
             {
-                velocity = Mover.transform.forward.normalized * StraightMove.Distance / StraightMove.DurationTime;
-                Mover.Move(Mover.transform.forward.normalized, Mover.transform.eulerAngles.y, StraightMove.Distance / StraightMove.DurationTime, true, false, false);
+                velocity = Mover.transform.forward.normalized * StraightMove.Distance / (float)DurationTime.TotalSeconds;
+                Mover.Move(Mover.transform.forward.normalized, Mover.transform.eulerAngles.y, StraightMove.Distance / (float)DurationTime.TotalSeconds, true, false, false);
             }
             else
             {
@@ -133,9 +133,9 @@ namespace Galvezo.Battle.Skill
             }          
             elapsedSeconds += deltaTime;
 
-            if (elapsedSeconds >= StraightMove.DurationTime)
+            if (elapsedSeconds >= (float)DurationTime.TotalSeconds)
             {
-                Mover.ApplyMoving(StraightMove.DurationTime - (elapsedSeconds - deltaTime));
+                Mover.ApplyMoving((float)DurationTime.TotalSeconds - (elapsedSeconds - deltaTime));
                 Finish();
             }
         }
