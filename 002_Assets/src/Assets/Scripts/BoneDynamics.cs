@@ -214,7 +214,7 @@ public class BoneDynamics : MonoBehaviour
             var toPosition = Position - c0;
 
             // calculate nearest point
-            var d = Vector3.Dot(mirrorBase, toPosition) / mirrorBase.sqrMagnitude;
+            var d = (mirrorBase.sqrMagnitude > 0.0f) ? Vector3.Dot(mirrorBase, toPosition) / mirrorBase.sqrMagnitude : 0.0f;
 
             if (d < 0){
                 var r = toPosition.magnitude;
