@@ -189,7 +189,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(EnchantSetting enchantSetting)
 			{
-				return enchantSetting.GetHashCode();
+				return enchantSetting.EnchantID == null ? 0 : enchantSetting.EnchantID.GetHashCode();
 			}
 		}
 	}
