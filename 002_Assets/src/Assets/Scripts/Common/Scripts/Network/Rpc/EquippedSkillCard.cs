@@ -57,7 +57,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(EquippedSkillCard equippedSkillCard)
 			{
-				return equippedSkillCard.GetHashCode();
+				return equippedSkillCard.Order.GetHashCode();
 			}
 		}
 	}
