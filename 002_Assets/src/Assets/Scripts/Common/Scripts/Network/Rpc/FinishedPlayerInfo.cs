@@ -57,7 +57,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(FinishedPlayerInfo finishedPlayerInfo)
 			{
-				return finishedPlayerInfo.GetHashCode();
+				return finishedPlayerInfo.PlayerId.GetHashCode();
 			}
 		}
 	}
