@@ -60,7 +60,7 @@ namespace Galvezo.Camera
 
         public void CancelShake()
         {
-            LeanTween.cancel(GetShakeContext());
+            LeanTween.cancel(GetShakeContext(), true);
         }
 
         public GameObject GetShakeContext()
