@@ -33,6 +33,11 @@ namespace Galvezo.Tests
 
 			Assert.Equal(ApiAnswers.SessionToken, SceneShared.Instance.Get<string>(SceneSharedKey.SessionToken));
 			Assert.Equal(ApiAnswers.PlayerName, Models.Player.Player.Instance.PlayerName.Value);
+
+			// The lobby's camera starts where the rail's first part ends, short of its far end.
+			Galvezo.Scene.Lobby.CameraController camera = null;
+			World.Run(() => (camera = Object.FindObjectOfType<Galvezo.Scene.Lobby.CameraController>()) != null && camera.RailRatio > 0f);
+			Assert.True(camera.RailRatio < 1f);
 		}
 
 		[Fact]

@@ -52,11 +52,7 @@ namespace Galvezo.Camera
                 startPoint.transform.position,
                 connectToStartHandle.transform.position,
                 startPointHandle.transform.position,
-                connectPoint.transform.position,
-                connectPoint.transform.position,
-                endPointHandle.transform.position,
-                connectToEndHandle.transform.position,
-                endPoint.transform.position
+                connectPoint.transform.position
             });
         }
 
