@@ -9,14 +9,17 @@ namespace Galvezo.Camera
         private IEnableEventComponent component;
         private ReadOnlyReactiveProperty<bool> EnableReactiveProperty
         {
-            get { return onEnable.ToReadOnlyReactiveProperty<bool>(); }
+            get { return enableReactiveProperty; }
         }
+
+        private ReadOnlyReactiveProperty<bool> enableReactiveProperty;
 
         Subject<bool> onEnable = new Subject<bool>();
 
         public ComponentEnableReactiveProperty(IEnableEventComponent component)
         {
             this.component = component;
+            enableReactiveProperty = onEnable.ToReadOnlyReactiveProperty<bool>();
             this.component.onEnable += OnEnable;
         }
 
