@@ -30,6 +30,8 @@ namespace UnityEngine
         const float farClipPlane = 1000f;
 
         public float fieldOfView { get; set; } = 60f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);

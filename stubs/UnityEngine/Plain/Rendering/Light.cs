@@ -36,7 +36,9 @@ namespace UnityEngine
 
     public sealed class Projector : Behaviour
     {
+        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 10f;
+        public float fieldOfView { get; set; } = 60f;
 
         public float aspectRatio { get; set; } = 1f;
 

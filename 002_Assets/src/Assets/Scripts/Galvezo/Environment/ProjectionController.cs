@@ -63,14 +63,18 @@ namespace Galvezo.Environment
         /// </summary>
         private void Apply()
         {
-            if (shadowCamera != null && !isOrthographic)
+            if (shadowCamera != null)
             {
+                shadowCamera.orthographic = isOrthographic;
+                shadowCamera.orthographicSize = size;
                 shadowCamera.fieldOfView = fov;
             }
 
-            if (projector != null && isOrthographic)
+            if (projector != null)
             {
+                projector.orthographic = isOrthographic;
                 projector.orthographicSize = size;
+                projector.fieldOfView = fov;
             }
         }
     }
