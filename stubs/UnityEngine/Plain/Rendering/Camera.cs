@@ -187,6 +187,11 @@ namespace UnityEngine
             commandBuffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
         }
 
+        public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
+        {
+            commandBuffers.Remove(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
+        }
+
         public void SetReplacementShader(Shader shader, string replacementTag)
         {
             replacementShader = shader;

@@ -56,6 +56,11 @@ namespace UnityEngine.Rendering
 
         public string name { get; set; }
 
+        public void Release()
+        {
+            commands.Clear();
+        }
+
         public void CopyTexture(RenderTargetIdentifier src, RenderTargetIdentifier dst)
         {
             commands.Add("CopyTexture " + src + " -> " + dst);

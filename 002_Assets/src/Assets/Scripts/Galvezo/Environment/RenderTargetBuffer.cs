@@ -26,6 +26,10 @@ namespace Galvezo.Environment
 
         Camera _camera;
 
+        CommandBuffer depthCommandBuffer;
+
+        CommandBuffer blitCommandBuffer;
+
         void Start()
         {
             colorTexture = new RenderTexture(Screen.width, Screen.height, 0, RenderTextureFormat.ARGB32);
@@ -47,6 +51,7 @@ namespace Galvezo.Environment
             commandBuffer.CopyTexture(depthTexture, depthTextureReserve);
             commandBuffer.SetGlobalTexture("_DepthTexture", depthTextureReserve);
             _camera.AddCommandBuffer(CameraEvent.AfterForwardOpaque, commandBuffer);
+            depthCommandBuffer = commandBuffer;
         }
 
         void BlitColorBuffer(Camera camera)
@@ -55,12 +60,35 @@ namespace Galvezo.Environment
             commandBuffer.name = "Blit color buffer";
             commandBuffer.Blit(colorTexture, BuiltinRenderTextureType.None);
             camera.AddCommandBuffer(CameraEvent.BeforeImageEffects, commandBuffer);
+            blitCommandBuffer = commandBuffer;
         }
 
+
+        void OnEnable()
+        {
+            if (_camera != null && depthCommandBuffer == null)
+            {
+                Start();
+            }
+        }
 
         void OnDisable()
         {
             _camera.targetTexture = null;
+            if (depthCommandBuffer != null)
+            {
+                _camera.RemoveCommandBuffer(CameraEvent.AfterForwardOpaque, depthCommandBuffer);
+                depthCommandBuffer.Release();
+                depthCommandBuffer = null;
+            }
+
+            if (blitCommandBuffer != null)
+            {
+                _camera.RemoveCommandBuffer(CameraEvent.BeforeImageEffects, blitCommandBuffer);
+                blitCommandBuffer.Release();
+                blitCommandBuffer = null;
+            }
+
             if (colorTexture != null)
             {
                 DestroyImmediate(colorTexture);
