@@ -290,9 +290,16 @@ namespace Galvezo.UI.Piece
                                 session.SetErrorIgnore(false);
                             });
                         onOpen();
-                    })
+                    }, e => OnDirectionLoadError(onOpen))
                     .AddTo(gameObject);
-                });
+                }, e => OnDirectionLoadError(onOpen));
+        }
+
+        void OnDirectionLoadError(System.Action onOpen)
+        {
+            Darken.Instance.Pop();
+            Galvezo.Network.LobbyServer.Session.Instance.SetErrorIgnore(false);
+            onOpen();
         }
 
         void PlayAwakenDirection(AwakenCharacterResponse res, System.Action onOpen)
@@ -344,9 +351,9 @@ namespace Galvezo.UI.Piece
                                 }
                             });
                         onOpen();
-                    })
+                    }, e => OnDirectionLoadError(onOpen))
                     .AddTo(gameObject);
-                }).AddTo(gameObject);
+                }, e => OnDirectionLoadError(onOpen)).AddTo(gameObject);
         }
     }
 }
