@@ -167,7 +167,7 @@ namespace Galvezo.Scene.Action
                 PlayerCharacter character = GetPlayer(position.id);
                 if (character is null)
                 {
-                    return;
+                    continue;
                 }
 
                 character.Controller.Mover.RepositionImmediate(new Vector3(position.position.x, position.position.y, position.position.z));
@@ -1198,8 +1198,9 @@ namespace Galvezo.Scene.Action
             }
             else
             {
-                EnemyCharacters.ObserveEveryValueChanged(x => x)
-                    .Where(x => x.ContainsKey(param.characterId))
+                EnemyCharacters.ObserveEveryValueChanged(x => x.ContainsKey(param.characterId))
+                    .Where(x => x)
+                    .Select(_ => EnemyCharacters)
                     .Timeout(TimeSpan.FromSeconds(5))
                     .First()
                     .Subscribe(x =>
