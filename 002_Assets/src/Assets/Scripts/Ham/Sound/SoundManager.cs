@@ -175,7 +175,7 @@ namespace Galvezo.Sound
         public void SetMuteSeExceptSystemSE(bool flag)
         {
             this.muteCount += flag ? 1 : -1;
-            if (this.muteCount < 0 || this.muteCount > 1) {
+            if (this.muteCount != (flag ? 1 : 0)) {
                 this.muteCount = Mathf.Max(0, this.muteCount);
                 return;
             }
