@@ -73,7 +73,7 @@ namespace Galvezo.Status
                 if (string.IsNullOrEmpty(character.AffiliatedGroup1Id) &&
                     string.IsNullOrEmpty(character.AffiliatedGroup2Id) &&
                     string.IsNullOrEmpty(character.AffiliatedGroup3Id))
-                    return true;
+                    return false;
 
                 if (!string.IsNullOrEmpty(character.AffiliatedGroup1Id) && character.AffiliatedGroup1Id == condition.Value)
                     return true;
