@@ -267,16 +267,19 @@ namespace Galvezo
             {
                 Vector3[] corners = new Vector3[]
                 {
-                    position + new Vector3(size.x, 0, size.z),
-                    position + new Vector3(-size.x, 0, size.z),
-                    position + new Vector3(size.x, 0, -size.z),
-                    position + new Vector3(-size.x, 0, -size.z)
+                    position + new Vector3(size.x, 0, size.z) / 2,
+                    position + new Vector3(-size.x, 0, size.z) / 2,
+                    position + new Vector3(size.x, 0, -size.z) / 2,
+                    position + new Vector3(-size.x, 0, -size.z) / 2
                 };
 
                 var safePositions = corners.Where(x =>
                 {
                     return samplingPoints.All(y => !y.renderers.Any(z => z.bounds.Contains(x)));
                 }).ToArray();
+
+                if (safePositions.Length == 0)
+                    return position;
 
                 Vector3 vec = Vector3.zero;
                 foreach (var v in safePositions)
@@ -292,6 +295,9 @@ namespace Galvezo
                 {
                     return x.renderers.All(y => !y.bounds.Contains(x.point));
                 }).ToArray();
+
+                if (safePositions.Length == 0)
+                    return bounds.center;
 
                 Vector3 vec = Vector3.zero;
                 foreach (var v in safePositions)
