@@ -135,7 +135,7 @@ namespace Galvezo.Scene.Action.Input
 
 			if (type == InputType.AutoButton || type == InputType.AllButton)
 			{
-				this.autoEnabled.Value = flag;
+				this.autoEnabled.Value = buttonFlag;
 			}
         }
 
