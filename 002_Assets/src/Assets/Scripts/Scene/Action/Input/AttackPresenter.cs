@@ -30,6 +30,7 @@ namespace Galvezo.Scene.Action.Input
 				return;
 			}
 
+			UnregisterEvent();
 			RegisterEvent();
 		}
 
