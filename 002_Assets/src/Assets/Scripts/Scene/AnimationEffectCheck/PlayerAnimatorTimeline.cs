@@ -45,8 +45,8 @@ namespace Galvezo.Scene.AnimationEffectCheck
         {
             if (animatorController != null)
             {
-                graph = PlayableGraph.Create();
-                output = AnimationPlayableOutput.Create(graph, "Animation", baseModel);
+                var controllerPlayable = AnimatorControllerPlayable.Create(graph, animatorController);
+                output.SetSourcePlayable(controllerPlayable);
             }
             else if (animationClip != null)
             {
