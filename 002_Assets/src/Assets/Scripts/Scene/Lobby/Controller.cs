@@ -188,6 +188,7 @@ namespace Galvezo.Scene.Lobby
             session.Receiver.OnRecvEarlierOtherCharacters += OnRecvOtherCharacters;
             session.Receiver.OnRecvNewCharacter += OnRecvNewCharacter;
             session.Receiver.OnRecvOtherMoving += OnRecvOtherMoving;
+            session.Receiver.OnRecvForceReposition += OnRecvForceReposition;
 
             session.Receiver.OnRecvUpdateAvatar += OnRecvUpdateAvatar;
             session.Receiver.OnRecvChangeAuthorizedChat += OnRecvChangeAuthorizedChat;
