@@ -106,8 +106,8 @@ namespace Galvezo.Server
             return HttpReply.Ok(Encode(response), ContentType);
         }
 
-        // The game's serializer writes nothing at all for an object without serialized properties (an empty "response"
-        // class), so such a top-level value is written here as an empty map, as the real server sends it.
+        // Create leaves an object without serialized properties (an empty "response" class) null, which the game's serializer
+        // writes as nil; such a top-level value is written here as an empty map, as the real server sends it.
         static byte[] Encode(object response)
         {
             var properties = response.GetType().GetProperties()

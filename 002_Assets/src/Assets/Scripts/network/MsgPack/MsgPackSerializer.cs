@@ -36,6 +36,7 @@ namespace Galvezo.Network.MsgPack {
       }
 
       if (count == 0) {
+        packer.PackMapHeader(0);
         return;
       }
 
