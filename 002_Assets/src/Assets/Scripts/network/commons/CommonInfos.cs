@@ -33,7 +33,12 @@ namespace Galvezo.Network.Rpc {
         return v1.EqualsValue(v2);
       }
       public override int GetHashCode(Account account) {
-        return account.GetHashCode();
+        unchecked {
+          int hash = account.ID;
+          hash = hash * 31 + (account.Name != null ? account.Name.GetHashCode() : 0);
+          hash = hash * 31 + (account.Code != null ? account.Code.GetHashCode() : 0);
+          return hash;
+        }
       }
     }
   }
