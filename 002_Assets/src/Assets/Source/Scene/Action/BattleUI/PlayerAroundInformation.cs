@@ -17,6 +17,7 @@ namespace Galvezo.Scene.Action.BattleUI
         private Gauge gauge;
 
         CanvasGroup gaugeGroup;
+        int? gaugeFadeId;
 
         private void Awake()
         {
@@ -47,12 +48,17 @@ namespace Galvezo.Scene.Action.BattleUI
             gauge.SetCurrentValue(now);
             
             LeanTween.cancel(gameObject);
+            if (gaugeFadeId.HasValue)
+            {
+                LeanTween.cancel(gaugeGroup.gameObject, gaugeFadeId.Value);
+                gaugeFadeId = null;
+            }
             LeanTween.value(gameObject, 1.0f, 0.0f, 1.0f).setOnComplete(() =>
             {
-                LeanTween.alphaCanvas(gaugeGroup, 0.0f, 0.2f).setOnComplete(() =>
+                gaugeFadeId = LeanTween.alphaCanvas(gaugeGroup, 0.0f, 0.2f).setOnComplete(() =>
                 {
                     SetGaugeEnabled(false);
-                });
+                }).id;
             });
         }
 
