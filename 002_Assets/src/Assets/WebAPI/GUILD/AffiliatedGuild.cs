@@ -32,7 +32,7 @@ namespace Galvezo.Network.Rpc {
       return v1.EqualsValue(v2);
     }
     public override int GetHashCode (AffiliatedGuild affiliatedGuild) {
-      return affiliatedGuild.GetHashCode();
+      return affiliatedGuild.Board == null ? 0 : affiliatedGuild.Board.GetHashCode();
     }
   }
     }
