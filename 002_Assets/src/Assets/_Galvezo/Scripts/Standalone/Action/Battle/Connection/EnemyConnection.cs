@@ -108,7 +108,7 @@ namespace Galvezo.Scene.Action
         {
             if (!IsReady)
             {
-                spawnedStack.Add(param.instanceID, param);
+                spawnedStack[param.instanceID] = param;
                 return;
             }
 
@@ -214,8 +214,11 @@ namespace Galvezo.Scene.Action
             enemy.Die(battleBroadcaster);
             EnemyCharacters.Remove(param.killedEnemyID);
 
-            bossStatusDisplay.Unregister(param.killedEnemyID);
-            if (bossStatusDisplay.KnownBossEnemies.Any())
+            if (bossStatusDisplay != null)
+            {
+                bossStatusDisplay.Unregister(param.killedEnemyID);
+            }
+            if (bossStatusDisplay != null && bossStatusDisplay.KnownBossEnemies.Any())
             {
                 var key = bossStatusDisplay.KnownBossEnemies.First();
                 if (EnemyCharacters.ContainsKey(key))
@@ -267,7 +270,7 @@ namespace Galvezo.Scene.Action
                     {
                         return;
                     }
-                    if (bossStatusDisplay.gameObject.activeSelf)
+                    if (bossStatusDisplay != null && bossStatusDisplay.gameObject.activeSelf)
                     {
                         if (battleController.MyCharacter.PlayerID.Value == param.invokerID)
                         {
