@@ -29,7 +29,7 @@ namespace Galvezo.Chat.Remark
 
                 if(body.gameObject.activeSelf)
                 {
-                    height += Mathf.Max( 80f, Mathf.Abs(body.rectTransform.anchoredPosition.y) + body.flexibleHeight );
+                    height += Mathf.Max( 80f, Mathf.Abs(body.rectTransform.anchoredPosition.y) + body.preferredHeight );
                 }
                 else if(stampImage.gameObject.activeSelf)
                 {
