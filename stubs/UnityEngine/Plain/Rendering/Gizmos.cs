@@ -16,6 +16,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
 
         public static void DrawWireMesh(Mesh mesh, Vector3 position, Quaternion rotation) { }
+        public static void DrawWireMesh(Mesh mesh, Vector3 position, Quaternion rotation, Vector3 scale) { }
 
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }

@@ -47,7 +47,7 @@ namespace Galvezo
                 if (!IsMeshDraw) return;
 
                 Gizmos.color = color;
-                Gizmos.DrawWireMesh(collisionMesh, collisionObj.position, collisionObj.rotation);
+                Gizmos.DrawWireMesh(collisionMesh, collisionObj.position, collisionObj.rotation, collisionObj.lossyScale);
             }
         }
     }
