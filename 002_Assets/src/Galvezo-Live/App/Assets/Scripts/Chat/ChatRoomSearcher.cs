@@ -123,7 +123,11 @@ namespace Galvezo.Chat
         /// </summary>
         private void UpdateList(string category)
         {
-            var res = groupTemporary[category];
+            List<ChatGroup> res;
+            if (!groupTemporary.TryGetValue(category, out res))
+            {
+                res = new List<ChatGroup>();
+            }
             AddRange(res);
         }
 
