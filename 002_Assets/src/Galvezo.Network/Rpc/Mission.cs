@@ -41,7 +41,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Mission mission)
             {
-                return mission.GetHashCode();
+                return unchecked((mission.Id == null ? 0 : mission.Id.GetHashCode()) * 31 + mission.ProgressCount);
             }
         }
     }
