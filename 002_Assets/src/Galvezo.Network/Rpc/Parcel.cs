@@ -81,7 +81,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Parcel parcel)
             {
-                return parcel.GetHashCode();
+                return parcel.Id == null ? 0 : parcel.Id.GetHashCode();
             }
         }
     }
