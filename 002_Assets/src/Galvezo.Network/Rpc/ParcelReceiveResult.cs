@@ -41,7 +41,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(ParcelReceiveResult parcelReceiveResult)
             {
-                return parcelReceiveResult.GetHashCode();
+                return parcelReceiveResult.Id == null ? 0 : parcelReceiveResult.Id.GetHashCode();
             }
         }
     }
