@@ -65,7 +65,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Player player)
             {
-                return player.GetHashCode();
+                return player.Id.GetHashCode();
             }
         }
     }
