@@ -81,7 +81,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(PlayerDetail playerDetail)
             {
-                return playerDetail.GetHashCode();
+                return playerDetail.Id.GetHashCode();
             }
         }
     }
