@@ -49,7 +49,13 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(QuestProgress questProgress)
             {
-                return questProgress.GetHashCode();
+                unchecked
+                {
+                    int hash = questProgress.Id != null ? questProgress.Id.GetHashCode() : 0;
+                    hash = hash * 31 + questProgress.PlayCount;
+                    hash = hash * 31 + questProgress.IterationCount;
+                    return hash;
+                }
             }
         }
     }
