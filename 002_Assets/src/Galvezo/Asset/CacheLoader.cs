@@ -46,7 +46,7 @@ namespace Galvezo.Asset
 
 			var removeKeys = new List<string>();
 			foreach(KeyValuePair<string, AssetT> kv in cache) {
-				if (index < cacheMax) {
+				if (index < cache.Count - cacheMax) {
 					removeKeys.Add(kv.Key);
 				}
 				index++;
