@@ -465,6 +465,7 @@ namespace Galvezo.Asset
 
 			if(soundCache.Contains(category, assetBundleName))
 			{
+				soundCache.AddRefference(category, purpose, assetBundleName);
 				return Observable.ReturnUnit();
 			}
 
