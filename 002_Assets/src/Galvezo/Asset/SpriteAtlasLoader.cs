@@ -80,7 +80,7 @@ namespace Galvezo.Asset
 			return atlasObservable.Select(_ =>
 			{
 				return GetSprites(atlasName)
-					.Where(x => iconIds.Any(id => id.Value == x.name))
+					.Where(x => iconIds.Any(id => id.Value == x.name.Replace("(Clone)", string.Empty)))
 					.ToArray();
 			});
 		}
