@@ -42,7 +42,7 @@ namespace Galvezo.Utility
                 _ =>
                 {
                     var myPos = transform.position;
-                    var rendPos = Camera.main.projectionMatrix * Camera.main.worldToCameraMatrix * new Vector4(myPos.x, myPos.y, myPos.z, 1.0f);
+                    var rendPos = this.RenderCamera.projectionMatrix * this.RenderCamera.worldToCameraMatrix * new Vector4(myPos.x, myPos.y, myPos.z, 1.0f);
                     this.willRenderObject.Value = 0.0f <= rendPos.w;
                 }
             );
