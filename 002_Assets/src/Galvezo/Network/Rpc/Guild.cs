@@ -15,7 +15,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Guild guild)
             {
-                return guild.GetHashCode();
+                return guild.Id.GetHashCode();
             }
         }
 
