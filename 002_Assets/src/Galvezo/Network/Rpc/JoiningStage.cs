@@ -14,7 +14,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(JoiningStage joiningStage)
             {
-                return joiningStage.GetHashCode();
+                return ((joiningStage.QuestId == null ? 0 : joiningStage.QuestId.GetHashCode()) * 397) ^ joiningStage.StageInstanceId;
             }
         }
 
