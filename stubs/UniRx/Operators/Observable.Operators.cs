@@ -85,6 +85,17 @@ namespace UniRx
 			}));
 		}
 
+		// The action sees the error first; the error (or the action's own) is then passed on.
+		public static IObservable<T> DoOnError<T>(this IObservable<T> source, Action<Exception> onError)
+		{
+			return Create<T>(o => source.Subscribe(new AnonymousObserver<T>(o.OnNext, ex =>
+			{
+				try { onError(ex); }
+				catch (Exception inner) { o.OnError(inner); return; }
+				o.OnError(ex);
+			}, o.OnCompleted)));
+		}
+
 		// The action runs once, after the terminal notification has been passed on or when the subscription is disposed.
 		public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction)
 		{

@@ -13,7 +13,8 @@ namespace Galvezo.Asset
 		/// </summary>
 		public IObservable<AssetT> CacheLoadAsync(AssetBundlePath assetBundlePath, AssetPath assetPath, Action<Exception> onError, Action onTimeout, Action<float> onProgress)
 		{
-			return AssetBundle.Loader.CacheLoadAsync<AssetT>(assetBundlePath, assetPath, onTimeout, onProgress);
+			return AssetBundle.Loader.CacheLoadAsync<AssetT>(assetBundlePath, assetPath, onTimeout, onProgress)
+				.DoOnError(e => { if (onError != null) onError(e); });
 		}
 		public IObservable<AssetT> CacheLoadAsync(AssetBundlePath assetBundlePath, AssetPath assetPath, Action<Exception> onError, Action onTimeout)
 		{
