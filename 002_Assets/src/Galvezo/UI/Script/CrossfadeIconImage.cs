@@ -16,6 +16,7 @@ namespace Galvezo.UI
         private float fadeTime = 0.3f;
         private bool setNativeSize;
         private IconID currentIconId;
+        private IDisposable subscription;
 
         public void SetSpriteObservable(IconID iconId, Vector2 position, Vector2 scale, float fadeTime, bool setNativeSize, IObservable<Sprite> observable)
         {
@@ -40,7 +41,8 @@ namespace Galvezo.UI
             }
 
             currentIconId = iconId;
-            observable.Subscribe(Crossfade).AddTo(gameObject);
+            subscription?.Dispose();
+            subscription = observable.Subscribe(Crossfade).AddTo(gameObject);
         }
 
         private void Crossfade(Sprite sprite)
