@@ -49,6 +49,8 @@ namespace Galvezo.UI
                 {
                     if(pivot && iconType == IconType.MIRRORB)
                     {
+                        if(!originPivot.HasValue)
+                            originPivot = rectTransform.pivot;
                         rectTransform.pivot = 
                             new Vector2 ( sprite.pivot.x / sprite.rect.width, sprite.pivot.y / sprite.rect.height );
                     }
