@@ -41,6 +41,7 @@ namespace Galvezo.UI.QuestSelect
         private Button departureButton;
 
         private bool isPrivate;
+        private bool isDoubleClickRegistered;
 
         private System.Action onBack = () => { };
         /// <summary>クエスト決定時の処理。</summary>
@@ -105,7 +106,11 @@ namespace Galvezo.UI.QuestSelect
             this.context.SelectedIndex = Mathf.Clamp(info.selectIndex, 0, this.cellData.Count - 1);
 
             this.context.OnChangedIndex += this.PlayChangeIndexSe;
-            scrollView.OnDoubleClick += _ => OnClickDepartureButton();
+            if (!this.isDoubleClickRegistered)
+            {
+                scrollView.OnDoubleClick += _ => OnClickDepartureButton();
+                this.isDoubleClickRegistered = true;
+            }
             scrollView.UpdateData(this.cellData, this.context);
             scrollView.UpdateSelection(this.context.SelectedIndex);
 
