@@ -200,6 +200,7 @@ namespace Galvezo.UI.Strengthening.Character
 
         private void PlayDirection( LimitBreakCharacterResponse res, Action onOpen )
         {
+            Action<Exception> onFail = _ => { Darken.Instance.Pop(); Session.Instance.SetErrorIgnore( false ); onOpen(); };
             Darken.Instance.Push();
             SoundLoader.LoadCharacterVoice( new CharacterMasterId( res.response.Character.MasterId ), SoundPurpose.CharacterStrength )
                 .Subscribe( _ => Loader.LoadAsync<GameObject>( new AssetBundlePath("cutin/limitbreak"), new AssetPath("Gentotsu.prefab"), null, null ).Subscribe( prefab =>
@@ -208,7 +209,7 @@ namespace Galvezo.UI.Strengthening.Character
                     LimitBreakDirection limitBreak = Controller.Instance.AddWindow<LimitBreakDirection>( WindowType.CharacterLimitBreakDirection, Layer.Front );
                     limitBreak.Play( prefab, select.character, res.response.Character.GetLimitLevel(), () => Session.Instance.SetErrorIgnore( false ) );
                     onOpen();
-                } ).AddTo( gameObject ) ).AddTo( this.gameObject );
+                }, onFail ).AddTo( gameObject ), onFail ).AddTo( this.gameObject );
         }
 	}
 }
