@@ -117,7 +117,7 @@ namespace Galvezo.UI.Strengthening.Character
 		{
 			int limitLevel = select.character.GetLimitLevel();
 			ExperiencePoint.SettingHolderBundle holder = Locator.Instance.ExperiencePoint;
-			int currentExp = holder.CalculateTotalCharacterExperiencePoint( select.character.Level - 1 ) + select.character.ExperiencePoint;
+			int currentExp = holder.CalculateTotalCharacterExperiencePoint( select.character.Level ) + select.character.ExperiencePoint;
 			int giveExp = holder.CalculateTotalCharacterExperiencePoint( limitLevel );
 			return giveExp - currentExp;
 		}
@@ -240,7 +240,15 @@ namespace Galvezo.UI.Strengthening.Character
 					CharacterDirection strengthChar = Controller.Instance.AddWindow<CharacterDirection>( WindowType.CharacterDirection, Layer.Front );
 					strengthChar.Play( prefab, select.character, result.response.Character, result.response.ObtainedExp, result.response.Result, () => Session.Instance.SetErrorIgnore( false ) );
 					onOpen();
-				} ).AddTo( gameObject ) ).AddTo( this.gameObject );
+				}, e => OnDirectionError( e, onOpen ) ).AddTo( gameObject ), e => OnDirectionError( e, onOpen ) ).AddTo( this.gameObject );
+		}
+		
+		private void OnDirectionError( Exception e, Action onOpen )
+		{
+			Debug.LogException( e );
+			Darken.Instance.Pop();
+			Session.Instance.SetErrorIgnore( false );
+			onOpen();
 		}
 	}
 }
