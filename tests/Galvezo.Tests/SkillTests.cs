@@ -262,7 +262,7 @@ namespace Galvezo.Tests
 			Assert.True(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.D, IdentificationFriendOrFoe.A));
 			Assert.True(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.B, IdentificationFriendOrFoe.B));
 			Assert.False(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.B, IdentificationFriendOrFoe.C));
-			Assert.False(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.D, IdentificationFriendOrFoe.D));
+			Assert.True(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.D, IdentificationFriendOrFoe.D));
 			Assert.False(RelationEvaluater.IsRelated(IdentificationFriendOrFoe.NotClassified, IdentificationFriendOrFoe.A));
 		}
 	}

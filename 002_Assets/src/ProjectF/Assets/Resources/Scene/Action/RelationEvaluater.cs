@@ -18,6 +18,7 @@ namespace Galvezo.Scene.Action
 			// 各チーム 自分自身と
 			new KeyValuePair<IdentificationFriendOrFoe, IdentificationFriendOrFoe>(IdentificationFriendOrFoe.B, IdentificationFriendOrFoe.B),
 			new KeyValuePair<IdentificationFriendOrFoe, IdentificationFriendOrFoe>(IdentificationFriendOrFoe.C, IdentificationFriendOrFoe.C),
+			new KeyValuePair<IdentificationFriendOrFoe, IdentificationFriendOrFoe>(IdentificationFriendOrFoe.D, IdentificationFriendOrFoe.D),
 			new KeyValuePair<IdentificationFriendOrFoe, IdentificationFriendOrFoe>(IdentificationFriendOrFoe.E, IdentificationFriendOrFoe.E),
 			new KeyValuePair<IdentificationFriendOrFoe, IdentificationFriendOrFoe>(IdentificationFriendOrFoe.F, IdentificationFriendOrFoe.F),
 		};
