@@ -132,7 +132,7 @@ namespace Galvezo.Character.Moving {
 			CollisionTrigger = gameObject.AddComponent<CollisionTrigger>();
 			CollisionTrigger.onTriggerStay += (collision) => {
 				var mask = (1 << LayerMask.NameToLayer(wallMask)) | (1 << LayerMask.NameToLayer(mapObjectMask));
-				if (collision.gameObject.layer == mask) {
+				if (((1 << collision.gameObject.layer) & mask) != 0) {
 					triggerStayObserver = true;
 				}
 			};
