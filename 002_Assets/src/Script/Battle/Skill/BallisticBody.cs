@@ -125,8 +125,8 @@ namespace Galvezo.Battle.Skill
             var skillEffect = new SkillEffectSetting
             {
                 LaunchEffectID = attackType.BallisticEffectID,
-                StartTime = this.startTime / playSpeed,
-                DurationTime = this.startTime / playSpeed + attackType.BallisticMovingDuration
+                StartTime = this.action.StartTime,
+                DurationTime = this.action.StartTime + attackType.BallisticMovingDuration * playSpeed
             };
             effect = new Effect(broadcaster, skillEffect, () => new Effect.Transform
             {
