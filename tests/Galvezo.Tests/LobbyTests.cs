@@ -143,6 +143,7 @@ namespace Galvezo.Tests
 			var popup = Scenes.Get<QuestPopup>(npc, "questPopup");
 			Assert.Same(Scenes.Get<Transform>(lobby.WorldSpaceUIGenerator, "npcPopupRoot"), popup.transform.parent);
 			World.Run(() => popup.InSeason && popup.gameObject.activeSelf);
+			Assert.False(Scenes.Get<GameObject>(popup, "newIconImage").activeSelf);	// the stand-in's quests are all played once
 
 			Taps.Click(Scenes.Get<Galvezo.UI.Button>(popup, "button"));
 			QuestDetailWindow detail = null;

@@ -36,6 +36,8 @@ namespace Galvezo.Scene.Lobby.Character.Npc.Popup
 
         private bool inSeason = false;
 
+        private bool isNew = false;
+
         public bool InSeason
         {
             get { return this.inSeason; }
@@ -69,6 +71,7 @@ namespace Galvezo.Scene.Lobby.Character.Npc.Popup
 
         public void SetNewIcon(bool enable)
         {
+            this.isNew = enable;
             this.newIconImage.SetActive(enable);
         }
 
@@ -110,7 +113,7 @@ namespace Galvezo.Scene.Lobby.Character.Npc.Popup
             this.timeText.gameObject.SetActive(false);
             this.difficultyImage.gameObject.SetActive(true);
             this.bannerImage.gameObject.SetActive(true);
-            this.newIconImage.SetActive(true);
+            this.newIconImage.SetActive(this.isNew);
         }
 
         private void SetQuestLabel(QuestMasterSetting setting)
