@@ -55,6 +55,10 @@ namespace Galvezo.UI.Gasha
 					ToNextShowItem();
 				}));
 
+			}, ex =>
+			{
+				Darken.Instance.Pop();
+				ToNextShowItem();
 			}).AddTo(gameObject);
 		}
 
