@@ -207,8 +207,8 @@ namespace Galvezo.UI.Gasha
 			foreach (var item in gashaResult.Results)
 			{
 				GashaDirectionItem directinItem = new GashaDirectionItem();
-				directinItem.cardId = item.Result.Id;
-				directinItem.cardRarity = Locator.Instance.SkillCard.GetOrDefault(new SkillCardId(item.Result.Id)).rarity;
+				directinItem.cardId = item.Result != null ? item.Result.Id : null;
+				directinItem.cardRarity = item.Result != null ? Locator.Instance.SkillCard.GetOrDefault(new SkillCardId(item.Result.Id)).rarity : default(SkillCardRarity);
 				directinItem.pieceId = item.PieceResult != null ? item.PieceResult.Id : null;
 				directinItem.pieceCount = item.PieceResult != null ? item.PieceResult.Count : 0;
 
