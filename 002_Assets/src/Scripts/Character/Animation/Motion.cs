@@ -224,7 +224,7 @@ namespace Galvezo
                     {
                         SpeedMultiplier = RunSpeedMultiplier;
 
-                        CrossFade(runMotionName, infinityDuration, TimeSpan.FromSeconds(0.2), 1.0f);
+                        CrossFade(runMotionName, infinityDuration, TimeSpan.FromSeconds(0.2), RunSpeedMultiplier);
 
                         isRunning = true;
                     }
