@@ -90,10 +90,11 @@ namespace Galvezo.Character.Model {
         public void SetAttachmentParts(AttachmentParts[] parts) {
             foreach (var it in attachmentInstances) {
                 if (it.Value != null) {
-                    UnityEngine.GameObject.Destroy(it.Value);
+                    UnityEngine.GameObject.DestroyImmediate(it.Value);
                 }
             }
             attachmentInstances.Clear();
+            renderers = null;
 
             ApplyAttachmentParts(parts);
             SetRendererEnabled(isEnabled);
