@@ -36,7 +36,7 @@ namespace Galvezo.UI.Result {
 
 
             obtainGoldText.text = string.Format("{0:#,0}", obtainGold);
-            characterIcons.ForEach(x => Destroy(x.gameObject));
+            characterIcons.ForEach(x => { if (x != null) Destroy(x.gameObject); });
             characterIcons.Clear();
             currentCharacterNumber = playerCharacter.CurrentNumber.Value;
             for (int i = 0; i < 3; i++) {
@@ -45,6 +45,7 @@ namespace Galvezo.UI.Result {
                 if (character == null) {
                     gaugeImages[i].transform.parent.gameObject.SetActive(false);
                     gaugeImages[i].gameObject.SetActive(false);
+                    characterIcons.Add(null);
                 }
                 else {
                     var master = Singleton<Locator>.Instance.Character.GetOrDefaultMaster(playerCharacter.CharacterDeck.Characters[i].MasterId);
@@ -92,7 +93,7 @@ namespace Galvezo.UI.Result {
             LeanTween.value(gauge.gameObject, val => { gauge.fillAmount = val; }, startExp, end, 0.3f)
                 .setOnComplete(() => {
                     // 経験値が1の時＝レベルアップ
-                    if (end >= 1) {
+                    if (end >= 1 && loopCount > index) {
                         // 直近のレベルを加算してレベルアップ表示
                         icon.SetLevel((current + index + 1), limitBreakLevel);
                         // デフォルトのサイズで生成する
