@@ -404,11 +404,17 @@ namespace Galvezo.UI.Strengthening.SkillCard {
 										Session.Instance.SetErrorIgnore(false);
 									});
 									onOpen();
-								}
+								}, e => OnDirectionLoadError(onOpen)
 							).AddTo(gameObject);
-					}
+					}, e => OnDirectionLoadError(onOpen)
 				)
 				.AddTo(gameObject);
+		}
+
+		private void OnDirectionLoadError(System.Action onOpen) {
+			Darken.Instance.Pop();
+			Session.Instance.SetErrorIgnore(false);
+			onOpen();
 		}
 
 		/// <summary>
