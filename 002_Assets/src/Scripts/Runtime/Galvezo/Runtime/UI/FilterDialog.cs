@@ -85,7 +85,7 @@ namespace Galvezo.UI
             openedCharacter = true;
             onCharacterChanged = onChanged;
             this.filterActivatedRaritys = filterActivatedRaritys.Select((x) => (int) x).ToList();
-            this.filterActivatedGokuiIds = filterActivatedGokuiIds;
+            this.filterActivatedGokuiIds = filterActivatedGokuiIds.ToList();
             rarityTab.onValueChanged.Invoke(true);
         }
 
@@ -94,7 +94,7 @@ namespace Galvezo.UI
             openedCharacter = false;
             onCardChanged = onChanged;
             this.filterActivatedRaritys = filterActivatedRaritys.Select((x) => (int)x).ToList();
-            this.filterActivatedGokuiIds = filterActivatedGokuiIds;
+            this.filterActivatedGokuiIds = filterActivatedGokuiIds.ToList();
             rarityTab.onValueChanged.Invoke(true);
         }
 
