@@ -116,6 +116,8 @@ namespace Galvezo.UI.Battle
           OnChangeAliveFlag();
         }
         Down(isAlive);
+        if (useAuraPoint > 0)
+          auraShortage = currentAuraPoint.Value < useAuraPoint && isAlive;
         UpdateButtonInteractable();
       }).AddTo(disposable);
 
