@@ -73,8 +73,9 @@ namespace Galvezo.UI.Skit
             SetRectSize(Vector2.one, Vector2.right, .15f);
             SetViewportOffset(72f, .15f).setOnComplete(() =>
             {
-                onFinish(choice);
+                var finish = onFinish;
                 onFinish = null;
+                if (finish != null) finish(choice);
             });
         }
 
