@@ -49,6 +49,7 @@ namespace Galvezo.UI.Skit.Lobby
                     if (!frames.Any())
                     {
                         CloseWindow();
+                        onFinish?.Invoke();
                         return;
                     }
 
