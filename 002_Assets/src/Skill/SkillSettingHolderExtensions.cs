@@ -52,7 +52,8 @@ namespace Galvezo
             skillIds.AddRange(timeline.Actions
                 .Where(x => !string.IsNullOrEmpty(x.AttackType.ConditionFailureSkillId.Value))
                 .Select(x => x.AttackType.ConditionFailureSkillId));
-            var targetSkillId = skillIds.Except(storedSkills);
+            var targetSkillId = skillIds.Except(storedSkills).ToList();
+            storedSkills.AddRange(targetSkillId);
             skillIds.AddRange(targetSkillId.SelectMany(x => FindDerivationSkills(x, storedSkills)));
             storedSkills.AddRange(skillIds);
             return skillIds.Distinct();
