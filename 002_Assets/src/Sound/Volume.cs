@@ -162,6 +162,14 @@ namespace Galvezo.Sound
                     {
                         onChangeVolume(PlayerCategory.GameSe, GetVolume(category));
                         onChangeVolume(PlayerCategory.EnviromentSe, GetVolume(category));
+                        onChangeVolume(PlayerCategory.SystemSe, GetVolume(PlayerCategory.SystemSe));
+                        break;
+                    }
+                case PlayerCategory.Voice:
+                case PlayerCategory.SkitVoice:
+                    {
+                        onChangeVolume(PlayerCategory.Voice, GetVolume(category));
+                        onChangeVolume(PlayerCategory.SkitVoice, GetVolume(category));
                         break;
                     }
             }
