@@ -167,7 +167,7 @@ namespace Galvezo.UI.QuestSelect
                     return true;
                 else if (rewardSetting != null)
                     return rewardSetting.iterationCount <= clearCount;
-                return true;
+                return false;
             });
             return status;
         }
