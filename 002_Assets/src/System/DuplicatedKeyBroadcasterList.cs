@@ -9,8 +9,9 @@ namespace Galvezo.Battle {
 
         public BroadcasterType CreateItem(IDType instanceID) {
             var broadcaster = new BroadcasterType();
-            broadcaster.OnDisused = () => Remove(instanceID);
-            broadcasters.Add(Tuple.Create(instanceID, broadcaster));
+            var entry = Tuple.Create(instanceID, broadcaster);
+            broadcaster.OnDisused = () => broadcasters.RemoveAll(x => ReferenceEquals(x, entry));
+            broadcasters.Add(entry);
             return broadcaster;
         }
 
