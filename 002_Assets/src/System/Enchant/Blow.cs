@@ -97,7 +97,7 @@ namespace Galvezo.Battle.Enchant {
             mover.RepositionImmediate(parameter.startPosition + diff * direction);
 
             // フレームごとに移動量を加算
-            var lastDiff = 0f;
+            var lastDiff = diff;
             Observable.EveryUpdate()
                 .Subscribe(_ => {
                     var diff2 = 0f;
