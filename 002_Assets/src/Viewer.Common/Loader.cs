@@ -59,7 +59,7 @@ namespace Galvezo.Viewer
                         {
                             observer.OnNext(unit);
                             observer.OnCompleted();
-                        })));
+                        }), observer.OnError));
         }
 
         private static IObservable<Unit> LoadSoundAsync()
@@ -97,7 +97,11 @@ namespace Galvezo.Viewer
             while (manifestLoader != null && !manifestLoader.IsFinished)
             {
                 yield return null;
-                if (manifestLoader.IsTimeout) yield break;
+                if (manifestLoader.IsTimeout)
+                {
+                    observer.OnError(new TimeoutException("Manifest load timed out."));
+                    yield break;
+                }
             }
 
             observer.OnNext(manifestLoader.Manifest);
