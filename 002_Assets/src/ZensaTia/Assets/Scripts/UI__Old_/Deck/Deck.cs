@@ -301,7 +301,7 @@ namespace Galvezo.UI.Deck
                 }
 
                 if (slotEquipmentDataList[i].characterInstanceId == null) return false;
-                if (slot.CharacterData.Id != slotEquipmentDataList[i].characterInstanceId) return false;
+                if ((slot.CharacterData == null ? null : slot.CharacterData.Id) != slotEquipmentDataList[i].characterInstanceId) return false;
             }
 
             return true;
