@@ -126,6 +126,9 @@ namespace Galvezo.Effect
 		}
 
         private void OnUpdate() {
+            for (int i = 0; i < animators.Count; i++) {
+                animators[i].graph.Evaluate((float)time.TotalSeconds);
+            }
             // AnimatorのにParticleSystemが含まれている可能性があるので
             for (int i = 0; i < rootParticleSystems.Count; i++) {
                 // 処理の目的こだわらないなら自動でシミュレートさせれば良い時もあるが、スクラブ処理を実現するために個別に呼ぶ
