@@ -110,7 +110,7 @@ namespace Galvezo.Generic.Mission
                 case MissionConditionType.AchieveMission:
                     conditionSetting = new ConditionAchieveMission
                     {
-                        missionIdList = (List<string>)(parameterArr[0])
+                        missionIdList = ((List<System.Object>)(parameterArr[0])).Select(x => Generic.Deserializer.ToString(x)).ToList()
                     };
                     break;
             }
