@@ -215,10 +215,11 @@ namespace Galvezo.Scene.Action {
                 float endTime = Time.time - clientElapsedTime + totalPlayTime;
                 this.ignoreInputId = param.id;
                 if(ignoreInputEndTime < endTime) ignoreInputEndTime = endTime;
-                if(ignoreInputDisposable != null) return;
-                this.ignoreInputDisposable = this.OnInitializedOwnCharacter().Subscribe(_ => {
-                    this.DisableInputWhilePlayingBattleSkit();
-                });
+                if(ignoreInputDisposable == null) {
+                    this.ignoreInputDisposable = this.OnInitializedOwnCharacter().Subscribe(_ => {
+                        this.DisableInputWhilePlayingBattleSkit();
+                    });
+                }
             }
             this.battleInformation.OnRecvPlayBattleSkit(param);
         }
