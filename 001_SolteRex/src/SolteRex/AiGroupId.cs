@@ -24,7 +24,7 @@ namespace SolteRex.Action {
         #region Object
 
         public override string ToString() {
-            return Value.ToString();
+            return Value ?? string.Empty;
         }
 
         #endregion
@@ -34,14 +34,14 @@ namespace SolteRex.Action {
             if (object.ReferenceEquals(o, null)) {
                 return 1;
             }
-            return Value.CompareTo(o.Value);
+            return string.Compare(Value, o.Value);
         }
         #endregion
 
         #region IEquatable<AiGroupId>
 
         public override int GetHashCode() {
-            return Value.GetHashCode();
+            return Value == null ? 0 : Value.GetHashCode();
         }
 
         public override bool Equals(object o) {
@@ -49,7 +49,7 @@ namespace SolteRex.Action {
         }
 
         public bool Equals(AiGroupId o) {
-            return !object.ReferenceEquals(o, null) && Value.Equals(o.Value);
+            return !object.ReferenceEquals(o, null) && string.Equals(Value, o.Value);
         }
 
         #endregion

@@ -662,18 +662,18 @@ namespace SolteRex.Lobby {
 
 		public override string ToString()
 		{
-			return Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public int CompareTo( NpcId o )
 		{
 			if ( object.ReferenceEquals( o, null ) ) return 1;
-			return Value.CompareTo( o.Value );
+			return string.Compare( Value, o.Value );
 		}
 
 		public override int GetHashCode()
 		{
-			return (int)Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 
 		public override bool Equals( object o )
@@ -684,7 +684,7 @@ namespace SolteRex.Lobby {
 		public bool Equals( NpcId o )
 		{
 			if ( object.ReferenceEquals( o, null ) ) return false;
-			return Value.Equals( o.Value );
+			return string.Equals( Value, o.Value );
 		}
 	}
 

@@ -21,13 +21,13 @@ namespace SolteRex {
 		}
 
 		public override string ToString() {
-			return Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public int CompareTo(PlayerID o) {
 			if (object.ReferenceEquals(o, null))
 				return 1;
-			return Value.CompareTo(o.Value);
+			return string.Compare(Value, o.Value);
 		}
 
 		public override int GetHashCode() {

@@ -26,11 +26,11 @@ namespace SolteRex {
 		public int CompareTo(RewardID o) {
 			if (object.ReferenceEquals(o, null))
 				return 1;
-			return Value.CompareTo(o.Value);
+			return string.Compare(Value, o.Value);
 		}
 
 		public override int GetHashCode() {
-			return Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 
 		public override bool Equals(object o) {
@@ -40,7 +40,7 @@ namespace SolteRex {
 		public bool Equals(RewardID o) {
 			if (object.ReferenceEquals(o, null))
 				return false;
-			return Value.Equals(o.Value);
+			return string.Equals(Value, o.Value);
 		}
 
 		public static bool operator ==(RewardID x, RewardID y) {

@@ -16,17 +16,17 @@ namespace SolteRex {
 		}
 
 		public override string ToString() {
-			return Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public int CompareTo(SkillCardId o) {
 			if (object.ReferenceEquals(o, null))
 				return 1;
-			return Value.CompareTo(o.Value);
+			return string.Compare(Value, o.Value);
 		}
 
 		public override int GetHashCode() {
-			return Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 
 		public override bool Equals(object o) {
@@ -36,7 +36,7 @@ namespace SolteRex {
 		public bool Equals(SkillCardId o) {
 			if (object.ReferenceEquals(o, null))
 				return false;
-			return Value.Equals(o.Value);
+			return string.Equals(Value, o.Value);
 		}
 	}
 }

@@ -20,17 +20,17 @@ namespace SolteRex {
 		}
 
 		public override string ToString() {
-			return Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public int CompareTo(SkillCoolDownId o) {
 			if (object.ReferenceEquals(o, null))
 				return 1;
-			return Value.CompareTo(o.Value);
+			return string.Compare(Value, o.Value);
 		}
 
 		public override int GetHashCode() {
-			return Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 
 		public override bool Equals(object o) {
@@ -40,7 +40,7 @@ namespace SolteRex {
 		public bool Equals(SkillCoolDownId o) {
 			if (object.ReferenceEquals(o, null))
 				return false;
-			return Value.Equals(o.Value);
+			return string.Equals(Value, o.Value);
 		}
 	}
 }
