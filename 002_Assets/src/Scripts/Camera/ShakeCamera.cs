@@ -42,7 +42,7 @@ namespace Galvezo
             {
                 if (IsShaking)
                 {
-                    LeanTween.cancel(context);
+                    LeanTween.cancel(context, true);
                 }
             }
 

@@ -134,7 +134,7 @@ namespace Galvezo.Viewer
         {
             if (IsActionCamera)
             {
-                LeanTween.cancel(actionCamera.gameObject);
+                LeanTween.cancel(actionCamera.gameObject, true);
             }
             else
             {
