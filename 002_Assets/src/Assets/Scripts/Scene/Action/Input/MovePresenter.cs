@@ -76,6 +76,7 @@ namespace Galvezo.Scene.Action.Input
 				return;
 			}
 
+			UnregisterEvent();
 			RegisterEvent();
 		}
 
