@@ -437,7 +437,7 @@ namespace Galvezo.Scene.Lobby
 
                 if (player == null)
                 {
-                    return;
+                    continue;
                 }
 
                 player.Controller.Mover.RepositionImmediate(new Vector3(reposition.position.x, reposition.position.y, reposition.position.z));
