@@ -84,6 +84,7 @@ namespace Galvezo.Asset
 		{
 			if (Contains(category, key))
 			{
+				AddRefference(category, purpose, key);
 				return;
 			}
 			loadedCueSheets[category].Add(key, new CueSheetInfo(acb));
