@@ -69,7 +69,7 @@ namespace Galvezo.Asset
 
 				return Observable.Return(cache[key]);
 			} else {
-				return Loader.LoadAsync<AssetT>(assetBundlePath, assetPath, onTimeout, onProgress).Select(asset => AddCache(key, asset));
+				return Loader.LoadAsync<AssetT>(assetBundlePath, assetPath, onTimeout, onProgress).DoOnError(e => { if (onError != null) onError(e); }).Select(asset => AddCache(key, asset));
 			}
 		}
 	}
