@@ -9,6 +9,7 @@ namespace Galvezo.UI
     public class IconImage : UnityEngine.UI.Image
     {
         private Vector2? originPivot;
+        private IDisposable subscription;
         private Vector2 OriginPivot
         {
             get
@@ -26,7 +27,8 @@ namespace Galvezo.UI
             // nativeSize確定の前に描画されないように
             enabled = false;
 
-            observable.Subscribe((Sprite sprite) => 
+            subscription?.Dispose();
+            subscription = observable.Subscribe((Sprite sprite) => 
                 {
                     if(this == null || sprite == null)
                         return;
