@@ -18,7 +18,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(RequestTeamSkillCard requestTeamSkillCard) {
-				return requestTeamSkillCard.GetHashCode();
+				return requestTeamSkillCard.Id == null ? 0 : requestTeamSkillCard.Id.GetHashCode();
 			}
 		}
 	}
@@ -55,7 +55,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(RequestTeamSlot requestTeamSlot) {
-				return requestTeamSlot.GetHashCode();
+				return requestTeamSlot.Order.GetHashCode();
 			}
 		}
 	}
@@ -90,7 +90,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(ResponseCharacterPiece responseCharacterPiece) {
-				return responseCharacterPiece.GetHashCode();
+				return responseCharacterPiece.Id == null ? 0 : responseCharacterPiece.Id.GetHashCode();
 			}
 		}
 	}
@@ -127,7 +127,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(ResponseTeam responseTeam) {
-				return responseTeam.GetHashCode();
+				return responseTeam.Id == null ? 0 : responseTeam.Id.GetHashCode();
 			}
 		}
 	}
@@ -173,7 +173,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(ResponseTeamSlot responseTeamSlot) {
-				return responseTeamSlot.GetHashCode();
+				return responseTeamSlot.Order.GetHashCode();
 			}
 		}
 	}
@@ -216,7 +216,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(Reward reward) {
-				return reward.GetHashCode();
+				return reward.Id == null ? 0 : reward.Id.GetHashCode();
 			}
 		}
 	}
@@ -244,7 +244,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(RpcError rpcError) {
-				return rpcError.GetHashCode();
+				return rpcError.code == null ? 0 : rpcError.code.GetHashCode();
 			}
 		}
 	}
@@ -318,7 +318,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(SimpleGuild simpleGuild) {
-				return simpleGuild.GetHashCode();
+				return simpleGuild.Id.GetHashCode();
 			}
 		}
 	}
@@ -385,7 +385,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(SkillCard skillCard) {
-				return skillCard.GetHashCode();
+				return skillCard.Id == null ? 0 : skillCard.Id.GetHashCode();
 			}
 		}
 	}
@@ -418,7 +418,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(SkillCardStatus skillCardStatus) {
-				return skillCardStatus.GetHashCode();
+				return skillCardStatus.Hp.GetHashCode();
 			}
 		}
 	}
@@ -441,7 +441,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(SkillCardToEquip skillCardToEquip) {
-				return skillCardToEquip.GetHashCode();
+				return skillCardToEquip.Id == null ? 0 : skillCardToEquip.Id.GetHashCode();
 			}
 		}
 	}
@@ -464,7 +464,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(Stage stage) {
-				return stage.GetHashCode();
+				return stage.IpAddress == null ? 0 : stage.IpAddress.GetHashCode();
 			}
 		}
 	}
@@ -514,7 +514,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(StrengtheningMaterial strengtheningMaterial) {
-				return strengtheningMaterial.GetHashCode();
+				return strengtheningMaterial.Id == null ? 0 : strengtheningMaterial.Id.GetHashCode();
 			}
 		}
 	}
@@ -562,7 +562,7 @@ namespace Galvezo.Network.Rpc {
 				return v1.EqualsValue(v2);
 			}
 			public override int GetHashCode(Token token) {
-				return token.GetHashCode();
+				return token.SessionToken == null ? 0 : token.SessionToken.GetHashCode();
 			}
 		}
 	}

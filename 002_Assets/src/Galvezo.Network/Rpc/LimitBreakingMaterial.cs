@@ -43,7 +43,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(LimitBreakingMaterial limitBreakingMaterial)
             {
-                return limitBreakingMaterial.GetHashCode();
+                return limitBreakingMaterial.Id == null ? 0 : limitBreakingMaterial.Id.GetHashCode();
             }
         }
     }

@@ -41,7 +41,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Lobby lobby)
             {
-                return lobby.GetHashCode();
+                return lobby.IpAddress == null ? 0 : lobby.IpAddress.GetHashCode();
             }
         }
     }

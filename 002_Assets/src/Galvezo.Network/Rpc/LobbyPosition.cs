@@ -49,7 +49,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(LobbyPosition lobbyPosition)
             {
-                return lobbyPosition.GetHashCode();
+                return lobbyPosition.X.GetHashCode();
             }
         }
     }

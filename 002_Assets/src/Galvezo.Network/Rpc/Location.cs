@@ -105,7 +105,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(Location location)
             {
-                return location.GetHashCode();
+                return location.StageInstanceId.GetHashCode();
             }
         }
     }

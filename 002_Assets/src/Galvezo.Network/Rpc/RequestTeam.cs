@@ -51,7 +51,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(RequestTeam requestTeam)
             {
-                return requestTeam.GetHashCode();
+                return requestTeam.Id == null ? 0 : requestTeam.Id.GetHashCode();
             }
         }
     }

@@ -14,7 +14,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(GStone gStone)
             {
-                return gStone.GetHashCode();
+                return gStone.Free.GetHashCode();
             }
         }
 

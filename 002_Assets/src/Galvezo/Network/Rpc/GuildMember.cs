@@ -14,7 +14,7 @@ namespace Galvezo.Network.Rpc
 
             public override int GetHashCode(GuildMember guildMember)
             {
-                return guildMember.GetHashCode();
+                return guildMember.GuildJoinedAt.GetHashCode();
             }
         }
 

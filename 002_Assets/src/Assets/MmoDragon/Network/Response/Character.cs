@@ -193,7 +193,7 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(Character character)
             {
-                return character.GetHashCode();
+                return character.Id == null ? 0 : character.Id.GetHashCode();
             }
         }
     }

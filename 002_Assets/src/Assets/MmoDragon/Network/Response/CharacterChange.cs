@@ -46,7 +46,7 @@ namespace Galvezo.Network.Rpc {
             
             public override int GetHashCode(CharacterChange characterChange)
             {
-                return characterChange.GetHashCode();
+                return characterChange.Id == null ? 0 : characterChange.Id.GetHashCode();
             }
         }
     }

@@ -60,7 +60,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(Gasha gasha)
 			{
-				return gasha.GetHashCode();
+				return gasha.Id == null ? 0 : gasha.Id.GetHashCode();
 			}
 		}
 	}

@@ -51,7 +51,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(GashaButton gashaButton)
 			{
-				return gashaButton.GetHashCode();
+				return gashaButton.TotalCastCount.GetHashCode();
 			}
 		}
 	}

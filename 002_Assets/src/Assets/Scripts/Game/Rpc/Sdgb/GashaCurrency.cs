@@ -28,7 +28,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(GashaCurrency gashaCurrency)
 			{
-				return gashaCurrency.GetHashCode();
+				return gashaCurrency.Id == null ? 0 : gashaCurrency.Id.GetHashCode();
 			}
 		}
 	}

@@ -39,7 +39,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(GashaReward gashaReward)
 			{
-				return gashaReward.GetHashCode();
+				return 0;
 			}
 		}
 	}

@@ -20,7 +20,7 @@ namespace Galvezo.Network.Rpc
 			}
 			public override int GetHashCode(GemBag gemBag)
 			{
-				return gemBag.GetHashCode();
+				return gemBag.FreeGems.GetHashCode();
 			}
 		}
 	}
