@@ -77,6 +77,9 @@ namespace Galvezo.UI.Result
                     .Subscribe(prefab => {
                         Darken.Instance.Pop();
                         this.PlayInternal(prefab, new Stack<string>(releases));
+                    }, e => {
+                        Darken.Instance.Pop();
+                        this.onFinish();
                     });
                 });
             });
