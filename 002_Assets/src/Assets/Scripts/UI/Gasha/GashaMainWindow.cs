@@ -216,7 +216,7 @@ namespace Galvezo.UI.Gasha
 		void ProcessingAfterCastGasha(CastGashaResponseData gashaResult, List<string> releasedCharacterIds)
 		{
 			Darken.Instance.Push();
-			IEnumerable<string> cardIds = gashaResult.Results.Select(x => x.Result.Id);
+			IEnumerable<string> cardIds = gashaResult.Results.Where(x => x.Result != null).Select(x => x.Result.Id);
 
 			Locator.Instance.SettingLoader.RegisterSkillCard(cardIds)
 				.StartLoadAsync()
@@ -239,7 +239,7 @@ namespace Galvezo.UI.Gasha
 				{
 					Darken.Instance.Pop();
 					PlayDirection(gashaResult);
-				})
+				}, ex => Darken.Instance.Pop())
 				.AddTo(gameObject);
 		}
 
