@@ -23,9 +23,10 @@ namespace Galvezo.Tests
 		const string QuestId = "Quest_Sto_N_001_B_001";
 
 		/// <summary>From the start through the title to the lobby, then the quest started as the lobby starts it.</summary>
-		static Action.Controller StartQuest()
+		static Action.Controller StartQuest(Action.AutoBattle.AutoBattle.Type savedAutoMode = Action.AutoBattle.AutoBattle.Type.NoUseSkill)
 		{
 			var lobby = World.EnterLobby();
+			Galvezo.Utility.ClientSaveData.SetInt(Galvezo.Utility.ClientSaveDataKey.AutoMode, (int)savedAutoMode);	// what the last battle saved; a fresh install's is NoUseSkill
 			ActionServer.ClearReceived();
 			lobby.LoadActionScene(new QuestID(QuestId));
 			Assert.True(Program.RunUntilScene("Action", 20f), "no action scene");
@@ -65,7 +66,7 @@ namespace Galvezo.Tests
 		[Fact]
 		public void QuestSpawnsAnEnemyThatATapKillsAndTheResultShowsItsPanels()
 		{
-			var controller = StartQuest();
+			var controller = StartQuest(Action.AutoBattle.AutoBattle.Type.None);	// the last battle was played by hand
 			World.Run(() => controller.EnemyCharacters.Count > 0, 30f);
 
 			Assert.Equal(new[] { -1909946655, -2032934687 }, ActionServer.ReceivedMessageIds.Take(2));	// LoginRequest, MyCharacter

@@ -30,7 +30,7 @@ namespace Galvezo.Scene.Action.Input
 
 			var aiEnabled = player.AutoBattleType.Select(type => type != AutoBattle.Type.None);
 			var autoEnabled = ActionInputManager.Instance.AutoEnabled.Select(x => x);
-			aiEnabled.Merge(autoEnabled).Subscribe(auto =>
+			aiEnabled.CombineLatest(autoEnabled, (ai, enabled) => ai && enabled).Subscribe(auto =>
 			{
 				if (!auto)
 				{
