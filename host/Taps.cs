@@ -171,7 +171,8 @@ namespace Galvezo.Host
 
         /// <summary>Before the quest, in the lobby, one step after the other (each answers whether it tapped): the mission window's
         /// first daily reward received and the window closed; the post box through the header, a parcel read and received; then the
-        /// quest select through the footer: the main story, its chapter, the quest's cell and its start button.</summary>
+        /// quest select through the footer: the main story, its chapter (once the quest select has the player's teams, which the chapter's
+        /// quest list sets up), the quest's cell and its start button.</summary>
         static readonly Func<bool>[] Visit =
         {
             () => Tap(Find<Galvezo.UI.Mission.MissionWindow>(), m => Item(m), "mission window: receive the first daily reward"),
@@ -184,7 +185,8 @@ namespace Galvezo.Host
             () => Find<Galvezo.UI.Post.ParcelDetail>() == null && Tap(Find<Galvezo.UI.Post.ParcelList>(), p => Scenes.Get<Galvezo.UI.Button>(p, "closeButton"), "close the post box"),
             () => Find<Galvezo.UI.Post.ParcelList>() == null && Do("the footer's quest button", () => Scenes.Get<UnityEngine.UI.Toggle>(Galvezo.UI.Controller.Instance.GetFooter(), "questButton").isOn = true),
             () => Tap(Find<Galvezo.UI.QuestSelect.QuestCategoryWindow>(), c => c.transform.Find("Quest_Title_Area/Quest_Title_Main").GetComponent<UnityEngine.UI.Button>(), "quest select: the main story"),
-            () => Tap(Find<Galvezo.UI.QuestSelect.Chapter.QuestChapterSelectWindow>(), c => Scenes.Get<UnityEngine.UI.ScrollRect>(c, "scrollRect").content.GetComponentInChildren<Galvezo.UI.QuestSelect.Chapter.QuestChapterItem>().GetComponent<UnityEngine.UI.Button>(), "quest select: the chapter"),
+            () => Find<Galvezo.UI.QuestSelect.QuestSelectRootWindow>() != null && Scenes.Get<List<Galvezo.Network.Rpc.ResponseTeam>>(Find<Galvezo.UI.QuestSelect.QuestSelectRootWindow>(), "teams") != null
+                && Tap(Find<Galvezo.UI.QuestSelect.Chapter.QuestChapterSelectWindow>(), c => Scenes.Get<UnityEngine.UI.ScrollRect>(c, "scrollRect").content.GetComponentInChildren<Galvezo.UI.QuestSelect.Chapter.QuestChapterItem>().GetComponent<UnityEngine.UI.Button>(), "quest select: the chapter"),
             () => Tap(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), w => QuestCell(w), "quest select: " + Quest),
             () => Scenes.Get<Component>(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), "battleInfo").gameObject.activeSelf
                 && Tap(Find<Galvezo.UI.QuestSelect.QuestSelectWindow>(), w => w.transform.Find("LeaveButton_Area/Quest_Leave_Bg/Common_Button_Agree_n").GetComponent<UnityEngine.UI.Button>(),
