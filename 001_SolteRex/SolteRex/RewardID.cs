@@ -20,7 +20,7 @@ namespace SolteRex {
 		}
 
 		public override string ToString() {
-			return Value == null ? string.Empty : Value.ToString();
+			return Value ?? string.Empty;
 		}
 
 		public int CompareTo(RewardID o) {
