@@ -27,9 +27,5 @@ namespace Galvezo.Battle {
         public virtual void Clear() {
             broadcasters.Clear();
         }
-
-        private void Remove(IDType instanceID) {
-            broadcasters.RemoveAll(x => x.Item1.Equals(instanceID));
-        }
     }
 }
