@@ -5,9 +5,9 @@ namespace Galvezo.Sound
     public class FadePlayer : IPlayer
     {
         public bool isPlaying => !string.IsNullOrEmpty(nowPlayingFileName);
-        private CriAtomExPlayback playback;
+        protected CriAtomExPlayback playback;
         private string nowPlayingFileName;
-        private CriAtomExPlayer player;
+        protected CriAtomExPlayer player;
 
         public FadePlayer()
         {

@@ -2,9 +2,6 @@ namespace Galvezo.Sound
 {
     public class SinglePlayer : FadePlayer
     {
-        private CriAtomExPlayback playback;
-        private CriAtomExPlayer player;
-
         public SinglePlayer() : base()
         {
             player = new CriAtomExPlayer();
