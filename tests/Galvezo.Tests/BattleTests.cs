@@ -101,6 +101,11 @@ namespace Galvezo.Tests
 			Assert.Equal("100", Scenes.Get<SyncText>(panels[0].GetComponent<Galvezo.UI.Result.ResultClearReward>(), "obtainGoldText").text);
 			Assert.Equal(2, Scenes.Get<UnityEngine.UI.ScrollRect>(panels[1].GetComponent<Galvezo.UI.Result.ResultDropReward>(), "scrollView").content.childCount);
 			Assert.Equal("1", Scenes.Get<SyncText>(panels[2].GetComponent<Galvezo.UI.Result.ResultIterationReward>(), "countText").text);
+
+			// Back in the Lobby, the battle's end has disposed the own character.
+			var own = controller.MyCharacter;
+			World.Run(() => { Taps.Step(); return SceneManager.GetActiveScene().name == "Lobby"; }, 30f);
+			Assert.True(Scenes.Get<CompositeDisposable>(own, "disposable").IsDisposed);
 			Assert.Empty(World.Problems);
 		}
 

@@ -342,12 +342,13 @@ namespace Galvezo.Scene.Action
 			Time.timeScale = 1;
 
 			this.UnregisterActionServerSession();
-			this.DeactivateControllers();
 
 			if(this.myCharacter != null)
 			{
 				this.myCharacter.Dispose();
 			}
+
+			this.DeactivateControllers();
 
 			foreach (var player in this.characters.Values)
 			{
