@@ -157,6 +157,27 @@ namespace Galvezo.Tests
 		}
 
 		[Fact]
+		public void ImmunityStoppedDuringAHitFlashLeavesTheModelItsOwnColor()
+		{
+			World.Start();
+			var prefab = new GameObject("Chr_Gon_5010");
+			var material = new Material(Shader.Find("Toon"));
+			material.SetColor("_Add_color", Color.black);
+			material.SetColor("_Blend_outline_color", Color.black);
+			Galvezo.Host.Scenes.Set(prefab.AddComponent<MeshRenderer>(), "shared", new[] { material });	// as the model file gives it
+			var model = new Galvezo.Character.Model.SkinnedModel();
+			model.SetBaseModel(prefab, null);
+
+			var immune = new ImmuneEffect();
+			immune.SetTarget(model);
+			immune.Start(TimeSpan.FromSeconds(3));
+			Galvezo.Character.Effect.ModelLightEmitter.EmitCharacterModel(model, TimeSpan.FromSeconds(0.1), Color.red);	// a hit's flash
+			immune.Stop();
+			World.Run(() => { Galvezo.Character.Effect.ModelLightEmitter.Update(); return Time.time > 0.2f; });
+			Assert.Equal(Color.black, model.GetRenderers()[0].materials[0].GetColor(Shader.PropertyToID("_Add_color")));
+		}
+
+		[Fact]
 		public void StatusAndCombatPowerFollowTheMasterData()
 		{
 			var locator = LoadMasterData();

@@ -58,7 +58,13 @@ namespace Galvezo.Character.Effect
         public ColorRestorer Remove(Guid guid)
         {
             var restorer = stack.Find(x => x.Key == guid);
+            var index = stack.IndexOf(restorer);
             stack.Remove(restorer);
+            // 上に積まれたものが終わるときに、取り除いたものが変える前の色まで戻す
+            if (index < Count)
+            {
+                stack[index].Value.callbacks.AddRange(restorer.Value.callbacks);
+            }
             return restorer.Value;
         }
 
