@@ -101,8 +101,8 @@ namespace Galvezo.UI.Post
 					Refresh();
 					if (v >= currentMaxPage)
 					{
-						RequestGetParcels();
 						currentMaxPage += maxPagesCount;
+						RequestGetParcels();
 					}
 					currentPageText.text = v.ToString();
 				}).AddTo(this.gameObject);
