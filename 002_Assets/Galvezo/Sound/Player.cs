@@ -28,6 +28,7 @@ namespace Galvezo.Sound
         /// </summary>
         public virtual uint Play(CriAtomExAcb acb, string id, float volume, bool enableMultiple = true)
         {
+            RemoveEndPlayedPlayback();
             //指定されたキーが再生中リスト未登録の場合はリストを新規追加
             if (!playingList.ContainsKey(id)) {
                 playingList.Add(id, new List<CriAtomExPlayback>());
@@ -36,7 +37,6 @@ namespace Galvezo.Sound
             else if (!enableMultiple && playingList[id].Count > 0) {
                 return playingList[id][0].id;
             }
-            RemoveEndPlayedPlayback();
 
             //プレイヤにキューをセット
             this.player.SetCue(acb, id);
