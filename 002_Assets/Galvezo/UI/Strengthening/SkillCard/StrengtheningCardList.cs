@@ -73,7 +73,7 @@ namespace Galvezo.UI.Strengthening.SkillCard
             this.onSelect = onSelect;
             this.onLongTap = onLongTap;
 
-            paramList = new List<CardListParameter>(cards.Select(x => new CardListParameter { card = x }));
+            paramList = new List<CardListParameter>(cards.Select(x => new CardListParameter { card = x, selectNumbser = -1 }));
 
             // 表示用にレイアウトを整列します
             layout.Setup();
