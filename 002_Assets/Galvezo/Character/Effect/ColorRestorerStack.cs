@@ -58,7 +58,7 @@ namespace Galvezo.Character.Effect
         public ColorRestorer Remove(Guid guid)
         {
             var restorer = stack.Find(x => x.Key == guid);
-            var index = stack.IndexOf(restorer);
+            var index = FindIndex(guid);
             stack.Remove(restorer);
             // 上に積まれたものが終わるときに、取り除いたものが変える前の色まで戻す
             if (index < Count)
